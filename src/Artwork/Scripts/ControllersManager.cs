@@ -1,0 +1,18 @@
+using UnityEngine;
+using NaughtyAttributes;
+using UnityEngine.InputSystem;
+
+public class ControllersManager : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+
+    }
+
+
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using TMPro;
+
+namespace wcbm
+{
+	public class SkillItem : MonoBehaviour
+	{
+		[SerializeField] TMP_Text skillName = default;
+		[SerializeField] TMP_Text skillDescription = default;
+
+		public void Setup(Skill skill, string description)
+		{
+			gameObject.SetActive(true);
+
+			string fullName = LocalizationManager.RealtimeTextLocalization($"{skill.prefix}") + " " + LocalizationManager.RealtimeTextLocalization($"{skill.suffix}");
+			skillName.text = fullName;
+			skillDescription.text = description;
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace wcbm
+{
+    public class ClearPlayerPrefs : MonoBehaviour
+    {
+    }
+}

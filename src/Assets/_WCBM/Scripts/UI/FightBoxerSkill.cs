@@ -1,0 +1,324 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace wcbm
+{
+    public class FightBoxerSkill : MonoBehaviour
+    {
+        private FightSceneController controller;
+        private FightBoxerController boxerController;
+        private IList<Skill> boxerSkills;
+        private float boxerCriticalChance, boxerBlockChance, boxerBlockAmount, boxerBaseDamage;
+        private float boxerPunchInterval, boxerHitAccuracy, boxerDodging, boxerStaminaRecovery;
+        private bool[] skillStates;
+        [SerializeField] private FightBoxerController opponentController;
+        private FightBoxerSkill opponentFightSkill;
+
+        public void Setup(FightSceneController controller)
+        {
+            this.controller = controller;
+            boxerController = GetComponent<FightBoxerController>();
+            opponentFightSkill = opponentController.GetComponent<FightBoxerSkill>();
+
+            boxerSkills = boxerController.Boxer.GetInnateSkills();
+            skillStates = new bool[boxerSkills.Count];
+            ResetSkillStates();
+
+            boxerCriticalChance = boxerController.Model.CriticalChance;
+            boxerBlockChance = boxerController.Model.BlockChance;
+            boxerBlockAmount = boxerController.Model.BlockAmount;
+            boxerBaseDamage = boxerController.Model.BaseDamage;
+            boxerPunchInterval = boxerController.Model.PunchInterval;
+            boxerHitAccuracy = boxerController.Model.HitAccuracy;
+            boxerDodging = boxerController.Model.Dodging;
+            boxerStaminaRecovery = boxerController.Model.StaminaRecovery;
+
+            controller.RoundTimer += CheckSkillTriggers;
+        }
+
+        private void CheckSkillTriggers(int timer)
+        {
+            for (int i = 0, count = boxerSkills.Count; i < count; i++)
+            {
+                var curSkill = boxerSkills[i];
+
+                switch (curSkill.suffix)
+                {
+                    case SkillSuffix.Start:
+                        if (timer >= 13 && !skillStates[i])
+                        {
+                            skillStates[i] = true;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+                        else if (timer < 13 && skillStates[i])
+                        {
+                            skillStates[i] = false;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+
+                        break;
+                    case SkillSuffix.Luck:
+                        float boxerHPPercentage = boxerController.CurHP / boxerController.MaxHP;
+                        if (boxerHPPercentage <= 0.3f && !skillStates[i])
+                        {
+                            skillStates[i] = true;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+                        else if (boxerHPPercentage > 0.3f && skillStates[i])
+                        {
+                            skillStates[i] = false;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+
+                        break;
+                    case SkillSuffix.Brace:
+                        if (boxerController.GotTired && !skillStates[i])
+                        {
+                            skillStates[i] = true;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+                        else if (timer <= 0 && skillStates[i])
+                        {
+                            skillStates[i] = false;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+
+                        break;
+                    case SkillSuffix.Tempo:
+                        if (!boxerController.GotTired && !skillStates[i])
+                        {
+                            skillStates[i] = true;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+                        else if (boxerController.GotTired && skillStates[i])
+                        {
+                            skillStates[i] = false;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+
+                        break;
+                    case SkillSuffix.Bully:
+                        float opponentBoxerHP = opponentController.CurHP / opponentController.MaxHP;
+                        if (opponentBoxerHP <= 0.3f && !skillStates[i])
+                        {
+                            skillStates[i] = true;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+                        else if (opponentBoxerHP > 0.3f && skillStates[i])
+                        {
+                            skillStates[i] = false;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+
+                        break;
+                    case SkillSuffix.Opening:
+                        if (opponentController.GotTired && !skillStates[i])
+                        {
+                            skillStates[i] = true;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+                        else if (timer <= 0 && skillStates[i])
+                        {
+                            skillStates[i] = false;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+
+                        break;
+                    case SkillSuffix.Rival:
+                        if (!opponentController.GotTired && !skillStates[i])
+                        {
+                            skillStates[i] = true;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+                        else if (opponentController.GotTired && skillStates[i])
+                        {
+                            skillStates[i] = false;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+
+                        break;
+                    case SkillSuffix.Strike:
+                        if (controller.DidPlayerCrit && !skillStates[i])
+                        {
+                            skillStates[i] = true;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+                        else if (timer <= 0 && skillStates[i])
+                        {
+                            skillStates[i] = false;
+                            controller.DidPlayerCrit = false;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+
+                        break;
+                    case SkillSuffix.Interrupt:
+                        if (controller.DidPlayerBlock && !skillStates[i])
+                        {
+                            skillStates[i] = true;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+                        else if (timer <= 0 && skillStates[i])
+                        {
+                            skillStates[i] = false;
+                            controller.DidPlayerBlock = false;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+
+                        break;
+                    case SkillSuffix.Poise:
+                        if (controller.DidPlayerDodge && !skillStates[i])
+                        {
+                            skillStates[i] = true;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+                        else if (timer <= 0 && skillStates[i])
+                        {
+                            skillStates[i] = false;
+                            controller.DidPlayerDodge = false;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+
+                        break;
+                    case SkillSuffix.Rage:
+                        if (controller.DidOpponentCrit && !skillStates[i])
+                        {
+                            skillStates[i] = true;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+                        else if (timer <= 0 && skillStates[i])
+                        {
+                            skillStates[i] = false;
+                            controller.DidOpponentCrit = false;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+
+                        break;
+                    case SkillSuffix.Counter:
+                        if (controller.DidOpponentBlock && !skillStates[i])
+                        {
+                            skillStates[i] = true;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+                        else if (timer <= 0 && skillStates[i])
+                        {
+                            skillStates[i] = false;
+                            controller.DidOpponentBlock = false;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+
+                        break;
+                    case SkillSuffix.Whiff:
+                        if (controller.DidOpponentDodge && !skillStates[i])
+                        {
+                            skillStates[i] = true;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+                        else if (timer <= 0 && skillStates[i])
+                        {
+                            skillStates[i] = false;
+                            controller.DidOpponentDodge = false;
+                            ActivateSkillEffects(curSkill.prefix, skillStates[i]);
+                        }
+
+                        break;
+                }
+            }
+        }
+
+        private void ActivateSkillEffects(SkillPrefix prefix, bool activate)
+        {
+            switch (prefix)
+            {
+                case SkillPrefix.Strong:
+                    boxerController.Model.BaseDamage = activate ? boxerBaseDamage + boxerBaseDamage * .1f : boxerBaseDamage;
+                    break;
+                case SkillPrefix.Resilient:
+                    boxerController.Model.BlockAmount = activate ? boxerBlockAmount + boxerBlockAmount * .1f : boxerBlockAmount;
+                    break;
+                case SkillPrefix.Quick:
+                    boxerController.Model.PunchInterval = activate ? boxerPunchInterval - boxerPunchInterval * .1f : boxerPunchInterval;
+                    break;
+                case SkillPrefix.Precise:
+                    boxerController.Model.HitAccuracy = activate ? boxerHitAccuracy + boxerHitAccuracy * .1f : boxerHitAccuracy;
+                    break;
+                case SkillPrefix.Evasive:
+                    boxerController.Model.Dodging = activate ? boxerDodging + boxerDodging * .1f : boxerDodging;
+                    break;
+                case SkillPrefix.Steadfast:
+                    boxerController.Model.StaminaRecovery = activate ? boxerStaminaRecovery + boxerStaminaRecovery * .1f : boxerStaminaRecovery;
+                    break;
+                case SkillPrefix.Hindering:
+                    boxerController.Model.BlockChance = activate ? boxerBlockChance + boxerBlockChance * .1f : boxerBlockChance;
+                    break;
+                case SkillPrefix.Fatal:
+                    boxerController.Model.CriticalChance = activate ? boxerCriticalChance + boxerCriticalChance * .1f : boxerCriticalChance;
+                    break;
+                case SkillPrefix.Tough:
+                    opponentController.Model.BaseDamage = opponentFightSkill.SkillEffectToOpponent(prefix, activate);
+                    break;
+                case SkillPrefix.Rending:
+                    opponentController.Model.BlockAmount = opponentFightSkill.SkillEffectToOpponent(prefix, activate);
+                    break;
+                case SkillPrefix.Cold:
+                    opponentController.Model.PunchInterval = opponentFightSkill.SkillEffectToOpponent(prefix, activate);
+                    break;
+                case SkillPrefix.Flashy:
+                    opponentController.Model.HitAccuracy = opponentFightSkill.SkillEffectToOpponent(prefix, activate);
+                    break;
+                case SkillPrefix.Charming:
+                    opponentController.Model.Dodging = opponentFightSkill.SkillEffectToOpponent(prefix, activate);
+                    break;
+                case SkillPrefix.Faint:
+                    opponentController.Model.StaminaRecovery = opponentFightSkill.SkillEffectToOpponent(prefix, activate);
+                    break;
+                case SkillPrefix.Bare:
+                    opponentController.Model.BlockChance = opponentFightSkill.SkillEffectToOpponent(prefix, activate);
+                    break;
+                case SkillPrefix.Erratic:
+                    opponentController.Model.CriticalChance = opponentFightSkill.SkillEffectToOpponent(prefix, activate);
+                    break;
+            }
+        }
+
+        public float SkillEffectToOpponent(SkillPrefix prefix, bool activate)
+        {
+            switch (prefix)
+            {
+                case SkillPrefix.Tough:
+                    return activate ? boxerController.Model.BaseDamage - (boxerController.Model.BaseDamage * .1f) : boxerBaseDamage;
+                case SkillPrefix.Rending:
+                    return activate ? boxerController.Model.BlockAmount - (boxerController.Model.BlockAmount * .1f) : boxerBlockAmount;
+                case SkillPrefix.Cold:
+                    return activate ? boxerController.Model.PunchInterval + (boxerController.Model.PunchInterval * .1f) : boxerPunchInterval;
+                case SkillPrefix.Flashy:
+                    return activate ? boxerController.Model.HitAccuracy - (boxerController.Model.HitAccuracy * .1f) : boxerHitAccuracy;
+                case SkillPrefix.Charming:
+                    return activate ? boxerController.Model.Dodging - (boxerController.Model.Dodging * .1f) : boxerDodging;
+                case SkillPrefix.Faint:
+                    return activate ? boxerController.Model.StaminaRecovery - (boxerController.Model.StaminaRecovery * .1f) : boxerStaminaRecovery;
+                case SkillPrefix.Bare:
+                    return activate ? boxerController.Model.BlockChance - (boxerController.Model.BlockChance * .1f) : boxerBlockChance;
+                case SkillPrefix.Erratic:
+                    return activate ? boxerController.Model.CriticalChance - (boxerController.Model.CriticalChance * .1f) : boxerCriticalChance;
+                default:
+                    return 0;
+            }
+        }
+
+        public void ResetSkillStates()
+        {
+            for (int i = 0; i < skillStates.Length; i++)
+                skillStates[i] = false;
+        }
+
+        public void UnsubscribeToRoundTimerEvent()
+        {
+            controller.RoundTimer -= CheckSkillTriggers;
+        }
+
+        private void OnDestroy()
+        {
+            UnsubscribeToRoundTimerEvent();
+        }
+    }
+}

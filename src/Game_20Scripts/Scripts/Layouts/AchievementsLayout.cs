@@ -1,0 +1,13 @@
+namespace wcbm
+{
+    using static SceneController;
+    using static SceneName;
+
+    public class AchievementsLayout : LayoutController
+    {
+        public SceneController Controller
+        {
+            get => controller;
+        }
+    }
+}

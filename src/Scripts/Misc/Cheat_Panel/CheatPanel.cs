@@ -1,0 +1,11 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.InputSystem;
+
+namespace wcbm
+{
+    public class CheatPanel : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,5 @@
+namespace wcbm {
+public class TacticsCopyStrategy : TacticsStrategy {
+	public TacticsCopyStrategy(FightTactic tactic) : base(tactic) {
+	}
+}}

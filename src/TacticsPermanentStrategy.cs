@@ -1,0 +1,6 @@
+namespace wcbm {
+public class TacticsPermanentStrategy : TacticsStrategy {
+	public TacticsPermanentStrategy(FightTactic tactic) : base(tactic) {
+	}
+
+}}

@@ -1,0 +1,6 @@
+namespace wcbm {
+public class TacticsRandomStrategy : TacticsStrategy {
+	public TacticsRandomStrategy(FightTactic tactic) : base(tactic) {
+	}
+
+}}

@@ -50,7 +50,7 @@ namespace wcbm
                     
                     if (!controller.IsResetFight)
                     {
-                        curOpponent = App.BoxersManager.GenerateBoxer(controller.BoxerPlayer.GetBoxerRank(), ism: controller.BoxerPlayer.GetIsFemale());
+                        curOpponent = App.BoxersManager.GenerateBoxer(controller.BoxerPlayer.GetBoxerRank(), isFemale: controller.BoxerPlayer.GetIsFemale());
                         if (fightType == FightType.LocalMatch && GameData.GetScenarioData("PrizedFightQuest") == 4)
                         {
                             curOpponent = MakeGeneratedBoxerStronger();
@@ -167,13 +167,13 @@ namespace wcbm
 
         private Boxer MakeGeneratedBoxerStronger()
         {
-            return App.BoxersManager.GenerateBoxer(controller.BoxerPlayer.GetBoxerRank(), ism: controller.BoxerPlayer.GetIsFemale(), isBuffed: true);
+            return App.BoxersManager.GenerateBoxer(controller.BoxerPlayer.GetBoxerRank(), isFemale: controller.BoxerPlayer.GetIsFemale(), makeStronger: true);
         }
         
         private Boxer BalanceOutStoryBoxersWithNoCondition()
         {
             BoxerTier curOpponentTier = controller.BoxerPlayer.GetBoxerRank();
-            return App.BoxersManager.GenerateBoxer(curOpponentTier != BoxerTier.Amateur ? curOpponentTier - 1 : BoxerTier.Amateur, ism: controller.BoxerPlayer.GetIsFemale());
+            return App.BoxersManager.GenerateBoxer(curOpponentTier != BoxerTier.Amateur ? curOpponentTier - 1 : BoxerTier.Amateur, isFemale: controller.BoxerPlayer.GetIsFemale());
         }
 
         private void PrepareWeeklyTournament(int playerTier)
@@ -209,7 +209,7 @@ namespace wcbm
                 
                 if (GameData.GetGameMode() == GameMode.StoryMode)
                 {
-                    ContendersList.Add(App.BoxersManager.GenerateBoxer(StoryManager.GetFightEventOpponentTier(controller.BoxerPlayer), ism: controller.BoxerPlayer.GetIsFemale()));
+                    ContendersList.Add(App.BoxersManager.GenerateBoxer(StoryManager.GetFightEventOpponentTier(controller.BoxerPlayer), isFemale: controller.BoxerPlayer.GetIsFemale()));
                 }
                 else
                 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using MyBox;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -32,15 +32,15 @@ namespace wcbm
 
         public static byte GetMostRecentSlot()
         {
-            return GameDatas.MaxBy(kvp => kvp.Value?.SaveTime ?? long.MinValue).FirstOrDefault().Key;
+            return GameDatas.Maxima(kvp => kvp.Value?.SaveTime ?? long.MinValue).FirstOrDefault().Key;
         }
         public static byte GetMostRecentStoryModeSlot()
         {
-            return GameDatas.Where(kvp => kvp.Value?.GameMode == GameMode.StoryMode).MaxBy(kvp => kvp.Value?.SaveTime ?? long.MinValue).FirstOrDefault().Key;
+            return GameDatas.Where(kvp => kvp.Value?.GameMode == GameMode.StoryMode).Maxima(kvp => kvp.Value?.SaveTime ?? long.MinValue).FirstOrDefault().Key;
         }
         public static byte GetMostRecentCareerModeSlot()
         {
-            return GameDatas.Where(kvp => kvp.Value?.GameMode == GameMode.CareerMode).MaxBy(kvp => kvp.Value?.SaveTime ?? long.MinValue).FirstOrDefault().Key;
+            return GameDatas.Where(kvp => kvp.Value?.GameMode == GameMode.CareerMode).Maxima(kvp => kvp.Value?.SaveTime ?? long.MinValue).FirstOrDefault().Key;
         }
 
         public static float SavedPlaytimeThisSession { get; private set; }
@@ -69,7 +69,7 @@ namespace wcbm
                 if (!GameDatas.TryGetValue(iSave, out GameData save) || save == null)
                     slot = iSave;
             }
-            currentSaveSlot = slot ?? GameDatas.MinBy(kvp => kvp.Value.SaveTime).FirstOrDefault().Key;
+            currentSaveSlot = slot ?? GameDatas.Minima(kvp => kvp.Value.SaveTime).FirstOrDefault().Key;
             GameDatas[currentSaveSlot] = new GameData(Application.version, gameMode);
 
             GameData.GenerateNewChallengers();

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using NoxLibrary.LogHelper;
 using UnityEngine;
 using UnityEngine.Serialization;
 using NoxLibrary;
@@ -29,14 +28,14 @@ namespace wcbm {
         [SerializeField] CustomizationVariantSO[] femaleBoxerCustomVariants = null;
 
         [Header("STORY UNLOCKABLE BOXERS")]
-        [SerializeField] ScenarioCustomBoxer sugarRayRobinson = null;
-        [SerializeField] ScenarioCustomBoxer axel = null;
-        [SerializeField] ScenarioCustomBoxer jacqui = null;
-        [SerializeField] ScenarioCustomBoxer sid = null;
-        [SerializeField] ScenarioCustomBoxer dickSpencer = null;
-        [SerializeField] ScenarioCustomBoxer rockyMarciano = null;
-        [SerializeField] ScenarioCustomBoxer sueTiger = null;
-        [SerializeField] ScenarioCustomBoxer teddyRoosevelt = null;
+        [SerializeField] ScenarioCustomBoxer sugarRayRobinson;
+        [SerializeField] ScenarioCustomBoxer axel;
+        [SerializeField] ScenarioCustomBoxer jacqui;
+        [SerializeField] ScenarioCustomBoxer sid;
+        [SerializeField] ScenarioCustomBoxer dickSpencer;
+        [SerializeField] ScenarioCustomBoxer rockyMarciano;
+        [SerializeField] ScenarioCustomBoxer sueTiger;
+        [SerializeField] ScenarioCustomBoxer teddyRoosevelt;
 
 		#endregion
 
@@ -291,7 +290,7 @@ namespace wcbm {
         void InitializeDefaultTrainings(Boxer boxer) {
             Training[] trainingSchedule = new Training[7];
             for (int i = 0; i < trainingSchedule.Length; i++) {
-                trainingSchedule[i] = new(type: WorkoutType.RestDay);
+                trainingSchedule[i] = new(workout: WorkoutType.RestDay);
             }
 
             boxer.SetTrainingsSchedule(trainingSchedule);

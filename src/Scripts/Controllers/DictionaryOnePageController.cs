@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine.InputSystem;
 using System;
 using TMPro;
-using System.CodeDom;
 using UnityEngine.EventSystems;
 
 namespace wcbm

@@ -12,7 +12,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityExtensions;
 using Random = UnityEngine.Random;
 
 namespace wcbm
@@ -89,7 +88,7 @@ namespace wcbm
 
         public bool Visible => animator.gameObject.activeSelf;
 
-        public void Appear(FightSceneController controller, Action callback, bool isStart)
+        public void Appear(FightSceneController controller, Action callback, bool isStart = false)
         {
             fightSceneController = controller;
             App.AudioManager.PlaySfx("window pop in");

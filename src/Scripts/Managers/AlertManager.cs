@@ -31,8 +31,8 @@ namespace wcbm
         /// <param name="message"></param>
         /// <param name="confirm"></param>
         /// <param name="onConfirm"></param>
-        /// <param name="reselect"></param>
-        public void ShowAlert(string title, string message, string confirm = "Continue", Action onConfirm = null, GameObject reselect = null, bool blockInput = false, bool bypass = false)
+        /// <param name="onCloseSelectedObj"></param>
+        public void ShowAlert(string title, string message, string confirm = "Continue", Action onConfirm = null, GameObject onCloseSelectedObj = null, bool blockInput = false, bool bypass = false, bool hideButton = false, bool isInstant = false)
         {
             if (IsOpen && !bypass)
                 return;
@@ -44,7 +44,7 @@ namespace wcbm
             message = LocalizationManager.RealtimeTextLocalization(message);
             confirm = LocalizationManager.RealtimeTextLocalization(confirm);
             IsOpen = true;
-            alert.ShowAlert(title, message, confirm, onConfirm, reselect, blockInput);
+            alert.ShowAlert(title, message, confirm, onConfirm, onCloseSelectedObj, blockInput, hideButton, isInstant);
         }
 
         /// <summary>

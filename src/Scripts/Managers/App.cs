@@ -1,9 +1,7 @@
 using UnityEngine;
-using UnityEngine.Networking;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
 using Debug = UnityEngine.Debug;
-using UnityEngine.Rendering;
 
 namespace wcbm
 {

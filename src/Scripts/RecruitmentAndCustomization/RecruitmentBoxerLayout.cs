@@ -1,5 +1,4 @@
 using System.Linq;
-using Naninovel;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

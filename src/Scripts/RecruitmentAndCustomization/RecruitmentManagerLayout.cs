@@ -1,4 +1,3 @@
-using Naninovel;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using GameEventsList;
 using NoxLibrary;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using GameEventsList;
 using UnityEngine;
 using UnityEngine.InputSystem;
 

@@ -1,4 +1,3 @@
-using GameEventsList;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;

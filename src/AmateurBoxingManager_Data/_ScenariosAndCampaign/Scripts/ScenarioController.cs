@@ -1,4 +1,3 @@
-using Unity.Collections.LowLevel.Unsafe;
 using UnityEngine;
 using Muxy.GameLink.Packet;
 using Muxy.GameLink;

@@ -1,15 +1,11 @@
-using BoxerFightCore;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System;
 using Newtonsoft.Json;
 using TMPro;
-using UnityEngine.Rendering;
 using UnityEngine.InputSystem;
-using UnityEngine.Networking;
 using Febucci.UI;
-using UIHighlighter;
 using MoreLinq;
 using Object = UnityEngine.Object;
 using TwitchLib.Api.Helix.Models.Entitlements;
@@ -104,6 +100,8 @@ namespace wcbm {
         }
 
         private void Update() { 
+            if (isFirstLoad && (loadSplashTimer += Time.deltaTime) >= loadSplashTime)
+                loadingPanel.GetComponent<LoadingScreenPanel>().GoToTitleNow();
             if (loadScene != null && CurrentScene != SceneName.System.ToString()) {
                 if (Mathf.Approximately(loadScene.progress / 0.9f, 1)) {
                     loadScene.allowSceneActivation = true;

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UIHighlighter;
 using JetBrains.Annotations;
-using UnityEngine.XR;
 
 namespace wcbm
 {

@@ -402,7 +402,7 @@ namespace wcbm
                 else
                 {
                     TimeSpan diffDates = (GameData.GetCurrentDate().ToDateTime() - boxer.GetLastFightDate().ToDateTime());
-                    Fight lastMatch = boxer.GetLastMatchResults();
+                    MatchResults lastMatch = boxer.GetLastMatchResults();
                     if (lastMatch != null)
                     {
                         if (lastMatch.fightType.Equals(FightType.ChampionFight) && lastMatch.fightResult.Equals(FightResult.Winner) && !boxer.GetCongratulated())
@@ -587,7 +587,7 @@ namespace wcbm
         private void CheckTrinketUses()
         {
             List<Trinket> destroyed = new List<Trinket>();
-            IList<Trinket> ownedTrinkets = GameData.GetOwnedTrinkets();
+            IEnumerable<Trinket> ownedTrinkets = GameData.GetOwnedTrinkets();
             foreach (Trinket trinket in ownedTrinkets)
             {
                 if (trinket.ShouldDestroy())

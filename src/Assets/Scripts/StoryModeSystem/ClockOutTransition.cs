@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using static LocalizationManager;
+using static wcbm.LocalizationManager;
 
 namespace wcbm
 {

@@ -5,11 +5,6 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
-using wcbm.DataManagement;
-using wcbm.RivalCorner;
-using wcbm.RivalCorner.Rival;
-using wcbm.SaveData;
-using wcbm.Story;
 using Object = System.Object;
 
 namespace wcbm

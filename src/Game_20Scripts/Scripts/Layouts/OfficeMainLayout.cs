@@ -1,4 +1,3 @@
-using DB;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
@@ -141,7 +140,7 @@ namespace wcbm
 
             App.GameManager.CurrentSceneController.BlockInput = true;
             App.AudioManager.PlaySfx("UI clock out window");
-            App.InputManager.StoreLastSelection();
+            App.InputManager.StoreCurrentSelection();
             Controller.OnClockOut();
             
         }

@@ -7,7 +7,6 @@ using TMPro;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
-using UnityExtensionsRuntime;
 
 namespace wcbm
 {

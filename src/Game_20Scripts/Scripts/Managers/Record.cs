@@ -25,7 +25,7 @@ namespace wcbm
 
             if (this.Current is { id: 0, value: 0 })
             {
-                Boxer boxer = App.BoxersManager.GenerateBoxer(BoxerTier.Amateur, registerPanel: true, registerInGalaxy: false);
+                Boxer boxer = App.BoxersManager.GenerateBoxer(BoxerTier.Amateur, isRival: true);
                 GameData.AddRival(boxer);
                 this.Current = (boxer.GetId(), value);
             }

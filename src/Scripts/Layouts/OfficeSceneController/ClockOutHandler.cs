@@ -83,7 +83,7 @@ namespace wcbm
 
         }
 
-        public void AutoStartClockOut(OfficeSceneController controller, int days)
+        public void AutoStartClockOut(OfficeSceneController controller, int days = 1)
         {
             daysAmount = days;
             sceneController = controller;

@@ -1,4 +1,3 @@
-using SelvaNia.Modeling;
 using NoxLibrary;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using SelvaNia.Modeling;
 using UnityEngine;
 using UnityEngine.UI;
 

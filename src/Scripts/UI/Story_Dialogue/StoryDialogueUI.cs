@@ -58,9 +58,9 @@ public class StoryDialogueUI : SingletonMB<StoryDialogueUI>
                                           bool forceCenter = false)
     {
         //Check if we are coming back from SBR Fight
-        if (GameManager.Instance.LastScene == SceneName.Fight.ToString())
+        if (App.GameManager.LastScene == SceneName.Fight.ToString())
         {
-            GameManager.Instance.ClearLastScene();
+            App.GameManager.ClearLastScene();
             yield return new WaitForSeconds(2f);
         }
 
@@ -347,7 +347,7 @@ public class StoryDialogueUI : SingletonMB<StoryDialogueUI>
         yield return new WaitForSeconds(1);
 
         EasyCoroutine.Dispose(ref dialogueCoroutine);
-        if (GameManager.Instance.CurrentScene.Equals("Fight")) Time.timeScale = (float)FightSpeedHandler.TimeScale;
+        if (App.GameManager.CurrentScene.Equals("Fight")) Time.timeScale = (float)FightSpeedHandler.TimeScale;
 
         finishedCallback?.Invoke();
     }

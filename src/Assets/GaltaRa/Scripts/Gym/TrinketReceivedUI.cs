@@ -68,7 +68,7 @@ namespace wcbm
                 tmpro_StatAName.text = LocalizationManager.RealtimeTextLocalization(trinket.MainAttribute.ToString());
                 tmpro_StatAValue.text = (trinket.MainAttributeValue * 100).ToString("F2") + "%";
 
-                if (trinket.SecondaryAttribute != Attribute.None) {
+                if (trinket.SecondaryAttribute != BoxerAttributes.None) {
                     tmpro_StatBName.text = LocalizationManager.RealtimeTextLocalization(trinket.SecondaryAttribute.ToString());
                     tmpro_StatBValue.text = (trinket.SecondaryAttributeValue * 100).ToString("F2") + "%";
                 }

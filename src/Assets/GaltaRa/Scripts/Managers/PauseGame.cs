@@ -37,8 +37,8 @@ namespace wcbm
             }
         }
 
-        public static void BlockPause(bool value) {
-            blockPause = value;
+        public static void BlockPause(bool isBlocking) {
+            blockPause = isBlocking;
         }
 
         private void InputHandler(Key key) {

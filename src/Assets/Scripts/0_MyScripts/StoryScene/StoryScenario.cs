@@ -65,9 +65,9 @@ namespace wcbm
             return fightConditionCompleted;
             
         }
-        public static void SetFightConditionCompleted(bool val)
+        public static void SetFightConditionCompleted(bool completed)
         {
-            fightConditionCompleted = val;
+            fightConditionCompleted = completed;
         }
         public static bool GetActionIdentifier(string val)
         {

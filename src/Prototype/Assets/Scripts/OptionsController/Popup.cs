@@ -46,7 +46,7 @@ namespace wcbm {
         {
         }
 
-        public void ClosePopup(Action callback)
+        public void ClosePopup(Action callback = null)
         {
             if (App.InputManager != null)
             {

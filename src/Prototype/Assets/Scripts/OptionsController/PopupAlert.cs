@@ -14,7 +14,7 @@ namespace wcbm {
         private System.Action onConfirmed;
         private GameObject reselectObj;
         
-        public void ShowAlert(string title, string message, string confirm, System.Action onConfirm = null, GameObject reselect = null, bool blockInput = false)
+        public void ShowAlert(string title, string message, string confirm, System.Action onConfirm = null, GameObject reselect = null, bool blockInput = false, bool hideButton = false, bool isInstant = false)
         {
             this.title.text = title;
             body.text = message;
@@ -23,6 +23,12 @@ namespace wcbm {
             onConfirmed = onConfirm;
             this.blockInput = blockInput;
             confirmButton.onClick.AddListener(OnSelectConfirm);
+            confirmButton.gameObject.SetActive(!hideButton);
+
+            if (isInstant && mAnimator != null)
+            {
+                mAnimator.Play(introAnim, 0, 1f);
+            }
             
             if (reselect != null)
             {

@@ -463,7 +463,7 @@ namespace wcbm
 			startOfRoundUI.Appear(this, delegate
 			{
 				EasyCoroutine.StartNew(ref fightCoroutine, BeginFightRoutine(2f));
-			}, delayRoundEvent: true);
+			}, isStart: true);
 		}
 
 		private IEnumerator BeginFightRoutine(float initialDelay)

@@ -1,6 +1,3 @@
-using SelvaNia.GameDataModel.Boxers.Attributes;
-using SelvaNia.Modeling;
-using Benchmarker;
 using NoxLibrary;
 using System;
 using System.Collections.Generic;
@@ -9,7 +6,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static UnityEngine.GraphicsBuffer;
 
 namespace wcbm
 {

@@ -6,7 +6,6 @@ using TMPro;
 using static NoxLibrary.Mathn;
 using Image = UnityEngine.UI.Image;
 using System.Linq;
-using NoxLibrary.Utilities;
 
 namespace wcbm
 {
@@ -80,7 +79,7 @@ namespace wcbm
             get { return sceneController.CurrentRound; }
         }
 
-        public float AddHP(float value, bool countForScoring)
+        public float AddHP(float value, bool countForScoring = false)
         {
             float prevHP = CurHP;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using NoxLibrary;
-using NoxLibrary.Utilities;
 using UnityEngine;
 
 namespace wcbm

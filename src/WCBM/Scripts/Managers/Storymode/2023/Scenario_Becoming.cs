@@ -1,5 +1,3 @@
-using Coffee.UIExtensions;
-using Sirenix.OdinInspector;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

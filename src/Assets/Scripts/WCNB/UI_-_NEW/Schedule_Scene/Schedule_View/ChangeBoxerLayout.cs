@@ -3,7 +3,6 @@ using MoreLinq;
 using System;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 
 namespace wcbm

@@ -1,0 +1,142 @@
+// The start's commands: key, call, wait, show (and chat once the IRC stand-in runs).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
+using wcbm;
+
+namespace Example
+{
+    public class Commands
+    {
+        private static readonly Dictionary<string, (string action, Vector2 direction)> Keys = new Dictionary<string, (string, Vector2)>
+        {
+            ["Submit"] = ("Submit", Vector2.zero),
+            ["Back"] = ("Back", Vector2.zero),
+            ["Secondary"] = ("Secondary", Vector2.zero),
+            ["Delete"] = ("Delete", Vector2.zero),
+            ["LeftShoulder"] = ("LeftShoulder", Vector2.zero),
+            ["RightShoulder"] = ("RightShoulder", Vector2.zero),
+            ["East"] = ("EastButton", Vector2.zero),
+            ["North"] = ("NorthButton", Vector2.zero),
+            ["Up"] = ("Navigate", Vector2.up),
+            ["Down"] = ("Navigate", Vector2.down),
+            ["Left"] = ("Navigate", Vector2.left),
+            ["Right"] = ("Navigate", Vector2.right),
+        };
+
+        private readonly TextWriter output;
+
+        public Commands(TextWriter output)
+        {
+            this.output = output;
+        }
+
+        public void Execute(string line)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#")) return;
+            switch (words[0])
+            {
+                case "key":
+                    Press(words[1]);
+                    break;
+                case "call":
+                    Call(words[1], words.Skip(2).ToArray());
+                    break;
+                case "wait":
+                    Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                    break;
+                case "show":
+                    output.Write(Show());
+                    break;
+                default:
+                    output.WriteLine($"! unknown command '{words[0]}'");
+                    break;
+            }
+        }
+
+        /// <summary>A press on the controller: PlayerInput sends the action to the game, then two frames run.</summary>
+        public void Press(string name)
+        {
+            if (!Keys.TryGetValue(name, out var k)) throw new ArgumentException($"unknown key '{name}'");
+            PlayerInput.SendAction(k.action, k.direction);
+            Engine.Step();
+            Engine.Step();
+        }
+
+        /// <summary>What a button, slider or animation event wired in a scene would call.</summary>
+        public object Call(string target, string[] args)
+        {
+            int dot = target.LastIndexOf('.');
+            Type type = FindType(target.Substring(0, dot)) ?? throw new ArgumentException($"no type '{target.Substring(0, dot)}'");
+            string methodName = target.Substring(dot + 1);
+            Component component = FindComponent(type) ?? throw new ArgumentException($"no active {type.Name}");
+            MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
+                ?? throw new ArgumentException($"no public {type.Name}.{methodName} taking {args.Length} argument(s)");
+            ParameterInfo[] parameters = method.GetParameters();
+            object[] values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+            object result;
+            try
+            {
+                result = method.Invoke(component, values);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+                result = null;
+            }
+            Engine.Step();
+            return result;
+        }
+
+        public static string Show()
+        {
+            var text = new System.Text.StringBuilder();
+            text.AppendLine("Scenes: " + string.Join(", ", Engine.LoadedSceneNames));
+            LayoutController layout = App.GameManager ? App.GameManager.CurrentSceneController?.CurrentLayout : null;
+            text.AppendLine("Layout: " + (layout ? $"{layout.name} ({layout.GetType().Name})" : "none"));
+            GameObject selected = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
+            text.AppendLine("Selected: " + (selected ? PathOf(selected.transform) : "none"));
+            text.AppendLine("Text:");
+            foreach (GameObject root in Engine.RootObjects)
+                foreach (TMP_Text t in root.GetComponentsInChildren<TMP_Text>())
+                    if (!string.IsNullOrEmpty(t.text)) text.AppendLine($"  {PathOf(t.transform)}: {t.text.Replace("\n", " / ")}");
+            return text.ToString();
+        }
+
+        private static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
+        private static Component FindComponent(Type type)
+        {
+            Component[] all = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().ToArray();
+            return all.FirstOrDefault(c => !(c is Behaviour b) || b.enabled) ?? all.FirstOrDefault()
+                ?? (Component)UnityEngine.Object.FindObjectOfType(type, true);
+        }
+
+        private static object Convert(string arg, Type type)
+        {
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                Type named = FindType(arg) ?? throw new ArgumentException($"no type '{arg}'");
+                return UnityEngine.Object.FindObjectOfType(named, true) ?? throw new ArgumentException($"no {arg} in the loaded scenes");
+            }
+            if (type == typeof(GameObject)) return ((Component)UnityEngine.Object.FindObjectOfType(FindType(arg), true)).gameObject;
+            if (type.IsEnum) return Enum.Parse(type, arg);
+            if (type == typeof(string)) return arg;
+            return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+        }
+
+        private static Type FindType(string name) =>
+            new[] { typeof(App).Assembly, typeof(GameObject).Assembly }
+                .SelectMany(a => a.GetTypes())
+                .FirstOrDefault(t => t.FullName == name || t.Name == name);
+    }
+}

@@ -1,0 +1,17 @@
+namespace wcbm
+{
+    /// <summary>
+    /// Story mode scenarios. None when no story is being played.
+    /// </summary>
+    public enum StoryScenario
+    {
+        None,
+        An_Underdog_Story,
+        The_Pride_of_Harlem,
+        A_Fisticuffs_Homecoming,
+        Come_See_the_Excitement,
+        The_Rock_from_Brockton,
+        Tiger_Lilly,
+        Teddy_Roosevelt
+    }
+}

@@ -1,0 +1,34 @@
+using NoxLibrary;
+using UnityEngine;
+
+namespace wcbm
+{
+	/// <summary>
+	/// A lounge therapy: the stress it takes away, the rank a boxer needs for it and its price.
+	/// </summary>
+	[CreateAssetMenu(fileName = "Lounge Therapy", menuName = "ScriptableObjects/LoungeTherapy")]
+	public class LoungeTherapySO : ScriptableObject
+	{
+		public string therapyName;
+		public BoxerTier unlockTier;
+		public int stressReduce;
+		public int cost;
+
+		/// <summary>
+		/// The price to pay: therapist Samuel Davis, who reduces stress less, charges less for it
+		/// (a half when paid double, else three quarters).
+		/// </summary>
+		public int GetCost()
+		{
+			var therapist = GameData.GetTherapist();
+			var reduction = 1.0f;
+
+			if (therapist?.name == "Samuel Davis")
+			{
+				reduction = therapist.paidDouble ? 0.50f : 0.75f;
+			}
+
+			return Mathn.RoundToInt(reduction * cost);
+		}
+	}
+}

@@ -1,0 +1,55 @@
+using System;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace wcbm
+{
+    /// <summary>
+    /// The game's button: a Button that plays the hover sound when the pointer enters it (unless turned off),
+    /// tells listeners about it, and knows whether the pointer is over it.
+    /// </summary>
+    public class CustomButton : Button
+    {
+        public Action OnPointerEntered;
+
+        private bool isPointerOnButton;
+        private bool disableHoverSound;
+
+        public bool IsPointerOnButton()
+        {
+            return isPointerOnButton;
+        }
+
+        public void SetDisableHoverSound(bool value)
+        {
+            disableHoverSound = value;
+        }
+
+        /// <summary>
+        /// Shows the button in its normal state, e.g. while the mouse is held down outside of it.
+        /// </summary>
+        public void TransitionToNormalState()
+        {
+            DoStateTransition(SelectionState.Normal, false);
+        }
+
+        public override void OnPointerEnter(PointerEventData eventData)
+        {
+            base.OnPointerEnter(eventData);
+            isPointerOnButton = true;
+
+            if (!disableHoverSound && interactable && App.AudioManager != null)
+            {
+                App.AudioManager.PlaySfx("UI mouse hover 2", .7f);
+            }
+
+            OnPointerEntered?.Invoke();
+        }
+
+        public override void OnPointerExit(PointerEventData eventData)
+        {
+            base.OnPointerExit(eventData);
+            isPointerOnButton = false;
+        }
+    }
+}

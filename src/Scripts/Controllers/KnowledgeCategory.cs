@@ -1,0 +1,12 @@
+namespace wcbm
+{
+    /// <summary>
+    /// The pages of the knowledge dictionary.
+    /// </summary>
+    public enum KnowledgeCategory
+    {
+        Gloves,
+        Gear,
+        Techniques
+    }
+}

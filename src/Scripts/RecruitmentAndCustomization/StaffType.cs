@@ -1,0 +1,13 @@
+namespace wcbm
+{
+    /// <summary>
+    /// The staff roles a manager can hire.
+    /// </summary>
+    public enum StaffType
+    {
+        Doctor,
+        Therapist,
+        Trainer,
+        Secretary
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// A range of float values, from Min to Max.
+/// </summary>
+[Serializable]
+public struct FloatRange
+{
+    [SerializeField] private float min;
+    [SerializeField] private float max;
+
+    public float Min => min;
+    public float Max => max;
+
+    public FloatRange(float min, float max)
+    {
+        this.min = min;
+        this.max = max;
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using UnityEngine;
+
+namespace wcbm
+{
+    /// <summary>
+    /// A choice offered at the end of a story dialogue: picking it changes a character's standing
+    /// (a scenario data value) and leads to the next dialogue.
+    /// </summary>
+    [Serializable]
+    public class StoryDialogueChoice
+    {
+        [SerializeField] private string choiceLine;
+        [Tooltip("Scenario data key changed by the choice.")]
+        [SerializeField] private string affectedCharacter;
+        [SerializeField] private int decisionEffect;
+        [SerializeField] private StoryDialogueSO nextDialogue;
+
+        public string ChoiceLine => choiceLine;
+        public string AffectedCharacter => affectedCharacter;
+        public int DecisionEffect => decisionEffect;
+        public StoryDialogueSO NextDialogue => nextDialogue;
+    }
+}

@@ -1,0 +1,40 @@
+using TMPro;
+using UnityEngine;
+
+namespace wcbm
+{
+    /// <summary>
+    /// Counts the hits a boxer lands in a row; the combo breaks when the boxer takes a hit.
+    /// The counter is shown from two hits on.
+    /// </summary>
+    public class ComboHitCounter : MonoBehaviour
+    {
+        [SerializeField] private TMP_Text counterText;
+
+        public int Value { get; private set; }
+
+        public void OnBoxerSuccessfulHit()
+        {
+            Value++;
+            Refresh();
+        }
+
+        public void OnBoxerTakenHit()
+        {
+            Value = 0;
+            Refresh();
+        }
+
+        public void Reset()
+        {
+            Value = 0;
+            Refresh();
+        }
+
+        private void Refresh()
+        {
+            counterText.text = Value.ToString();
+            counterText.gameObject.SetActive(Value >= 2);
+        }
+    }
+}

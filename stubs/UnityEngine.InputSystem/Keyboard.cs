@@ -1,0 +1,59 @@
+// Stand-in for UnityEngine.InputSystem.Keyboard (Input System): the one keyboard, always present, fed by Press and Release.
+using System;
+using System.Collections.Generic;
+using UnityEngine.InputSystem.Controls;
+
+namespace UnityEngine.InputSystem
+{
+    // Press and Release are called by the engine's part. A press shows in the next frame, and counts as a keyboard use
+    // for PlayerInput's control scheme and for InputSystem.onAnyButtonPress.
+    public class Keyboard : InputDevice
+    {
+        private readonly Dictionary<Key, KeyControl> keys = new Dictionary<Key, KeyControl>();
+
+        private Keyboard()
+            : base("Keyboard")
+        {
+            foreach (Key key in Enum.GetValues(typeof(Key)))
+            {
+                if (key != Key.None)
+                {
+                    keys[key] = new KeyControl(key, this);
+                }
+            }
+            anyKey = new AnyKeyControl(this);
+        }
+
+        public static Keyboard current { get; } = new Keyboard();
+
+        public IEnumerable<KeyControl> allKeys => keys.Values;
+
+        public AnyKeyControl anyKey { get; }
+
+        public KeyControl this[Key key] => keys[key];
+
+        public KeyControl spaceKey => keys[Key.Space];
+        public KeyControl backquoteKey => keys[Key.Backquote];
+        public KeyControl backslashKey => keys[Key.Backslash];
+        public KeyControl digit0Key => keys[Key.Digit0];
+        public KeyControl digit1Key => keys[Key.Digit1];
+        public KeyControl digit2Key => keys[Key.Digit2];
+        public KeyControl digit3Key => keys[Key.Digit3];
+        public KeyControl digit4Key => keys[Key.Digit4];
+
+        public void Press(Key key)
+        {
+            KeyControl control = keys[key];
+            if (control.Press())
+            {
+                PlayerInput.DeviceUsed("Keyboard");
+                InputSystem.NotifyButtonPress(control);
+            }
+        }
+
+        public void Release(Key key)
+        {
+            keys[key].Release();
+        }
+    }
+}

@@ -1,0 +1,170 @@
+// Stand-in for UnityEngine.UI.Selectable: a UI element that can be interactable and selected; keeps its navigation and selection state (no visual transition headless).
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    {
+        protected enum SelectionState
+        {
+            Normal,
+            Highlighted,
+            Pressed,
+            Selected,
+            Disabled
+        }
+
+        private Navigation m_Navigation = Navigation.defaultNavigation;
+        private bool m_Interactable = true;
+
+        public Navigation navigation
+        {
+            get => m_Navigation;
+            set => m_Navigation = value;
+        }
+
+        // Turning it off while it is the selected object clears the selection, as Unity does.
+        public bool interactable
+        {
+            get => m_Interactable;
+            set
+            {
+                if (m_Interactable == value)
+                {
+                    return;
+                }
+                m_Interactable = value;
+                if (!m_Interactable && isActiveAndEnabled && EventSystem.currentIfAny != null && EventSystem.currentIfAny.currentSelectedGameObject == gameObject)
+                {
+                    EventSystem.currentIfAny.SetSelectedGameObject(null);
+                }
+                OnSetProperty();
+            }
+        }
+
+        protected bool isPointerInside { get; set; }
+
+        protected bool isPointerDown { get; set; }
+
+        protected bool hasSelection { get; set; }
+
+        protected SelectionState currentSelectionState
+        {
+            get
+            {
+                if (!IsInteractable())
+                {
+                    return SelectionState.Disabled;
+                }
+                if (isPointerDown)
+                {
+                    return SelectionState.Pressed;
+                }
+                if (hasSelection)
+                {
+                    return SelectionState.Selected;
+                }
+                if (isPointerInside)
+                {
+                    return SelectionState.Highlighted;
+                }
+                return SelectionState.Normal;
+            }
+        }
+
+        // The state last shown, kept for what a transition would draw.
+        protected SelectionState shownSelectionState { get; private set; }
+
+        // Interactable, and no CanvasGroup above it turns interaction off.
+        public virtual bool IsInteractable()
+        {
+            return m_Interactable && GroupsAllowInteraction();
+        }
+
+        private bool GroupsAllowInteraction()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+                {
+                    if (group.enabled && !group.interactable)
+                    {
+                        return false;
+                    }
+                    if (group.ignoreParentGroups)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return true;
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            hasSelection = EventSystem.currentIfAny != null && EventSystem.currentIfAny.currentSelectedGameObject == gameObject;
+            DoStateTransition(currentSelectionState, true);
+        }
+
+        protected override void OnDisable()
+        {
+            isPointerInside = false;
+            isPointerDown = false;
+            DoStateTransition(currentSelectionState, true);
+            base.OnDisable();
+        }
+
+        private void OnSetProperty()
+        {
+            DoStateTransition(currentSelectionState, false);
+        }
+
+        protected virtual void DoStateTransition(SelectionState state, bool instant)
+        {
+            shownSelectionState = state;
+        }
+
+        private void EvaluateAndTransitionToSelectionState()
+        {
+            if (!IsActive() || !IsInteractable())
+            {
+                return;
+            }
+            DoStateTransition(currentSelectionState, false);
+        }
+
+        public virtual void Select()
+        {
+            if (EventSystem.current == null || EventSystem.current.alreadySelecting)
+            {
+                return;
+            }
+            EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+
+        public virtual void OnSelect(BaseEventData eventData)
+        {
+            hasSelection = true;
+            EvaluateAndTransitionToSelectionState();
+        }
+
+        public virtual void OnDeselect(BaseEventData eventData)
+        {
+            hasSelection = false;
+            EvaluateAndTransitionToSelectionState();
+        }
+
+        public virtual void OnPointerEnter(PointerEventData eventData)
+        {
+            isPointerInside = true;
+            EvaluateAndTransitionToSelectionState();
+        }
+
+        public virtual void OnPointerExit(PointerEventData eventData)
+        {
+            isPointerInside = false;
+            EvaluateAndTransitionToSelectionState();
+        }
+    }
+}

@@ -1,0 +1,50 @@
+// Stands in for Unity's UnitySynchronizationContext: continuations of the game's async methods run on the main thread, during
+// the next frame; an exception escaping an async void method is logged, as Unity logs it.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace UnityEngine
+{
+    internal sealed class EngineSynchronizationContext : SynchronizationContext
+    {
+        private readonly Queue<(SendOrPostCallback callback, object state)> queue = new Queue<(SendOrPostCallback, object)>();
+        private readonly Thread mainThread = Thread.CurrentThread;
+
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            lock (queue) queue.Enqueue((d, state));
+        }
+
+        public override void Send(SendOrPostCallback d, object state)
+        {
+            if (Thread.CurrentThread == mainThread) d(state);
+            else
+            {
+                using var done = new ManualResetEventSlim();
+                Post(s => { d(s); done.Set(); }, state);
+                done.Wait();
+            }
+        }
+
+        /// <summary>Runs what was posted before this call.</summary>
+        internal void RunPending()
+        {
+            int count;
+            lock (queue) count = queue.Count;
+            for (int i = 0; i < count; i++)
+            {
+                (SendOrPostCallback callback, object state) item;
+                lock (queue) item = queue.Dequeue();
+                try
+                {
+                    item.callback(item.state);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+    }
+}

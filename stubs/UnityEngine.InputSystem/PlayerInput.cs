@@ -38,6 +38,7 @@ namespace UnityEngine.InputSystem
             Gamepad.PressAction(actionName);
             DeviceUsed("Gamepad");
             Send(actionName, value, true);
+            UI.InputSystemUIInputModule.Receive(actionName, value);
             if (value != Vector2.zero)
             {
                 Send(actionName, Vector2.zero, false);

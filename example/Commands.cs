@@ -1,4 +1,4 @@
-// The start's commands: key, call, wait, show (and chat once the IRC stand-in runs).
+// The start's commands: key, call, wait, show, chat (a viewer's line through the IRC stand-in).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,6 +9,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
+using Newtonsoft.Json.Linq;
+using TwitchIrc;
 using wcbm;
 
 namespace Example
@@ -36,6 +38,15 @@ namespace Example
         public Commands(TextWriter output)
         {
             this.output = output;
+            StartChatServer();
+        }
+
+        /// <summary>The IRC stand-in, at the address of the chat connection's settings in the scene data (TwitchChatManager's ircConn).</summary>
+        public static void StartChatServer()
+        {
+            JToken settings = JArray.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Scenes", "System.json")))
+                .SelectTokens("$..TwitchChatManager.ircConn").FirstOrDefault();
+            if (settings != null) ChatServer.Start((string)settings["uri"], (int)settings["port"]);
         }
 
         public void Execute(string line)
@@ -56,6 +67,9 @@ namespace Example
                 case "show":
                     output.Write(Show());
                     break;
+                case "chat":
+                    Chat(words[1], string.Join(" ", words.Skip(2)));
+                    break;
                 default:
                     output.WriteLine($"! unknown command '{words[0]}'");
                     break;
@@ -71,18 +85,18 @@ namespace Example
             Engine.Step();
         }
 
-        /// <summary>What a button, slider or animation event wired in a scene would call.</summary>
+        /// <summary>What a button, slider or animation event wired in a scene would call. Words past the last parameter join it when it is a string.</summary>
         public object Call(string target, string[] args)
         {
             int dot = target.LastIndexOf('.');
             Type type = FindType(target.Substring(0, dot)) ?? throw new ArgumentException($"no type '{target.Substring(0, dot)}'");
             string methodName = target.Substring(dot + 1);
             Component component = FindComponent(type) ?? throw new ArgumentException($"no active {type.Name}");
+            object[] values = null;
             MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
-                ?? throw new ArgumentException($"no public {type.Name}.{methodName} taking {args.Length} argument(s)");
-            ParameterInfo[] parameters = method.GetParameters();
-            object[] values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+                .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length)
+                .FirstOrDefault(m => TryConvert(args, m.GetParameters(), out values))
+                ?? throw new ArgumentException($"no public {type.Name}.{methodName} taking ({string.Join(", ", args)})");
             object result;
             try
             {
@@ -95,6 +109,17 @@ namespace Example
             }
             Engine.Step();
             return result;
+        }
+
+        /// <summary>A viewer's line in the Twitch channel of the chat connection's settings, through the IRC stand-in; then two frames run.</summary>
+        public void Chat(string user, string message)
+        {
+            TwitchChatManager manager = UnityEngine.Object.FindObjectOfType<TwitchChatManager>(true) ?? throw new ArgumentException("no TwitchChatManager");
+            object conn = typeof(TwitchChatManager).GetField("ircConn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+            string Setting(string name) => conn.GetType().GetField(name).GetValue(conn).ToString();
+            ChatViewer.Say(Setting("uri"), int.Parse(Setting("port")), Setting("channelName"), user, message);
+            Engine.Step();
+            Engine.Step();
         }
 
         public static string Show()
@@ -119,6 +144,27 @@ namespace Example
             Component[] all = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().ToArray();
             return all.FirstOrDefault(c => !(c is Behaviour b) || b.enabled) ?? all.FirstOrDefault()
                 ?? (Component)UnityEngine.Object.FindObjectOfType(type, true);
+        }
+
+        /// <summary>Converts the words to the parameters; words past the last parameter join it when it is a string (a name with spaces).</summary>
+        private static bool TryConvert(string[] args, ParameterInfo[] parameters, out object[] values)
+        {
+            values = null;
+            if (args.Length > parameters.Length)
+            {
+                if (parameters.Length == 0 || parameters[^1].ParameterType != typeof(string)) return false;
+                args = args.Take(parameters.Length - 1).Append(string.Join(" ", args.Skip(parameters.Length - 1))).ToArray();
+            }
+            try
+            {
+                values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+                return true;
+            }
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is InvalidCastException || e is OverflowException)
+            {
+                values = null;
+                return false;
+            }
         }
 
         private static object Convert(string arg, Type type)

@@ -9,8 +9,8 @@ namespace Example
     {
         public static int Main()
         {
-            Engine.Boot("Initialization");
             var commands = new Commands(Console.Out);
+            Engine.Boot("Initialization");
             string line;
             while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
             {

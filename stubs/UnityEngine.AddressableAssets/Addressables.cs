@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.AddressableAssets.Addressables: loading by key gives a blank placeholder asset named after the key.
+// Stand-in for UnityEngine.AddressableAssets.Addressables: loading by key gives the asset of the data file at that key under
+// Resources (<key>.json) if there is one, else a blank placeholder asset named after the key.
 using System;
 using System.Collections.Generic;
 using UnityEngine.ResourceManagement.AsyncOperations;
@@ -15,7 +16,9 @@ namespace UnityEngine.AddressableAssets
             string name = key?.ToString() ?? string.Empty;
             if (!loaded.TryGetValue((typeof(TObject), name), out Object asset) || asset == null)
             {
-                asset = (Object)Activator.CreateInstance(typeof(TObject), true);
+                asset = System.IO.File.Exists(System.IO.Path.Combine(SceneData.ResourcesRoot, name + ".json"))
+                    ? Resources.Load(name, typeof(TObject))
+                    : (Object)Activator.CreateInstance(typeof(TObject), true);
                 asset.name = System.IO.Path.GetFileNameWithoutExtension(name);
                 loaded[(typeof(TObject), name)] = asset;
             }

@@ -1,9 +1,9 @@
-// Stand-in for UnityEngine.U2D.SpriteAtlas: a blank placeholder atlas holding no sprites.
+// Stand-in for UnityEngine.U2D.SpriteAtlas: an atlas of blank sprites named as in its data file, else holding no sprites.
 namespace UnityEngine.U2D
 {
     public class SpriteAtlas : Object
     {
-        private readonly Sprite[] sprites = new Sprite[0];
+        [SerializeField] private Sprite[] sprites = new Sprite[0];
 
         public int spriteCount => sprites.Length;
 

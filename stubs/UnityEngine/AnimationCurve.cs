@@ -8,6 +8,10 @@ namespace UnityEngine
     {
         [SerializeField] private Keyframe[] m_Curve = new Keyframe[0];
 
+        public AnimationCurve()
+        {
+        }
+
         public AnimationCurve(params Keyframe[] keys)
         {
             m_Curve = keys ?? new Keyframe[0];

@@ -5,6 +5,9 @@ namespace wcbm
     /// </summary>
     public enum KnowledgeItem
     {
-        BagGloves
+        BagGloves,
+        SparringGloves,
+        Headgear,
+        Jab
     }
 }

@@ -1,5 +1,6 @@
 // Stands in for Unity's UnitySynchronizationContext: continuations of the game's async methods run on the main thread, during
-// the next frame; an exception escaping an async void method is logged, as Unity logs it.
+// the next frame; an exception escaping an async void method is logged, as Unity logs it. While an async void method waits on
+// work of another thread (e.g. Task.Run) and nothing is posted, a frame gives it up to one frame of real time, as a Unity frame takes.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -10,10 +11,23 @@ namespace UnityEngine
     {
         private readonly Queue<(SendOrPostCallback callback, object state)> queue = new Queue<(SendOrPostCallback, object)>();
         private readonly Thread mainThread = Thread.CurrentThread;
+        private readonly AutoResetEvent posted = new AutoResetEvent(false);
+        private int outstandingOperations;
+
+        public override void OperationStarted()
+        {
+            Interlocked.Increment(ref outstandingOperations);
+        }
+
+        public override void OperationCompleted()
+        {
+            Interlocked.Decrement(ref outstandingOperations);
+        }
 
         public override void Post(SendOrPostCallback d, object state)
         {
             lock (queue) queue.Enqueue((d, state));
+            posted.Set();
         }
 
         public override void Send(SendOrPostCallback d, object state)
@@ -32,6 +46,11 @@ namespace UnityEngine
         {
             int count;
             lock (queue) count = queue.Count;
+            if (count == 0 && Volatile.Read(ref outstandingOperations) > 0)
+            {
+                posted.WaitOne((int)(Engine.FrameStep * 1000));
+                lock (queue) count = queue.Count;
+            }
             for (int i = 0; i < count; i++)
             {
                 (SendOrPostCallback callback, object state) item;

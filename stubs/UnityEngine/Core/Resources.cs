@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Resources: reads the files under Resources/ next to the game (copied from src/Assets/Resources):
-// text as TextAsset, JSON as ScriptableObject values or GameObject specs; art is a blank placeholder.
+// text as TextAsset, JSON as ScriptableObject values, GameObject specs or another asset's field values (e.g. a sprite
+// atlas's sprite names); art is a blank placeholder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,6 +73,7 @@ namespace UnityEngine
                 return SceneData.CreateScriptableObject(type, values, name);
             }
             if (type.IsAbstract || type == typeof(Object)) return null;
+            if (isJson) return SceneData.CreateAsset(type, JObject.Parse(File.ReadAllText(file)), name);
             var blank = (Object)Activator.CreateInstance(type, true);
             blank.name = name;
             return blank;

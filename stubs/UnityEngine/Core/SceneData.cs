@@ -1,12 +1,13 @@
 // Part of the engine stand-in (stands in for Unity's scene and prefab serialization): builds objects from the plain
 // data files (Resources/Scenes/<name>.json and other JSON resources), applies serialized values, gives every serialized
-// reference still empty a blank placeholder, and copies serialized values for Instantiate.
+// reference still empty (unless the data gives it as null) a blank placeholder, and copies serialized values for Instantiate.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
@@ -19,6 +20,8 @@ namespace UnityEngine
         private static readonly Dictionary<Type, FieldInfo[]> serializedFieldCache = new Dictionary<Type, FieldInfo[]>();
         private const int MaxAssetDepth = 4;
         private static int assetDepth;
+        // References given as null in the data: left empty (None in Unity's inspector), no placeholder.
+        private static readonly ConditionalWeakTable<object, HashSet<string>> noneFields = new ConditionalWeakTable<object, HashSet<string>>();
 
         internal static string ResourcesRoot => Path.Combine(AppContext.BaseDirectory, "Resources");
 
@@ -157,6 +160,15 @@ namespace UnityEngine
             return so;
         }
 
+        /// <summary>Builds an asset of another engine type (e.g. a sprite atlas) from its field values.</summary>
+        internal static Object CreateAsset(Type type, JObject values, string name)
+        {
+            var o = (Object)Activator.CreateInstance(type, true);
+            o.name = name;
+            Finish(new List<(object, JObject, GameObject)> { (o, values, null) }, new List<GameObject>());
+            return o;
+        }
+
         private static void Finish(List<(object target, JObject values, GameObject owner)> pending, List<GameObject> roots)
         {
             for (int i = 0; i < pending.Count; i++)
@@ -205,6 +217,7 @@ namespace UnityEngine
                 FieldInfo field = SerializedFields(type).FirstOrDefault(f => f.Name == p.Name);
                 if (field != null)
                 {
+                    if (p.Value.Type == JTokenType.Null && IsUnityObject(field.FieldType)) noneFields.GetOrCreateValue(target).Add(field.Name);
                     field.SetValue(target, Convert(field.FieldType, p.Value, owner, p.Name, field.GetValue(target), pending));
                     continue;
                 }
@@ -235,7 +248,9 @@ namespace UnityEngine
             }
             if (IsSerializableClass(type) && token is JObject values)
             {
-                object instance = existing ?? Activator.CreateInstance(type, true);
+                object instance = existing ?? (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                    ? Activator.CreateInstance(type, true)
+                    : RuntimeHelpers.GetUninitializedObject(type));
                 ApplyValues(instance, values, owner, pending);
                 return instance;
             }
@@ -250,9 +265,12 @@ namespace UnityEngine
                 if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
                 {
                     if (name == "GameObject") return As(type, NewChild(owner, fieldName, null, false));
+                    if (name.Contains('/')) return As(type, FindPath(name, owner));
                     Type named = FindType(name);
                     if (named == null || !typeof(Component).IsAssignableFrom(named))
                     {
+                        GameObject byName = FindLoadedObject(name);
+                        if (byName) return As(type, byName);
                         Debug.LogError($"Scene data: '{name}' is not a component type ({fieldName}).");
                         return null;
                     }
@@ -269,8 +287,11 @@ namespace UnityEngine
                     if (type != typeof(GameObject))
                     {
                         Type componentType = spec["$type"] != null ? FindType((string)spec["$type"]) : ConcreteType(type);
-                        var values = new JObject(spec.Properties().Where(p => !SpecKeys.Contains(p.Name)));
-                        spec = new JObject(spec.Properties().Where(p => SpecKeys.Contains(p.Name) && p.Name != "$type"));
+                        // A key that names another component type (not a field) puts that component on the same object too.
+                        bool otherComponent(JProperty p) => !SpecKeys.Contains(p.Name) && SerializedFields(componentType).All(f => f.Name != p.Name)
+                            && FindType(p.Name) is Type t && typeof(Component).IsAssignableFrom(t);
+                        var values = new JObject(spec.Properties().Where(p => !SpecKeys.Contains(p.Name) && !otherComponent(p)));
+                        spec = new JObject(spec.Properties().Where(p => (SpecKeys.Contains(p.Name) && p.Name != "$type") || otherComponent(p)));
                         if (!typeof(Transform).IsAssignableFrom(componentType)) spec[componentType.FullName] = values;
                     }
                     GameObject go = asset || owner == null || owner.IsAsset
@@ -307,6 +328,43 @@ namespace UnityEngine
                 Component c = AllComponents(root).FirstOrDefault(x => !x.destroyed && type.IsInstanceOfType(x));
                 if (c != null) return c;
             }
+            return null;
+        }
+
+        /// <summary>An object of the loaded scenes (incl. the one loading, incl. inactive) by its name, in tree order.</summary>
+        private static GameObject FindLoadedObject(string name)
+        {
+            IEnumerable<GameObject> roots = Engine.DontDestroyScene.roots.Concat(Engine.Scenes.Where(s => !s.unloaded).SelectMany(s => s.roots));
+            foreach (GameObject root in roots.ToList())
+            {
+                if (!root) continue;
+                GameObject found = AllObjects(root).FirstOrDefault(go => go.name == name);
+                if (found) return found;
+            }
+            return null;
+        }
+
+        private static IEnumerable<GameObject> AllObjects(GameObject go)
+        {
+            yield return go;
+            foreach (Transform child in go.transform.children.ToList())
+                foreach (GameObject each in AllObjects(child.gameObject)) yield return each;
+        }
+
+        /// <summary>An object already built, named by its path from its root ("Root/Child/Grandchild"), as a scene file refers to it; inactive ones too.</summary>
+        private static GameObject FindPath(string path, GameObject owner)
+        {
+            string[] parts = path.Trim('/').Split('/');
+            Transform ownerRoot = owner?.transform;
+            while (ownerRoot != null && ownerRoot.parent != null) ownerRoot = ownerRoot.parent;
+            IEnumerable<GameObject> roots = new[] { ownerRoot?.gameObject }.Concat(Engine.DontDestroyScene.roots).Concat(Engine.Scenes.Where(s => !s.unloaded).SelectMany(s => s.roots));
+            foreach (GameObject root in roots.ToList())
+            {
+                if (!root || root.name != parts[0]) continue;
+                Transform t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
+                if (t != null) return t.gameObject;
+            }
+            Debug.LogError($"Scene data: no object at '{path}'.");
             return null;
         }
 
@@ -351,7 +409,8 @@ namespace UnityEngine
                 Type type = field.FieldType;
                 if (IsUnityObject(type))
                 {
-                    if (ReferenceEquals(value, null)) field.SetValue(target, Placeholder(type, owner, field.Name));
+                    bool none = noneFields.TryGetValue(target, out HashSet<string> names) && names.Contains(field.Name);
+                    if (ReferenceEquals(value, null) && !none) field.SetValue(target, Placeholder(type, owner, field.Name));
                 }
                 else if (type == typeof(string))
                 {
@@ -366,7 +425,9 @@ namespace UnityEngine
                 }
                 else if (IsSerializableClass(type))
                 {
-                    value ??= Activator.CreateInstance(type, true);
+                    value ??= type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                        ? Activator.CreateInstance(type, true)
+                        : RuntimeHelpers.GetUninitializedObject(type);
                     FillPlaceholders(value, owner);
                     field.SetValue(target, value);
                 }
@@ -441,7 +502,7 @@ namespace UnityEngine
                     if (engine)
                     {
                         if (EngineStateFields.Contains(f.Name)) continue;
-                        if (!f.FieldType.IsValueType && f.FieldType != typeof(string) && !IsUnityObject(f.FieldType) && !IsSerializableClass(f.FieldType)) continue;
+                        if (!f.FieldType.IsValueType && f.FieldType != typeof(string) && !IsUnityObject(f.FieldType) && !IsSerializableClass(f.FieldType) && !f.FieldType.IsArray) continue;
                     }
                     else if (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !IsSerializableType(f.FieldType))
                     {

@@ -12,6 +12,7 @@ namespace wcbm
         Come_See_the_Excitement,
         The_Rock_from_Brockton,
         Tiger_Lilly,
-        Teddy_Roosevelt
+        Teddy_Roosevelt,
+        Family_Feud
     }
 }

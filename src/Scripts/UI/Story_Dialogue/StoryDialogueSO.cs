@@ -47,6 +47,10 @@ namespace wcbm
         [NonSerialized] private BoxerCustomization leftBoxerCustomization;
         [NonSerialized] private BoxerCustomization rightBoxerCustomization;
 
+        private StoryDialogueSO()
+        {
+        }
+
         public StoryDialogueSO(List<StoryDialogueStep> storyDialogueSteps)
         {
             this.storyDialogueSteps = storyDialogueSteps;

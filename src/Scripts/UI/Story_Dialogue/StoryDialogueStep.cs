@@ -24,6 +24,10 @@ namespace wcbm
         [Tooltip("Seconds the step lasts when it has no line.")]
         [SerializeField] private float delay;
 
+        private StoryDialogueStep()
+        {
+        }
+
         public StoryDialogueStep(string dialogueLine, string leftCharName, string rightCharName, string leftAnimName, string rightAnimName, Sprite leftCharSprite)
         {
             this.dialogueLine = dialogueLine;

@@ -51,7 +51,7 @@ namespace wcbm
                 return;
             }
             
-            if (obj == Key.Confirm) {
+            if (obj == Key.Enter) {
                 OnSelectAccept();
             }
         }

@@ -42,7 +42,7 @@ namespace wcbm
         }
 
         private void InputHandler(Key key) {
-            if (isOptionsAccessed || App.TutorialManager.IsOpen || blockPause || ((!isPaused) && (key == Key.DpadDown || key == Key.DpadUp)) ) return;
+            if (isOptionsAccessed || App.TutorialManager.IsOpen || blockPause || ((!isPaused) && (key == Key.DownArrow || key == Key.UpArrow)) ) return;
 
             isAccessedFromFight = App.GameManager.CurrentScene.Equals(SceneName.Fight.ToString());
 
@@ -50,7 +50,7 @@ namespace wcbm
 
             var pauseButton = pauseKey switch {
                 InputType.Confirm => Key.Confirm,
-                InputType.Cancel => Key.Cancel,
+                InputType.Cancel => Key.Escape,
                 InputType.Start => Key.Start,
                 InputType.Delete => Key.Delete,
                 InputType.North => Key.North,
@@ -66,7 +66,7 @@ namespace wcbm
                 if(isPaused) App.InputManager.StoreSelection(selectables[0].gameObject);
                 else App.InputManager.ClearSelection();
             }
-            else if (key.Equals(Key.Confirm)) {
+            else if (key.Equals(Key.Enter)) {
                 if (isPaused) {
                     switch (selectionIndex) {
                         case 0:
@@ -82,12 +82,12 @@ namespace wcbm
                 }
             }
 
-            else if (key.Equals(Key.DpadDown)) {
+            else if (key.Equals(Key.DownArrow)) {
                 App.InputManager.StoreSelection(selectables[0].gameObject);
                 selectionIndex = 0;
             }
 
-            else if (key.Equals(Key.DpadUp)) {
+            else if (key.Equals(Key.UpArrow)) {
                 App.InputManager.StoreSelection(selectables[1].gameObject);
                 selectionIndex = 1;
             }

@@ -198,7 +198,7 @@ public class TwitchChatManager : MonoBehaviour
         else if(tieOptions.Count == 1)
         {
             pollTimer.text = "Poll Winner: " + tieOptions[0] + " with " + maxVotes.ToString() + " votes";
-            triggerID = 1;
+            triggerID = voteResults.Keys.ToList().IndexOf(tieOptions[0]);
         }
         else if(tieOptions.Count >= 2 && maxVotes > 0)
         {
@@ -206,7 +206,7 @@ public class TwitchChatManager : MonoBehaviour
 
             pollTimer.text = "Poll Winner: Tie Breaker" + tieOptions[winnerIndex] + " has been randomly selected as the winner with " + maxVotes.ToString() + " votes";
 
-            triggerID = tieOptions.IndexOf(winnerIndex.ToString());
+            triggerID = voteResults.Keys.ToList().IndexOf(tieOptions[winnerIndex]);
         }
 
         Debug.Log("Trigger Event with ID of " + triggerID.ToString());
@@ -219,7 +219,7 @@ public class TwitchChatManager : MonoBehaviour
                     {
                         List<string> executableEvents = MuxyGameLinkAuthentication.instance.GetGeneratedEvents();
 
-                        int eventIndex = UnityEngine.Random.Range(0, executableEvents.Count);
+                        int eventIndex = triggerID;
 
 
                         string eventName = executableEvents[eventIndex];
@@ -362,6 +362,7 @@ public class TwitchChatManager : MonoBehaviour
                 string chatMessage = message.Substring(splitPoint+1);
 
                 UpdateVotes(chatName, chatMessage);
+                IntegrationGameplayEventModule.EventMediator.instance.ReceiveChatCommandData(chatMessage, chatName);
             }
         }
     }

@@ -2,6 +2,7 @@ namespace wcbm
 {
     /// <summary>
     /// Boxer animations. The name is part of the spritesheet names ({part}_{O|S}_{anim}_{index}).
+    /// The punch and evade names the fight logic plays are other names of the drawn animations.
     /// </summary>
     public enum BoxerAnim
     {
@@ -23,10 +24,10 @@ namespace wcbm
         WeaveRight,
         DeclaredWinner,
         DeclaredLoser,
-        HookLRAJab,
-        RightJab,
-        LeanBack,
-        DuckToLeft,
-        DuckToRight
+        HookLRAJab = Jab,
+        RightJab = Cross,
+        LeanBack = Step,
+        DuckToLeft = WeaveLeft,
+        DuckToRight = WeaveRight
     }
 }

@@ -53,7 +53,7 @@ namespace wcbm
             }
             
             switch (key) {
-                case Key.Confirm:
+                case Key.Enter:
                     if (!CloseScreen) {
                         App.AudioManager.PlaySfx("window pop up");
                     }

@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using System.Linq;
+using IntegrationGameplayEventModule;
+using Muxy.GameLink;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace WCBM.Tests
+{
+    public class StreamingTests
+    {
+        private static GameObject Find(string path) => Object.FindObjectsOfType<Transform>(true).Select(t => t.gameObject)
+            .First(go => Path(go.transform) == path);
+
+        private static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+
+        private static List<string> Logs()
+        {
+            var logs = new List<string>();
+            Application.logMessageReceived += (condition, stack, type) => logs.Add(condition);
+            return logs;
+        }
+
+        private static void SignIn(Game game, string pin)
+        {
+            game.Commands.Call("OptionsController.OnSelectTwitch", new string[0]);
+            game.Commands.Call("TwitchIntegrationPrompt.OnSelectMuxyApi", new string[0]);
+            Find("StreamingUI/MuxyApiPanel/PinInput").GetComponent<TMP_InputField>().text = pin;
+            game.Commands.Call("MuxyGameLinkAuthentication.OnClickAuthWithPIN", new string[0]);
+            game.Wait(0.2f);
+        }
+
+        [Fact]
+        public void MuxySignInWithPinShowsConnectedAndDisconnectSignsOut()
+        {
+            using var game = new Game();
+            game.Wait(7);
+
+            SignIn(game, "");
+            Assert.True(Find("StreamingUI/MuxyApiPanel/NotConnectedStatus").activeInHierarchy);
+            Assert.Equal("", PlayerPrefs.GetString("MuxyGameLinkRefreshToken", ""));
+
+            SignIn(game, "482913");
+            Assert.True(Find("StreamingUI/MuxyApiPanel/ConnectedStatus").activeInHierarchy);
+            Assert.True(Find("StreamingUI/MuxyApiPanel/Disconnect").activeInHierarchy);
+            Assert.StartsWith("refresh-", PlayerPrefs.GetString("MuxyGameLinkRefreshToken", ""));
+
+            game.Commands.Call("MuxyGameLinkAuthentication.DisconnectMuxyGameLink", new string[0]);
+            game.Wait(0.2f);
+            Assert.True(Find("StreamingUI/MuxyApiPanel/NotConnectedStatus").activeInHierarchy);
+            Assert.False(Find("StreamingUI/MuxyApiPanel/ConnectedStatus").activeInHierarchy);
+            Assert.Equal("", PlayerPrefs.GetString("MuxyGameLinkRefreshToken", ""));
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
+        public void EventPollCountsOneChatVotePerViewerAndTriggersTheWinningEvent()
+        {
+            using var game = new Game();
+            var logs = Logs();
+            game.Wait(7);
+
+            game.Commands.Call("MuxyGameLinkAuthentication.OnClickStartPoll", new[] { "3" });
+            Assert.True(Find("StreamingUI/PollPrompt").activeSelf);
+            game.Commands.Chat("alice", "3");
+            game.Commands.Chat("bob", "3");
+            game.Commands.Chat("alice", "1");
+            game.Commands.Chat("carol", "1");
+            game.Commands.Chat("dave", "hello");
+            game.Wait(12);
+
+            string winner = MuxyGameLinkAuthentication.instance.GetGeneratedEvents()[2];
+            Assert.Equal("Poll Winner: 3 with 2 votes", Find("StreamingUI/PollTimer").GetComponent<TMP_Text>().text);
+            Assert.Contains(winner + " event has been triggered via Twitch Poll", logs);
+            Assert.False(Find("StreamingUI/PollPrompt").activeSelf);
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
+        public void PollWithoutVotesFallsBackToARandomChoice()
+        {
+            using var game = new Game();
+            var logs = Logs();
+            game.Wait(7);
+
+            game.Commands.Call("MuxyGameLinkAuthentication.OnClickStartPoll", new[] { "3" });
+            game.Wait(12);
+
+            Assert.Equal("Nobody voted", Find("StreamingUI/PollTimer").GetComponent<TMP_Text>().text);
+            Assert.Contains(logs, l => l.EndsWith(" event has been triggered via Twitch Poll"));
+            game.Wait(6);
+            Assert.False(TwitchChatManager.instance.IsPollRuning());
+        }
+
+        [Fact]
+        public void ChatCommandAndMuxyPurchaseTriggerTheirEventDefinitions()
+        {
+            using var game = new Game();
+            var logs = Logs();
+            game.Wait(7);
+
+            game.Commands.Call("MuxyGameLinkAuthentication.OnClickStartPoll", new[] { "0" });
+            game.Commands.Chat("dave", "!sponsor");
+            Assert.Contains("Inside triggered event of SKU sponsor-match with bool True", logs);
+
+            SignIn(game, "482913");
+            GameLinkServer.Purchase("hype-cheer", "Hype Cheer", 100, "42", "erin");
+            game.Wait(0.2f);
+            Assert.Contains("Inside triggered event of SKU hype-cheer with bool False", logs);
+            Assert.StartsWith("HypeCheer | MUXY", Find("IntegrationEvents/EventsLog").GetComponent<TMP_Text>().text);
+            Assert.Empty(game.Errors);
+        }
+    }
+}

@@ -132,8 +132,11 @@ namespace Example
             text.AppendLine("Selected: " + (selected ? PathOf(selected.transform) : "none"));
             text.AppendLine("Text:");
             foreach (GameObject root in Engine.RootObjects)
-                foreach (TMP_Text t in root.GetComponentsInChildren<TMP_Text>())
-                    if (!string.IsNullOrEmpty(t.text)) text.AppendLine($"  {PathOf(t.transform)}: {t.text.Replace("\n", " / ")}");
+                foreach (Component t in root.GetComponentsInChildren<Component>())
+                {
+                    string shown = t is TMP_Text tmp ? tmp.text : t is UnityEngine.UI.Text legacy ? legacy.text : null;
+                    if (!string.IsNullOrEmpty(shown)) text.AppendLine($"  {PathOf(t.transform)}: {shown.Replace("\n", " / ")}");
+                }
             return text.ToString();
         }
 

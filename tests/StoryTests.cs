@@ -36,6 +36,20 @@ namespace WCBM.Tests
 
         private static bool PromptOpen() => UnityEngine.Object.FindObjectsOfType<StoryDialoguePrompt>(true).Any(p => p.gameObject.activeSelf);
 
+        // The Office's Clock out button, the days chosen with Right, confirmed twice (prompt, then "are you sure"), the summary closed.
+        private static void ClockOut(Game game, int days)
+        {
+            game.Commands.Call("OfficeMainLayout.OnSelectClockOut", new string[0]);
+            game.Wait(1);
+            for (int i = 1; i < days; i++) game.Commands.Press("Right");
+            game.Commands.Press("Submit");
+            game.Wait(1);
+            game.Commands.Press("Submit");
+            game.Wait(10);
+            game.Commands.Press("Submit");
+            game.Wait(3);
+        }
+
         [Fact]
         public void ChoosingTheFirstScenarioStartsAStorySaveAndItsFirstDialogue()
         {
@@ -97,6 +111,52 @@ namespace WCBM.Tests
                 && e.date == GameData.GetCurrentDate() + 21);
             Assert.Equal((GameData.GetCurrentDate() + waitDays).elapsedDays, GameData.GetScenarioData("Wait_X_Days"));
             Assert.Equal("09_ReturnControl", CurrentDialogue());
+        }
+
+        [Fact]
+        public void AStorySaveContinuesIntoTheStorySceneAfterARestart()
+        {
+            using var game = new Game();
+            PlayerPrefs.SetInt("UNLOCK_AXEL", 1);
+            StartScenario(game, 1);
+            AdvanceUntil(game, () => Engine.LoadedSceneNames.Contains("Office"));
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(game.DataFolder, "StoryMode", "Save_02_00.json")));
+
+            Engine.Boot("Initialization");
+            game.Wait(7);
+            game.Commands.Call("TitleMainLayout.OnSelectStoryMode", new[] { "TitleStoryLayout" });
+            game.Wait(2);
+            Assert.True(DataManager.LoadingComplete);
+            game.Commands.Call("TitleStoryLayout.OnSelectContinue", new string[0]);
+            game.Wait(4);
+
+            Assert.Equal(new[] { "System", "Story", "Office" }, Engine.LoadedSceneNames.ToArray());
+            Assert.Equal(StoryScenario.The_Pride_of_Harlem, GameData.GetCurrentStoryScenario());
+            Assert.Equal("Sugar Ray Robinson", GameData.GetOwnedBoxers().Single().GetFullName());
+            Assert.Equal("09_ReturnControl", CurrentDialogue());
+        }
+
+        [Fact]
+        public void ClockingOutPastTheWaitDaysPlaysTheNextDialogueAndReturnsToTheOfficeBeforeTheFight()
+        {
+            using var game = new Game();
+            PlayerPrefs.SetInt("UNLOCK_AXEL", 1);
+            StartScenario(game, 1);
+            AdvanceUntil(game, () => Engine.LoadedSceneNames.Contains("Office"));
+            AdvanceUntil(game, () => !App.AlertManager.IsOpen);      // "Get Prepared", "New Fight", the championship
+
+            ClockOut(game, 7);                                        // the goal wants more than 7 days
+            Assert.Equal(7, GameData.GetCurrentDate().elapsedDays);
+            Assert.Equal("09_ReturnControl", CurrentDialogue());
+            ClockOut(game, 1);
+            Assert.Equal(8, GameData.GetCurrentDate().elapsedDays);
+            Assert.Equal("10_Goal", CurrentDialogue());
+
+            AdvanceUntil(game, () => Engine.LoadedSceneNames.Contains("Office"));
+            Assert.Equal("11_ReturnControl", CurrentDialogue());
+            Assert.Equal(0, GameData.GetScenarioData("Wait_X_Days"));
+            Assert.Contains(GameData.GetCalendar(), e => e.fight.isStoryMode && e.date.elapsedDays == 21);
+            Assert.Empty(game.Errors.Where(e => !e.Contains("SocketException")));
         }
     }
 }

@@ -4,6 +4,7 @@ using IntegrationGameplayEventModule;
 using Muxy.GameLink;
 using TMPro;
 using UnityEngine;
+using wcbm;
 using Xunit;
 
 namespace WCBM.Tests
@@ -109,6 +110,94 @@ namespace WCBM.Tests
             game.Wait(0.2f);
             Assert.Contains("Inside triggered event of SKU hype-cheer with bool False", logs);
             Assert.StartsWith("HypeCheer | MUXY", Find("IntegrationEvents/EventsLog").GetComponent<TMP_Text>().text);
+            Assert.Empty(game.Errors);
+        }
+        // A career with a boxer booked for a fight today; the Fight scene opens and the pre-match is left.
+        private static FightSceneController FightToday(Game game)
+        {
+            game.Wait(8);
+            DataManager.NewGame(GameMode.CareerMode);
+            foreach (TutorialType tutorial in new[] { TutorialType.Fights, TutorialType.FightSpeed, TutorialType.TacticsAndEndOfRound, TutorialType.Items, TutorialType.PostMatch })
+                GameData.SetTutorialCompleted(tutorial.ToString());
+            Boxer boxer = App.BoxersManager.GenerateBoxer(BoxerTier.Amateur);
+            GameData.AddBoxer(boxer);
+            GameData.AddCalendarEvent(new CalendarEvent(GameData.GetCurrentDate(), CalendarEventType.FightEvent, new Fight(FightType.LocalMatch, boxer.GetId(), false)));
+            App.GameManager.UnloadAndGo(SceneName.Fight);
+            game.Wait(4);
+            game.Commands.Press("Submit");
+            game.Wait(1);
+            return Object.FindObjectsOfType<FightSceneController>(true).First();
+        }
+
+        // Plays on (end-of-round screens closed with Submit) until the second round is under way.
+        private static void PlayToSecondRound(Game game, FightSceneController fight)
+        {
+            for (float t = 0; t < 60 && !(fight.CurrentRound >= 1 && fight.IsFightOngoing); t += 0.5f)
+            {
+                game.Wait(0.5f);
+                if (!fight.IsFightOngoing) game.Commands.Press("Submit");
+            }
+        }
+
+        [Fact]
+        public void TacticVoteDuringAFightSetsTheOpponentsTacticFromTheNextRound()
+        {
+            using var game = new Game();
+            var logs = Logs();
+            FightSceneController fight = FightToday(game);
+
+            game.Commands.Call("MuxyGameLinkAuthentication.OnClickStartPoll", new[] { "0" });
+            Assert.StartsWith("Type in Chat 1-4 to Vote on Opponent's Tactic", Find("StreamingUI/PollPrompt/Text").GetComponent<TMP_Text>().text);
+            game.Commands.Chat("alice", "4");
+            game.Commands.Chat("bob", "4");
+            game.Commands.Chat("carol", "2");
+            game.Wait(12);
+            Assert.Equal("Poll Winner: 4 with 2 votes", Find("StreamingUI/PollTimer").GetComponent<TMP_Text>().text);
+
+            PlayToSecondRound(game, fight);
+            Assert.Equal(1, fight.CurrentRound);
+            Assert.Equal(FightTactic.BideYourTime, fight.OpponentController.CurrentTactic);
+            Assert.Contains("Current Tactic was set from Twitch Poll: BideYourTime", logs);
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
+        public void TacticVoteWithoutVotesPicksARandomTacticForTheOpponent()
+        {
+            using var game = new Game();
+            FightSceneController fight = FightToday(game);
+
+            game.Commands.Call("MuxyGameLinkAuthentication.OnClickStartPoll", new[] { "0" });
+            game.Wait(12);
+            Assert.Equal("Nobody voted", Find("StreamingUI/PollTimer").GetComponent<TMP_Text>().text);
+            Assert.True(TwitchChatManager.instance.IsTacticVoted);
+
+            PlayToSecondRound(game, fight);
+            Assert.Equal(TwitchChatManager.instance.VotedFightTactic, fight.OpponentController.CurrentTactic);
+            Assert.Empty(game.Errors);
+        }
+
+        // The winning trinket is given unless a trinket of that name is already owned; the Office presents it.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TrinketPollGivesTheWinningTrinketOnce(bool alreadyOwned)
+        {
+            using var game = OfficeTests.CareerInOffice();
+
+            game.Commands.Call("MuxyGameLinkAuthentication.OnClickStartPoll", new[] { "4" });
+            List<Trinket> offered = MuxyGameLinkAuthentication.instance.GetGeneratedTrinkets();
+            Assert.Equal(4, offered.Count);
+            Assert.EndsWith("4." + offered[3].Name, Find("StreamingUI/PollPrompt/Text").GetComponent<TMP_Text>().text);
+            if (alreadyOwned) GameData.AddTrinket(offered[1]);
+            game.Commands.Chat("alice", "2");
+            game.Commands.Chat("bob", "2");
+            game.Commands.Chat("carol", "1");
+            game.Wait(12);
+
+            Assert.Equal("Poll Winner: 2 with 2 votes", Find("StreamingUI/PollTimer").GetComponent<TMP_Text>().text);
+            Assert.Same(offered[1], Assert.Single(GameData.GetOwnedTrinkets()));
+            Assert.Equal(offered[1].Name, Find("NewTrinketPrompt/TrinketName").GetComponent<TMP_Text>().text);
             Assert.Empty(game.Errors);
         }
     }

@@ -46,8 +46,8 @@ namespace wcbm
             clockOutPromptAnim = clockOutPrompt.GetComponent<Animator>();
 
 			curDate = GameData.GetCurrentDate();
-			if(!scheduledFightObj.GetComponentInChildren<TMP_Text>().text.Equals("Scheduled Fight!"))
-				scheduledFightObj.GetComponentInChildren<TMP_Text>().text = "Scheduled Fight!";
+			if(!scheduledFightObj.GetComponentInChildren<TMP_Text>(true).text.Equals("Scheduled Fight!"))
+				scheduledFightObj.GetComponentInChildren<TMP_Text>(true).text = "Scheduled Fight!";
 			
             //Clock out is limited to 2 days in tutorial to avoid being able to make
             //a sucessfull recruitment of a different boxer in the first day

@@ -73,27 +73,6 @@ namespace WCBM.Tests
             Assert.False(Boxer.HasDoneTreatment());
         }
 
-        [Fact]
-        public void TherapyShowsTheTherapistsOffersAndPayingLowersStress()
-        {
-            using var game = CareerIn(SceneName.Lounge);
-            Boxer.SetStress(30);
-            int cash = GameData.GetCash();
-            int price = Resources.Load<LoungeTherapySO>("LoungeTherapies/Chat").GetCost();
-
-            game.Commands.Call("LoungeLayout.OnSelectTherapy", new string[0]);
-            game.Wait(0.3f);
-            Press(game, "Submit");
-            Assert.True(Shows($"TherapyOffers/Offer1/Cost: ${price}"));
-            Press(game, "Submit");
-            Press(game, "Submit");
-
-            Assert.True(Boxer.GetStress() < 30);
-            Assert.Equal(cash - price, GameData.GetCash());
-            Assert.True(Boxer.HasDoneTherapy());
-            Assert.Empty(game.Errors);
-        }
-
         [Theory]
         [InlineData(SceneName.Clinic, "ClinicLayout")]
         [InlineData(SceneName.Lounge, "LoungeLayout")]

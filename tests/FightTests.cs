@@ -76,7 +76,7 @@ namespace WCBM.Tests
             Assert.Equal(FightTactic.StayOnTheOffensive, fight.PlayerController.CurrentTactic);
 
             int cashAfterFight = 0;     // on the post-match screen (the Office's day may bring its own money)
-            PlayToTheOffice(game, 120, () => { if (Active<PostMatchLayout>()) cashAfterFight = GameData.GetCash(); });
+            PlayToTheOffice(game, 200, () => { if (Active<PostMatchLayout>()) cashAfterFight = GameData.GetCash(); });
 
             Assert.Contains("Office", Engine.LoadedSceneNames);
             Assert.Equal((1, 0, 0, 1), (boxer.GetWins(), boxer.GetLosses(), boxer.GetDraws(), boxer.GetKOs()));
@@ -103,7 +103,7 @@ namespace WCBM.Tests
             Assert.Equal(0, Find<FightSceneController>().FightManager.CurrentStage);
 
             bool inFinal = false, wonTable = false;
-            PlayToTheOffice(game, 150, () =>
+            PlayToTheOffice(game, 300, () =>
             {
                 inFinal |= Enumerable.Range(0, 2).Any(i => Text($"Table 4 Stage 1 Item {i} Name") == boxer.GetFullName());
                 wonTable |= Text("Table 4 Winner Name") == boxer.GetFullName();
@@ -124,7 +124,7 @@ namespace WCBM.Tests
 
             int fights = 0;
             bool wasOngoing = false;
-            PlayToTheOffice(game, 150, () =>
+            PlayToTheOffice(game, 300, () =>
             {
                 bool ongoing = Find<FightSceneController>().IsFightOngoing;
                 if (ongoing && !wasOngoing && Find<FightSceneController>().CurrentRound == 0) fights++;

@@ -198,7 +198,7 @@ namespace WCBM.Tests
             Assert.Empty(game.Errors);
         }
 
-        private static void ClockOut(Game game, int extraDays = 0)
+        internal static void ClockOut(Game game, int extraDays = 0)
         {
             Call(game, "OfficeMainLayout.OnSelectClockOut");
             game.Wait(1);

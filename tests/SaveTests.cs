@@ -8,15 +8,6 @@ namespace WCBM.Tests
 {
     public class SaveTests
     {
-        private static Game StartAtTitle()
-        {
-            var game = new Game();
-            game.Wait(8);
-            game.Commands.Press("Submit");
-            game.Wait(3);
-            return game;
-        }
-
         // A career with one boxer and some cash, set up through the game's own calls and saved.
         private static void SaveCareer(int cash)
         {
@@ -37,7 +28,7 @@ namespace WCBM.Tests
         [Fact]
         public void ASavedCareerIsListedAfterARestartAndLoadsIntoTheOffice()
         {
-            using var game = StartAtTitle();
+            using var game = TitleTests.StartAtTitle();
             SaveCareer(1234);
             string boxer = GameData.GetOwnedBoxers().Single().GetFullName();
             string file = DataManager.GetSaveSlotLocation(GameMode.CareerMode);
@@ -68,7 +59,7 @@ namespace WCBM.Tests
         [Fact]
         public void AStoryGameIsSavedInTheStoryFolder()
         {
-            using var game = StartAtTitle();
+            using var game = TitleTests.StartAtTitle();
             DataManager.NewGame(GameMode.StoryMode, 2);
             DataManager.SaveGameAsync().GetAwaiter().GetResult();
 
@@ -81,7 +72,7 @@ namespace WCBM.Tests
         [InlineData(false, 0)]
         public void AnUnreadableSaveFallsBackToItsBackupOrTheSlotIsEmpty(bool keepBackup, int listed)
         {
-            using var game = StartAtTitle();
+            using var game = TitleTests.StartAtTitle();
             SaveCareer(777);
             byte saveSlot = DataManager.CurrentSaveSlot;
             string file = DataManager.GetSaveSlotLocation(GameMode.CareerMode);
@@ -101,7 +92,7 @@ namespace WCBM.Tests
         [Fact]
         public void DeletingASlotRemovesItsFiles()
         {
-            using var game = StartAtTitle();
+            using var game = TitleTests.StartAtTitle();
             SaveCareer(100);
             string file = DataManager.GetSaveSlotLocation(GameMode.CareerMode);
             OpenCareerLoadList(game);

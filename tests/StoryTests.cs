@@ -39,13 +39,8 @@ namespace WCBM.Tests
         // The Office's Clock out button, the days chosen with Right, confirmed twice (prompt, then "are you sure"), the summary closed.
         private static void ClockOut(Game game, int days)
         {
-            game.Commands.Call("OfficeMainLayout.OnSelectClockOut", new string[0]);
-            game.Wait(1);
-            for (int i = 1; i < days; i++) game.Commands.Press("Right");
-            game.Commands.Press("Submit");
-            game.Wait(1);
-            game.Commands.Press("Submit");
-            game.Wait(10);
+            OfficeTests.ClockOut(game, days - 1);
+            game.Wait(2);
             game.Commands.Press("Submit");
             game.Wait(3);
         }

@@ -9,7 +9,7 @@ namespace WCBM.Tests
 {
     public class TitleTests
     {
-        private static Game StartAtTitle()
+        internal static Game StartAtTitle()
         {
             var game = new Game();
             game.Wait(8);

@@ -20,9 +20,6 @@ namespace Muxy.GameLink
         private static readonly List<KeyValuePair<string, string>> broadcasts = new List<KeyValuePair<string, string>>();
         private static int nextSession = 1;
 
-        // Every broadcast received so far, as topic and JSON body.
-        public static IReadOnlyList<KeyValuePair<string, string>> Broadcasts => broadcasts;
-
         public static int Open()
         {
             int id = nextSession++;
@@ -127,19 +124,6 @@ namespace Muxy.GameLink
             foreach (Session state in sessions.Values)
             {
                 if (state.Authenticated && state.PurchasesSubscribed)
-                {
-                    state.Outbox.Enqueue(push.ToJson());
-                }
-            }
-        }
-
-        // An extension's datastream event, pushed to every signed-in session subscribed to the datastream.
-        public static void PublishDatastream(string json)
-        {
-            var push = new Message { Action = "datastream", Data = new Dictionary<string, string> { { "json", json } } };
-            foreach (Session state in sessions.Values)
-            {
-                if (state.Authenticated && state.DatastreamSubscribed)
                 {
                     state.Outbox.Enqueue(push.ToJson());
                 }

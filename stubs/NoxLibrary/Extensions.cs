@@ -9,19 +9,9 @@ namespace NoxLibrary
 {
     public static class Extensions
     {
-        public static int AtLeast(this int value, int min)
-        {
-            return Mathn.AtLeast(value, min);
-        }
-
         public static float AtLeast(this float value, float min)
         {
             return Mathn.AtLeast(value, min);
-        }
-
-        public static int AtMost(this int value, int max)
-        {
-            return Mathn.AtMost(value, max);
         }
 
         public static float AtMost(this float value, float max)

@@ -39,8 +39,6 @@ namespace UnityEngine.EventSystems
 
         public GameObject currentSelectedGameObject => m_CurrentSelected;
 
-        public bool alreadySelecting => m_SelectionGuard;
-
         private BaseEventData baseEventDataCache => m_DummyData ??= new BaseEventData(this);
 
         public void SetSelectedGameObject(GameObject selected)

@@ -30,8 +30,6 @@ namespace UnityEngine.InputSystem
 
         public AnyKeyControl anyKey { get; }
 
-        public KeyControl this[Key key] => keys[key];
-
         public KeyControl spaceKey => keys[Key.Space];
         public KeyControl backquoteKey => keys[Key.Backquote];
         public KeyControl backslashKey => keys[Key.Backslash];
@@ -40,20 +38,5 @@ namespace UnityEngine.InputSystem
         public KeyControl digit2Key => keys[Key.Digit2];
         public KeyControl digit3Key => keys[Key.Digit3];
         public KeyControl digit4Key => keys[Key.Digit4];
-
-        public void Press(Key key)
-        {
-            KeyControl control = keys[key];
-            if (control.Press())
-            {
-                PlayerInput.DeviceUsed("Keyboard");
-                InputSystem.NotifyButtonPress(control);
-            }
-        }
-
-        public void Release(Key key)
-        {
-            keys[key].Release();
-        }
     }
 }

@@ -13,14 +13,8 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name => record?.name;
-        public bool isLoaded => record != null && record.IsLive;
-        public int buildIndex => record?.buildIndex ?? -1;
-        public int handle => record?.handle ?? 0;
-        public int rootCount => record?.roots.Count(g => g) ?? 0;
 
         public bool IsValid() => record != null && !record.unloaded;
-
-        public GameObject[] GetRootGameObjects() => record?.roots.Where(g => g).ToArray() ?? new GameObject[0];
 
         public static bool operator ==(Scene a, Scene b) => a.record == b.record;
         public static bool operator !=(Scene a, Scene b) => a.record != b.record;

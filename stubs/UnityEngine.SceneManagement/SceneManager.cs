@@ -8,21 +8,8 @@ namespace UnityEngine.SceneManagement
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         public static int sceneCount => Engine.Scenes.Count;
-        public static int loadedSceneCount => Engine.Scenes.Count(s => s.IsLive);
-
-        public static Scene GetActiveScene() => new Scene(Engine.ActiveSceneRecord);
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.record == null || !scene.record.IsLive) return false;
-            Scene old = GetActiveScene();
-            Engine.ActiveSceneRecord = scene.record;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
 
         public static Scene GetSceneAt(int index) => new Scene(Engine.Scenes[index]);
 
@@ -31,8 +18,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.QueueLoad(sceneName, mode, true);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Engine.QueueLoad(sceneName, mode, false);
 
@@ -43,12 +28,5 @@ namespace UnityEngine.SceneManagement
         internal static void RaiseLoaded(SceneRecord record, LoadSceneMode mode) => sceneLoaded?.Invoke(new Scene(record), mode);
 
         internal static void RaiseUnloaded(SceneRecord record) => sceneUnloaded?.Invoke(new Scene(record));
-
-        internal static void ClearEvents()
-        {
-            sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
-        }
     }
 }

@@ -134,15 +134,6 @@ namespace UnityEngine.UI
             DoStateTransition(currentSelectionState, false);
         }
 
-        public virtual void Select()
-        {
-            if (EventSystem.current == null || EventSystem.current.alreadySelecting)
-            {
-                return;
-            }
-            EventSystem.current.SetSelectedGameObject(gameObject);
-        }
-
         public virtual void OnSelect(BaseEventData eventData)
         {
             hasSelection = true;

@@ -12,17 +12,6 @@ namespace UnityEngine
         {
         }
 
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            m_Curve = keys ?? new Keyframe[0];
-        }
-
-        public Keyframe[] keys
-        {
-            get => (Keyframe[])m_Curve.Clone();
-            set => m_Curve = value ?? new Keyframe[0];
-        }
-
         public float Evaluate(float time)
         {
             if (m_Curve.Length == 0)

@@ -16,7 +16,6 @@ namespace UnityEngine
         private readonly Dictionary<int, string> playedStates = new Dictionary<int, string>();
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private readonly Dictionary<string, int> integers = new Dictionary<string, int>();
-        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         private readonly HashSet<string> triggers = new HashSet<string>();
 
         private RuntimeAnimatorController controller;
@@ -33,22 +32,12 @@ namespace UnityEngine
             Play(stateName, -1, 0f);
         }
 
-        public void Play(string stateName, int layer)
-        {
-            Play(stateName, layer, 0f);
-        }
-
         // A name with a layer prefix ("Layer.State") is kept whole; a bare state name goes to the given layer (-1: the first).
         public void Play(string stateName, int layer, float normalizedTime)
         {
             string fullPath = stateName.Contains(".") ? stateName : BaseLayerName + "." + stateName;
             playedStates[layer < 0 ? 0 : layer] = fullPath;
             StartClip(fullPath.Substring(fullPath.IndexOf('.') + 1));
-        }
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration)
-        {
-            Play(stateName);
         }
 
         private void StartClip(string name)
@@ -103,21 +92,6 @@ namespace UnityEngine
         public void SetInteger(string name, int value)
         {
             integers[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return integers.TryGetValue(name, out int value) ? value : 0;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return floats.TryGetValue(name, out float value) ? value : 0f;
         }
     }
 }

@@ -11,22 +11,5 @@ namespace UnityEngine
         }
 
         public float normalizedTime => 1f;
-
-        public float length => 0f;
-
-        // Matches "Layer.State" or the bare "State".
-        public bool IsName(string name)
-        {
-            if (string.IsNullOrEmpty(fullPath) || string.IsNullOrEmpty(name))
-            {
-                return false;
-            }
-            if (name == fullPath)
-            {
-                return true;
-            }
-            int dot = fullPath.IndexOf('.');
-            return dot >= 0 && fullPath.Substring(dot + 1) == name;
-        }
     }
 }

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public static class Cursor
     {
-        public static bool visible { get; set; } = true;
-
         public static CursorLockMode lockState { get; set; } = CursorLockMode.None;
     }
 }

@@ -6,10 +6,5 @@ namespace UnityEngine
         public Material()
         {
         }
-
-        public Material(Material source)
-        {
-            name = source.name;
-        }
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
-        public string sortingLayerName { get; set; } = "Default";
-
         public Material material
         {
             get => currentMaterial != null ? currentMaterial : currentMaterial = new Material();

@@ -18,17 +18,7 @@ namespace UnityEngine
         public static event Action quitting;
 
         public static string version => version_ ??= ReadVersion();
-        public static string productName => "WCBM";
-        public static string companyName => "wcbm";
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isFocused => true;
         public static bool isQuitting { get; private set; }
-        public static bool runInBackground { get; set; } = true;
-        public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
         public static string persistentDataPath
         {

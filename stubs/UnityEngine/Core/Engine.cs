@@ -466,12 +466,6 @@ namespace UnityEngine
         internal static void ScheduleInvoke(MonoBehaviour target, string methodName, float time, float repeatRate) =>
             invokes.Add(new InvokeEntry { target = target, methodName = methodName, at = Time.time + time, repeatRate = repeatRate });
 
-        internal static void CancelInvokes(MonoBehaviour target, string methodName) =>
-            invokes.RemoveAll(i => i.target == target && (methodName == null || i.methodName == methodName));
-
-        internal static bool IsInvoking(MonoBehaviour target, string methodName) =>
-            invokes.Any(i => i.target == target && (methodName == null || i.methodName == methodName));
-
         private static void ProcessInvokes()
         {
             foreach (InvokeEntry entry in invokes.ToList())

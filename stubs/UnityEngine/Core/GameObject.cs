@@ -31,7 +31,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
-        public Scene scene => new Scene(transform.root.gameObject.sceneRecord);
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf => isActive;
@@ -62,8 +61,6 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 
-        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-
         public bool TryGetComponent<T>(out T component)
         {
             component = GetComponent<T>();
@@ -85,33 +82,12 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            var found = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent) found.AddRange(t.gameObject.GetComponents<T>());
-            return found.ToArray();
-        }
-
         private static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> found)
         {
             if (!includeInactive && !go.activeInHierarchy) return;
             found.AddRange(go.GetComponents<T>());
             foreach (Transform child in go.transform.Children) CollectInChildren(child.gameObject, includeInactive, found);
         }
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -123,12 +99,6 @@ namespace UnityEngine
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in transform.Children.ToList()) child.gameObject.BroadcastMessage(methodName, value, options);
         }
 
         public static GameObject Find(string name)
@@ -146,9 +116,5 @@ namespace UnityEngine
             }
             return Engine.AllGameObjects(false).FirstOrDefault(go => go.name == name);
         }
-
-        public static GameObject FindWithTag(string tag) => Engine.AllGameObjects(false).FirstOrDefault(go => go.tag == tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.AllGameObjects(false).Where(go => go.tag == tag).ToArray();
     }
 }

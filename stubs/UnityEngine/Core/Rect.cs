@@ -18,8 +18,5 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
-
-        public Vector2 size => new Vector2(width, height);
-        public Vector2 center => new Vector2(x + width / 2, y + height / 2);
     }
 }

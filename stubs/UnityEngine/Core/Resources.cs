@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
         public static Object Load(string path, Type type)
         {
             string key = path + "|" + type.FullName;
@@ -44,10 +42,6 @@ namespace UnityEngine
             var op = new AsyncOperation();
             op.Complete();
             return op;
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
         }
 
         internal static void ClearCache() => cache.Clear();

@@ -15,8 +15,6 @@ namespace UnityEngine
         }
 
         public string text { get; }
-        public byte[] bytes => Encoding.UTF8.GetBytes(text);
-        public long dataSize => bytes.Length;
         public override string ToString() => text;
     }
 }

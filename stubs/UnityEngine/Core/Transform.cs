@@ -32,9 +32,6 @@ namespace UnityEngine
         }
 
         public Quaternion rotation { get => localRotation; set => localRotation = value; }
-        public Vector3 eulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
@@ -78,7 +75,6 @@ namespace UnityEngine
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public Transform Find(string n)
@@ -91,20 +87,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-                if (t == other) return true;
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in Children.ToList()) child.SetParent(null);
-        }
-
-        public void Translate(Vector3 translation) => localPosition += translation;
 
         public IEnumerator GetEnumerator() => Children.ToList().GetEnumerator();
     }

@@ -8,7 +8,6 @@ using UnityEngine.InputSystem;
 using Febucci.UI;
 using MoreLinq;
 using Object = UnityEngine.Object;
-using TwitchLib.Api.Helix.Models.Entitlements;
 using System.Linq.Expressions;
 
 namespace wcbm {

@@ -4,10 +4,6 @@ using System.Linq;
 using UnityEngine;
 
 namespace wcbm {
-/// <summary>
-/// Loading screen shown while the boxers' spritesheets load before a fight. It stays up for a minimum time,
-/// then until no boxer sprite is still loading, and hides itself.
-/// </summary>
 public class FightSimpleLoading : MonoBehaviour {
     [SerializeField] private float minimumDuration = 1f;
 

@@ -3,10 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// A facility's upgrades: for each rank (indexed by BoxerTier, Amateur first) the tier it brings,
-    /// the price of upgrading to it and the facility's bonus at it; and the texts that describe the bonus.
-    /// </summary>
     [CreateAssetMenu(fileName = "Facility", menuName = "ScriptableObjects/Facility")]
     public class FacilitySO : ScriptableObject
     {

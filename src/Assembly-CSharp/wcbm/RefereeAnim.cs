@@ -1,8 +1,5 @@
 namespace wcbm
 {
-    /// <summary>
-    /// Referee animations played when the match result is announced.
-    /// </summary>
     public enum RefereeAnim
     {
         PlayerWin,

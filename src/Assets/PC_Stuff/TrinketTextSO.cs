@@ -4,10 +4,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-	/// <summary>
-	/// The name, description and icon of one kind of trinket, for a rarity and the stat the trinket mainly raises.
-	/// All of them are loaded once from Resources/Trinkets (Init); a trinket keeps its text's place in that list.
-	/// </summary>
 	[CreateAssetMenu(fileName = "Trinket Text", menuName = "ScriptableObjects/TrinketText")]
 	public class TrinketTextSO : ScriptableObject
 	{

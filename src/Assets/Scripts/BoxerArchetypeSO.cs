@@ -4,12 +4,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// A fighting style: the share (in percent) of a generated boxer's stat points that goes to each stat,
-    /// and the descriptions a boxer of this style may get.
-    /// The share also caps how far a stat can be trained: the archetype that favours a stat most can take it
-    /// to the maximum, the others to the same fraction of the maximum as their share is of that archetype's.
-    /// </summary>
     [CreateAssetMenu(fileName = "Boxer Archetype", menuName = "ScriptableObjects/BoxerArchetype")]
     public class BoxerArchetypeSO : ScriptableObject
     {

@@ -1,8 +1,5 @@
 namespace wcbm
 {
-    /// <summary>
-    /// The customizable parts of a boxer's look, in the order of BoxerCustomization's parts.
-    /// </summary>
     public enum BoxerPart
     {
         Body,

@@ -1,8 +1,5 @@
 namespace wcbm
 {
-    /// <summary>
-    /// The kinds of fight a boxer can be booked for (the name, spaced out, is shown and localized).
-    /// </summary>
     public enum FightType
     {
         None,

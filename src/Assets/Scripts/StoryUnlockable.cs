@@ -1,8 +1,5 @@
 namespace wcbm
 {
-    /// <summary>
-    /// The story characters that can be recruited as boxers once their scenario unlocks them.
-    /// </summary>
     public enum StoryUnlockable
     {
         SugarRay,

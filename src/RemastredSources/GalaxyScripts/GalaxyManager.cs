@@ -1,10 +1,6 @@
 using Galaxy.Api;
 using UnityEngine;
 
-/// <summary>
-/// Access to the GOG Galaxy session: the signed-in user's id, and the listener that receives the user's stats and
-/// achievements once they are requested (after sign-in, see AuthListener).
-/// </summary>
 public static class GalaxyManager
 {
     public static GalaxyID GetGalaxyID => GalaxyInstance.User().GetGalaxyID();

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
+using UnityEngine.InputSystem.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 

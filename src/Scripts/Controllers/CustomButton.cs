@@ -4,10 +4,6 @@ using UnityEngine.UI;
 
 namespace wcbm
 {
-    /// <summary>
-    /// The game's button: a Button that plays the hover sound when the pointer enters it (unless turned off),
-    /// tells listeners about it, and knows whether the pointer is over it.
-    /// </summary>
     public class CustomButton : Button
     {
         public Action OnPointerEntered;

@@ -1,8 +1,5 @@
 namespace wcbm
 {
-    /// <summary>
-    /// The pages of the knowledge dictionary.
-    /// </summary>
     public enum KnowledgeCategory
     {
         Gloves,

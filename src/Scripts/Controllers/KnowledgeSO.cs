@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// One entry of the knowledge dictionary: its page, its title and text (localization keys), and a picture or a boxer animation.
-    /// </summary>
     [CreateAssetMenu(fileName = "Knowledge", menuName = "ScriptableObjects/Knowledge")]
     public class KnowledgeSO : ScriptableObject
     {

@@ -2,9 +2,6 @@ using System.Collections.Generic;
 
 namespace wcbm
 {
-    /// <summary>
-    /// Null checks that know a destroyed Unity object is null, a cast, and a random pick from a list.
-    /// </summary>
     public static class ObjectExtensions
     {
         public static bool IsNull(this object obj) => obj == null || (obj is UnityEngine.Object unityObject && !unityObject);

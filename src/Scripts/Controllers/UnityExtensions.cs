@@ -5,9 +5,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// Helpers on components, transforms and rect transforms used by the UI scripts.
-    /// </summary>
     public static class UnityExtensions
     {
         public static bool TryGetComponentInChildren<T>(this Component component, out T result)

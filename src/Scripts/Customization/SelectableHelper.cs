@@ -4,9 +4,6 @@ using UnityEngine.EventSystems;
 
 namespace wcbm
 {
-    /// <summary>
-    /// Tells listeners when the pointer enters or clicks this object, for items that are not buttons themselves.
-    /// </summary>
     public class SelectableHelper : MonoBehaviour, IPointerEnterHandler, IPointerClickHandler
     {
         public Action OnPointerEntered;

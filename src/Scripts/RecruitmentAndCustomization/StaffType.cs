@@ -1,8 +1,5 @@
 namespace wcbm
 {
-    /// <summary>
-    /// The staff roles a manager can hire.
-    /// </summary>
     public enum StaffType
     {
         Doctor,

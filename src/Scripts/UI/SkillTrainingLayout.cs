@@ -2,10 +2,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// The gym's skill training: the list of owned boxers; sending the highlighted one to a paid week of skill training
-    /// teaches him a random skill he qualifies for at the end of the week.
-    /// </summary>
     public class SkillTrainingLayout : BoxerListLayout
     {
         [Header("SKILL TRAINING RELATED")]

@@ -6,10 +6,6 @@ using UnityEngine.UI;
 
 namespace wcbm
 {
-    /// <summary>
-    /// First page of the stat training: the week's training schedule of every owned boxer.
-    /// Choosing a boxer opens his schedule on the second page.
-    /// </summary>
     public class StatTrainingFirstLayout : LayoutController
     {
         [Header("BOXERS SCHEDULE RELATED")]

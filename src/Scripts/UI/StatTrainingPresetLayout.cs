@@ -3,10 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// The training presets of the selected boxer (three saved weeks of workouts), opened from his schedule.
-    /// Submit applies the highlighted preset to the boxer's schedule; the secondary action saves his schedule into it.
-    /// </summary>
     public class StatTrainingPresetLayout : LayoutController
     {
         [Header("PRESETS RELATED")]

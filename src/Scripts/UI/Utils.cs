@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// Small helpers shared by the gym, the fight brackets and the daily events.
-    /// </summary>
     public static class Utils
     {
         /// <summary>

@@ -1,20 +1,15 @@
+// Stand-in for the game's Twitch sign-in (Twitch's own OAuth service, not rebuilt here): it holds no user code and no
+// access token, so the game is never signed in to Twitch through it.
 using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// The game's Twitch API sign-in: the code the streamer enters on Twitch to link the game, and whether
-    /// the game holds an access token. One instance lives across scenes.
-    /// </summary>
     public class TwitchApiAuth : MonoBehaviour
     {
         public static TwitchApiAuth instance;
 
-        [SerializeField] private string userCode;
-        [SerializeField] private string accessToken;
-
-        public string UserCode => userCode;
-        public bool IsAuthenticated => !string.IsNullOrEmpty(accessToken);
+        public string UserCode => null;
+        public bool IsAuthenticated => false;
 
         private void Awake()
         {

@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-	/// <summary>
-	/// The debug panel of the GameManager: shows the latest fight log lines sent by the fight scene.
-	/// </summary>
 	public class HackHandler : MonoBehaviour
 	{
 		[SerializeField] private TMP_Text logText;

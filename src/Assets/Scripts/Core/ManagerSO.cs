@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-	/// <summary>
-	/// A manager the player can pick at the start of a career: name, portrait and description.
-	/// </summary>
 	[CreateAssetMenu(fileName = "Manager", menuName = "ScriptableObjects/Manager")]
 	public class ManagerSO : ScriptableObject
 	{

@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-	/// <summary>
-	/// A staff member that can be hired: name, role, portrait and the texts shown on recruitment.
-	/// </summary>
 	[CreateAssetMenu(fileName = "Staff", menuName = "ScriptableObjects/Staff")]
 	public class StaffSO : ScriptableObject
 	{

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-	/// <summary>
-	/// The set of tutorial steps of a game mode; the TutorialManager shows the step matching a TutorialType.
-	/// </summary>
 	[CreateAssetMenu(fileName = "Tutorials", menuName = "ScriptableObjects/Tutorials")]
 	public class TutorialSO : ScriptableObject
 	{

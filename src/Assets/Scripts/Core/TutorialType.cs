@@ -1,8 +1,5 @@
 namespace wcbm
 {
-	/// <summary>
-	/// Every tutorial the game can show; the name is also the key under which its completion is saved.
-	/// </summary>
 	public enum TutorialType
 	{
 		GameModes,

@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// What the schedule shows about a kind of fight: its name, type and tier texts and description.
-    /// </summary>
     [CreateAssetMenu(fileName = "Fight Info", menuName = "ScriptableObjects/FightInfo")]
     public class FightInfoSO : ScriptableObject
     {

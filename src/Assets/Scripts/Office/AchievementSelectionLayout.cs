@@ -5,9 +5,6 @@ using UnityEngine.UI;
 
 namespace wcbm
 {
-    /// <summary>
-    /// The office's achievements page: one row per achievement with its progress, browsed like the records.
-    /// </summary>
     public class AchievementSelectionLayout : LayoutController
     {
         [SerializeField] private TMP_Text achievementItemPrefab;

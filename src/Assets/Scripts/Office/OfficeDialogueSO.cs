@@ -3,10 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// A short dialogue a boxer has in the office (when there are no fights, after a championship is won):
-    /// its steps and the ambiance played under it.
-    /// </summary>
     [CreateAssetMenu(fileName = "Office Dialogue", menuName = "ScriptableObjects/Office Dialogue")]
     public class OfficeDialogueSO : ScriptableObject
     {

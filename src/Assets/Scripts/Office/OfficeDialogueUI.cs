@@ -6,10 +6,6 @@ using UnityEngine.InputSystem;
 
 namespace wcbm
 {
-    /// <summary>
-    /// Plays a boxer's short dialogue in the office ("No Fights", "Championship Won"): the boxer's portrait and name,
-    /// then each line of the dialogue, advanced with Submit or a click.
-    /// </summary>
     public class OfficeDialogueUI : MonoBehaviour
     {
         [SerializeField] private BoxerPortrait malePortrait;
@@ -42,14 +38,6 @@ namespace wcbm
         {
             if (dialogueCoroutine != null) StopCoroutine(dialogueCoroutine);
             dialogueCoroutine = StartCoroutine(DialogueRoutine(officeDialogue, finishedCallback));
-        }
-
-        /// <summary>
-        /// Called by the dialogue panel's button.
-        /// </summary>
-        public void OnClickNext()
-        {
-            advancePressed = true;
         }
 
         private IEnumerator DialogueRoutine(OfficeDialogueSO officeDialogue, Action finishedCallback)

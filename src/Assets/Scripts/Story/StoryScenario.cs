@@ -1,8 +1,5 @@
 namespace wcbm
 {
-    /// <summary>
-    /// Story mode scenarios. None when no story is being played.
-    /// </summary>
     public enum StoryScenario
     {
         None,

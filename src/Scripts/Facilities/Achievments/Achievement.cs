@@ -3,11 +3,6 @@ using Galaxy.Api;
 
 namespace wcbm
 {
-    /// <summary>
-    /// An achievement: its name, what it asks for, and the progress at which it unlocks.
-    /// The progress is kept in AchievementsData under the achievement's name; reaching the goal shows the
-    /// achievement notification and unlocks the achievement on GOG Galaxy.
-    /// </summary>
     public class Achievement
     {
         private readonly string description;

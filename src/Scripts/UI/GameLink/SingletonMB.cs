@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// A MonoBehaviour of which the scenes hold one: Instance is that one, found when first asked for.
-    /// </summary>
     public class SingletonMB<T> : MonoBehaviour where T : MonoBehaviour
     {
         private static T instance;

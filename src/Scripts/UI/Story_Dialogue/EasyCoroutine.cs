@@ -3,10 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// A coroutine kept in a field: StartNew stops the one held there and starts another.
-    /// The field compares equal to null once its coroutine has ended or been disposed.
-    /// </summary>
     public class EasyCoroutine
     {
         private static EasyCoroutineRunner runner;

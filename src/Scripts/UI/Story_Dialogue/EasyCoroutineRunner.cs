@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// The object that runs the EasyCoroutines; it stays across scene loads.
-    /// </summary>
     public class EasyCoroutineRunner : MonoBehaviour
     {
     }

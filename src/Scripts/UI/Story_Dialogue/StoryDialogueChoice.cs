@@ -3,10 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// A choice offered at the end of a story dialogue: picking it changes a character's standing
-    /// (a scenario data value) and leads to the next dialogue.
-    /// </summary>
     [Serializable]
     public class StoryDialogueChoice
     {

@@ -5,10 +5,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// A story scene: its dialogue steps, looks and sounds, the scenes loaded around it,
-    /// and what comes next (next scene, choices, branches, a custom action or the end).
-    /// </summary>
     [CreateAssetMenu(fileName = "StoryDialogue", menuName = "ScriptableObjects/Story Dialogue")]
     public class StoryDialogueSO : ScriptableObject, IEnumerable<StoryDialogueStep>
     {

@@ -3,10 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// One step of a story dialogue: a line (or a pause when there's none), who is on each side,
-    /// how they're animated ("Talking", ...), and the voice and sound played with it.
-    /// </summary>
     [Serializable]
     public class StoryDialogueStep
     {

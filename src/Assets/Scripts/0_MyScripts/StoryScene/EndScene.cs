@@ -1,8 +1,5 @@
 namespace wcbm
 {
-    /// <summary>
-    /// Values for a story dialogue's EndScene, the scene loaded once the dialogue ends.
-    /// </summary>
     public static class EndScene
     {
         /// <summary>

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// Looks of a story character boxer: head part, hair, colors and portrait, looked up by name.
-    /// </summary>
     [Serializable]
     public struct ScenarioCustomBoxer
     {

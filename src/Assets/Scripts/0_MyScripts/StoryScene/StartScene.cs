@@ -1,8 +1,5 @@
 namespace wcbm
 {
-    /// <summary>
-    /// Values for a story dialogue's StartScene, the scene loaded when the dialogue starts.
-    /// </summary>
     public static class StartScene
     {
         /// <summary>

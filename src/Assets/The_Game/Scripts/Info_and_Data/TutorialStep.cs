@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// One tutorial panel: which tutorial it is, and the title and text it shows (localization keys).
-    /// </summary>
     [Serializable]
     public class TutorialStep
     {

@@ -4,10 +4,6 @@ using UnityEngine.UI;
 
 namespace wcbm
 {
-    /// <summary>
-    /// While enabled, scrolls its ScrollRect so that the selected item of the list (keyboard/gamepad navigation) stays in view.
-    /// The mouse wheel turns it off (MouseWheelDetector) and the arrows turn it back on.
-    /// </summary>
     [RequireComponent(typeof(ScrollRect))]
     public class ScrollToSelected : MonoBehaviour
     {

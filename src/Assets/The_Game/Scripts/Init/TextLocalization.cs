@@ -3,10 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// Shows the text of its TMP_Text in the current language. The text written in the scene (or set by code) is the
-    /// localization key; Revert puts it back.
-    /// </summary>
     [RequireComponent(typeof(TMP_Text))]
     public class TextLocalization : MonoBehaviour
     {

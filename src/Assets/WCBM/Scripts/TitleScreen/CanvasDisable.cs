@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-	/// <summary>
-	/// Turns off a canvas (the title's splash screen) once it has been closed.
-	/// </summary>
 	public class CanvasDisable : MonoBehaviour
 	{
 		[SerializeField] private Canvas canvas;

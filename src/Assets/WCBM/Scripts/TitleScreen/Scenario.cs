@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-	/// <summary>
-	/// A story mode scenario as listed in the scenario selection: its texts, pictures and custom boxers.
-	/// </summary>
 	[Serializable]
 	public class Scenario
 	{

@@ -1,8 +1,5 @@
 namespace wcbm
 {
-    /// <summary>
-    /// A navigation direction sent to the current layout.
-    /// </summary>
     public enum Direction
     {
         Up,

@@ -1,8 +1,5 @@
 namespace wcbm
 {
-    /// <summary>
-    /// The first word of a skill's name: what the skill does (its name is also its localization key).
-    /// </summary>
     public enum SkillPrefix
     {
         Strong,

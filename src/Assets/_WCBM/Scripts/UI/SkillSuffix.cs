@@ -1,8 +1,5 @@
 namespace wcbm
 {
-    /// <summary>
-    /// The second word of a skill's name: when the skill triggers (its name is also its localization key).
-    /// </summary>
     public enum SkillSuffix
     {
         Start,

@@ -1,9 +1,5 @@
 namespace wcbm
 {
-    /// <summary>
-    /// Boxer animations. The name is part of the spritesheet names ({part}_{O|S}_{anim}_{index}).
-    /// The punch and evade names the fight logic plays are other names of the drawn animations.
-    /// </summary>
     public enum BoxerAnim
     {
         Idle,

@@ -1,8 +1,5 @@
 namespace wcbm
 {
-	/// <summary>
-	/// Outcome of a match, seen from the player's boxer. None while the match is still going on.
-	/// </summary>
 	public enum FightResult
 	{
 		None,

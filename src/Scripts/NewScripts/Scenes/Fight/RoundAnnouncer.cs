@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-	/// <summary>
-	/// Banner announcing the next round; hides itself once the announcement is over.
-	/// </summary>
 	public class RoundAnnouncer : MonoBehaviour
 	{
 		[SerializeField] private TMP_Text roundText;

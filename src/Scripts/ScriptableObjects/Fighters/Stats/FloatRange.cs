@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// A range of float values, from Min to Max.
-/// </summary>
 [Serializable]
 public struct FloatRange
 {

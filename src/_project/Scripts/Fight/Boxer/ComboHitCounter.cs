@@ -3,10 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// Counts the hits a boxer lands in a row; the combo breaks when the boxer takes a hit.
-    /// The counter is shown from two hits on.
-    /// </summary>
     public class ComboHitCounter : MonoBehaviour
     {
         [SerializeField] private TMP_Text counterText;

@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// Floating numbers over a boxer for the damage taken (or a short text, e.g. "Dodge"): each one rises and fades out.
-    /// </summary>
     public class DamageNumbers : MonoBehaviour
     {
         [SerializeField] private TMP_Text numberPrefab;

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-	/// <summary>
-	/// A lounge therapy: the stress it takes away, the rank a boxer needs for it and its price.
-	/// </summary>
 	[CreateAssetMenu(fileName = "Lounge Therapy", menuName = "ScriptableObjects/LoungeTherapy")]
 	public class LoungeTherapySO : ScriptableObject
 	{

@@ -5,11 +5,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// Frame-by-frame sprite animator driven by named actions ("Default_Idle", "Default_Talking", ...).
-    /// An action can play backwards, and queued actions follow once the current one ends
-    /// (a looping action hands over at the end of its cycle; otherwise it keeps looping).
-    /// </summary>
     public class CustomAnimator : MonoBehaviour
     {
         [Serializable]

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// A commentator line: the fight situation it reacts to, its text and its voice-over (one recording per commentator).
-    /// </summary>
     [Serializable]
     public class FightCommentatorDialogue
     {

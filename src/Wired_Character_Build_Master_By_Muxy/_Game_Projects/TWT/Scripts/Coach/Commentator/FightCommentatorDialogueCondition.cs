@@ -1,8 +1,5 @@
 namespace wcbm
 {
-    /// <summary>
-    /// Fight situations the commentators react to.
-    /// </summary>
     public enum FightCommentatorDialogueCondition
     {
         DealAHit,

@@ -5,9 +5,6 @@ using UnityEngine;
 
 namespace wcbm
 {
-    /// <summary>
-    /// Every commentator line, and the minimum time between two lines. One asset, kept in Resources.
-    /// </summary>
     [CreateAssetMenu(fileName = "FightCommentatorDialoguesSO", menuName = "ScriptableObjects/Fight Commentator Dialogues")]
     public class FightCommentatorDialoguesSO : SingletonSO<FightCommentatorDialoguesSO>
     {

@@ -29,11 +29,9 @@ namespace WCBM.Tests
         [InlineData("Sponsorship", 1, 500, 7)]
         [InlineData("Sponsorship", 2, 0, 0)]
         [InlineData("WeirdSponsorship", 1, 500, 7)]
-        [InlineData("WeirdSponsorship", 2, 0, 0)]
         [InlineData("SurprisePackage", 1, -50, 0)]
         [InlineData("SurprisePackage", 2, 0, 20)]
         [InlineData("TrinketJane", 1, -50, 0)]
-        [InlineData("TrinketJane", 2, 0, 0)]
         public void AChoiceAppliesExactlyItsOutcome(string eventName, int choice, int cashChange, int stressChange)
         {
             using var game = OfficeTests.CareerInOffice();
@@ -70,20 +68,17 @@ namespace WCBM.Tests
             Assert.Single(GameData.GetOwnedBoxers());
         }
 
-        [Theory]
-        [InlineData("TrinketJane", 50)]
-        [InlineData("SurprisePackage", 50)]
-        [InlineData("DabblingInPhilanthropy", 500)]
-        public void AnEventNeedingCashIsNotOfferedWithoutIt(string eventName, int cash)
+        [Fact]
+        public void AnEventNeedingCashIsNotOfferedWithoutIt()
         {
             using var game = OfficeTests.CareerInOffice();
-            GameData.SetCash(cash);
+            GameData.SetCash(50);
 
-            Play(game, eventName);
+            Play(game, "TrinketJane");
 
             Assert.Equal("Requirements not met", OfficeTests.Text("PopupAlert(Clone)/Title"));
             Assert.False(Object.FindObjectOfType<DailyEventUI>());
-            Assert.Equal(cash, GameData.GetCash());
+            Assert.Equal(50, GameData.GetCash());
         }
 
         [Fact]

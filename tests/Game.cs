@@ -26,11 +26,13 @@ namespace WCBM.Tests
 
         public void Wait(float seconds) => Engine.Run(seconds);
 
+        // A test fails on any exception or error that the game logs.
         public void Dispose()
         {
-            Application.logMessageReceived -= OnLog;
             Engine.Reset();
+            Application.logMessageReceived -= OnLog;
             try { Directory.Delete(DataFolder, true); } catch (IOException) { }
+            Xunit.Assert.True(Errors.Count == 0, "The game logged:\n" + string.Join("\n", Errors));
         }
 
         private void OnLog(string condition, string stackTrace, LogType type)

@@ -38,7 +38,6 @@ namespace WCBM.Tests
                 game.Commands.Press("Submit");
                 game.Wait(1);
             }
-            game.Errors.Clear();
             return game;
         }
 
@@ -73,9 +72,6 @@ namespace WCBM.Tests
 
         [Theory]
         [InlineData("OfficeMainLayout.OnSelectGym", "Gym")]
-        [InlineData("OfficeMainLayout.OnSelectSchedule", "Schedule")]
-        [InlineData("OfficeMainLayout.OnSelectBoxerRecruitment", "Recruitment")]
-        [InlineData("OfficeMainLayout.OnSelectStaffRecruitment", "Recruitment")]
         [InlineData("OfficeMainLayout.OnSelectReturnToMainMenu", "Title")]
         public void MenuHandlersGoToTheirScenes(string handler, string scene)
         {

@@ -12,7 +12,7 @@ namespace WCBM.Tests
         private static void SaveCareer(int cash)
         {
             DataManager.NewGame(GameMode.CareerMode);
-            GameData.AddBoxer(App.BoxersManager.GenerateBoxer(BoxerTier.Amateur));
+            OfficeTests.Hire();
             GameData.SetCash(cash);
             DataManager.SaveGameAsync().GetAwaiter().GetResult();
         }
@@ -81,6 +81,8 @@ namespace WCBM.Tests
 
             game.Commands.Call("TitleMainLayout.OnSelectCareerMode", new[] { "TitleCareerLayout" });
             game.Wait(2);
+            Assert.StartsWith("Newtonsoft.Json.JsonReaderException", Assert.Single(game.Errors)); // the game logs the unreadable file
+            game.Errors.Clear();
 
             Assert.True(DataManager.LoadingComplete);
             Assert.Equal(listed, DataManager.GameDatas.Count(kvp => kvp.Value != null));

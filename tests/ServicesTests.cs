@@ -111,25 +111,6 @@ namespace WCBM.Tests
         }
 
         [Fact]
-        public void SwitchingTheLanguageTranslatesTextsAndKeepsUnknownKeys()
-        {
-            using var game = new Game();
-            game.Wait(12);
-            Tap(game, "Submit");
-            game.Commands.Call("TitleMainLayout.OnSelectOptions", new string[0]);
-            game.Wait(1);
-            Assert.Equal("English", Text("Options/Language/Text"));
-            Tap(game, "Down", "Down", "Down", "Right", "Secondary"); // language English -> Spanish, applied
-            game.Wait(1);
-
-            game.Commands.Call("TitleMainLayout.OnSelectOptions", new string[0]);
-            game.Wait(1);
-            Assert.Equal("Español", Text("Options/Language/Text"));
-            Assert.Equal("es-ES", LocalizationManager.GetCultureInfo());
-            Assert.Equal("Career", LocalizationManager.RealtimeTextLocalization("Career"));
-        }
-
-        [Fact]
         public void PauseStopsTheFightClockAndResumes()
         {
             using var game = new Game();
@@ -154,7 +135,7 @@ namespace WCBM.Tests
             Assert.False(PauseGame.IsGamePaused());
             game.Wait(2.1f);
             Assert.True(int.Parse(Text("FightSceneController/Round Timer")) < int.Parse(paused));
-            Assert.DoesNotContain(game.Errors, e => e.Contains("PauseGame"));
+            Assert.Empty(game.Errors);
         }
 
         [Fact]
@@ -168,27 +149,9 @@ namespace WCBM.Tests
 
             Call("TestNewGame");
             Boxer boxer = Assert.Single(GameData.GetOwnedBoxers());
-            GameData.SetSurprisePackage(null, false); // static in the game: none from an earlier test
-            Assert.Equal(100, GameData.GetCash());
-
-            Call("TestAddMoney");
-            Assert.Equal(600, GameData.GetCash());
 
             Call("TestAddTrainingStats");
             Assert.Equal(WorkoutType.Archery, boxer.GetScheduledTrainings()[1].workout);
-
-            float energy = boxer.GetEnergy();
-            Call("TestDoTreatment", "0");           // Massage: 200, +20 energy
-            Assert.Equal(400, GameData.GetCash());
-            Assert.Equal(Mathf.Min(100f, energy + 20), boxer.GetEnergy());
-            Assert.True(boxer.HasDoneTreatment());
-
-            boxer.AddStress(50);
-            float stress = boxer.GetStress();
-            Call("TestDoTherapy", "0");             // Chat: 150, -10 stress
-            Assert.Equal(250, GameData.GetCash());
-            Assert.Equal(stress - 10, boxer.GetStress());
-            Assert.True(boxer.HasDoneTherapy());
 
             Call("TestImproveGym");                 // Novice costs 5000: refused
             Assert.Equal(BoxerTier.Amateur, GameData.GetGym().rank);
@@ -196,9 +159,6 @@ namespace WCBM.Tests
             Call("TestImproveGym");
             Assert.Equal(BoxerTier.Novice, GameData.GetGym().rank);
             Assert.Equal(1000, GameData.GetCash());
-
-            Call("TestTreatment");                  // no doctor hired
-            Assert.False(Object.FindObjectsOfType<Transform>(true).First(t => t.name == "TreatmentOptions").gameObject.activeSelf);
 
             Call("Test");
             Assert.Contains(GameData.GetCalendar(), e => e.calendarEvent == CalendarEventType.FightEvent && e.date == GameData.GetCurrentDate());

@@ -55,7 +55,7 @@ namespace WCBM.Tests
             Assert.Equal(GameMode.StoryMode, GameData.GetGameMode());
             Assert.Equal(StoryScenario.An_Underdog_Story, GameData.GetCurrentStoryScenario());
             Assert.Equal("01_Intro", CurrentDialogue());
-            Assert.Empty(game.Errors.Where(e => !e.Contains("SocketException")));
+            Assert.Empty(game.Errors);
         }
 
         [Fact]
@@ -151,7 +151,7 @@ namespace WCBM.Tests
             Assert.Equal("11_ReturnControl", CurrentDialogue());
             Assert.Equal(0, GameData.GetScenarioData("Wait_X_Days"));
             Assert.Contains(GameData.GetCalendar(), e => e.fight.isStoryMode && e.date.elapsedDays == 21);
-            Assert.Empty(game.Errors.Where(e => !e.Contains("SocketException")));
+            Assert.Empty(game.Errors);
         }
     }
 }

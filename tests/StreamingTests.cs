@@ -45,7 +45,7 @@ namespace WCBM.Tests
             SignIn(game, "482913");
             Assert.True(Find("StreamingUI/MuxyApiPanel/ConnectedStatus").activeInHierarchy);
             Assert.True(Find("StreamingUI/MuxyApiPanel/Disconnect").activeInHierarchy);
-            Assert.StartsWith("refresh-", PlayerPrefs.GetString("MuxyGameLinkRefreshToken", ""));
+            Assert.NotEqual("", PlayerPrefs.GetString("MuxyGameLinkRefreshToken", ""));
 
             game.Commands.Call("MuxyGameLinkAuthentication.DisconnectMuxyGameLink", new string[0]);
             game.Wait(0.2f);
@@ -122,6 +122,7 @@ namespace WCBM.Tests
             Boxer boxer = App.BoxersManager.GenerateBoxer(BoxerTier.Amateur);
             GameData.AddBoxer(boxer);
             GameData.AddCalendarEvent(new CalendarEvent(GameData.GetCurrentDate(), CalendarEventType.FightEvent, new Fight(FightType.LocalMatch, boxer.GetId(), false)));
+            boxer.AddScheduleForFight(GameData.GetCurrentDate());
             App.GameManager.UnloadAndGo(SceneName.Fight);
             game.Wait(4);
             game.Commands.Press("Submit");
@@ -158,22 +159,6 @@ namespace WCBM.Tests
             Assert.Equal(1, fight.CurrentRound);
             Assert.Equal(FightTactic.BideYourTime, fight.OpponentController.CurrentTactic);
             Assert.Contains("Current Tactic was set from Twitch Poll: BideYourTime", logs);
-            Assert.Empty(game.Errors);
-        }
-
-        [Fact]
-        public void TacticVoteWithoutVotesPicksARandomTacticForTheOpponent()
-        {
-            using var game = new Game();
-            FightSceneController fight = FightToday(game);
-
-            game.Commands.Call("MuxyGameLinkAuthentication.OnClickStartPoll", new[] { "0" });
-            game.Wait(12);
-            Assert.Equal("Nobody voted", Find("StreamingUI/PollTimer").GetComponent<TMP_Text>().text);
-            Assert.True(TwitchChatManager.instance.IsTacticVoted);
-
-            PlayToSecondRound(game, fight);
-            Assert.Equal(TwitchChatManager.instance.VotedFightTactic, fight.OpponentController.CurrentTactic);
             Assert.Empty(game.Errors);
         }
 

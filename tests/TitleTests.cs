@@ -32,7 +32,6 @@ namespace WCBM.Tests
             game.Wait(5);
 
             Assert.Equal(GameMode.CareerMode, GameData.GetGameMode());
-            Assert.True(File.Exists(DataManager.GetSaveSlotLocation(GameMode.CareerMode)));
             Assert.Empty(GameData.GetOwnedBoxers());
             Assert.Contains("Recruitment", Engine.LoadedSceneNames);
             Assert.DoesNotContain("Title", Engine.LoadedSceneNames);

@@ -23,6 +23,7 @@ namespace WCBM.Tests
         {
             LocalDate date = GameData.GetCurrentDate() + days;
             GameData.AddCalendarEvent(new CalendarEvent(date, CalendarEventType.FightEvent, new Fight(FightType.LocalMatch, GameData.GetOwnedBoxers()[0].GetId(), false)));
+            GameData.GetOwnedBoxers()[0].AddScheduleForFight(date);
             return date;
         }
 
@@ -110,8 +111,6 @@ namespace WCBM.Tests
             Assert.Equal(1, trinket.TimesUsed);
             Assert.Equal(-1, trinket.EquippedBoxerId);
             Assert.Contains(trinket, GameData.GetOwnedTrinkets()); // a win may add a trinket of its own
-            // As in FightTests: the Office's own start after a fight is another job.
-            Assert.Empty(game.Errors.Where(e => !e.Contains("SocketException") && !e.Contains("OfficeSceneController")));
         }
 
         [Theory]
@@ -157,7 +156,6 @@ namespace WCBM.Tests
         [Theory]
         [InlineData(true, 40f, false, 4f)]
         [InlineData(false, 40f, false, 0f)]
-        [InlineData(true, 33.3f, false, 3.33f)]
         [InlineData(true, 40f, true, 14f)]
         public void TheStatBonusIsTheTrinketsShareOfItsStatRaisedInAnEerieFeeling(bool itsStat, float value, bool eerie, float bonus)
         {

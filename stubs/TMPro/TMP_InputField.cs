@@ -1,4 +1,4 @@
-// Stand-in for TMPro.TMP_InputField (TextMeshPro): a Selectable holding editable text, with its change, end-edit and submit events.
+// Stand-in for TMPro.TMP_InputField (TextMeshPro): a Selectable holding editable text, with its change event.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -7,17 +7,12 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    // Setting the text runs onValueChanged, ending the edit runs onEndEdit and submitting while focused runs onSubmit.
+    // Setting the text runs onValueChanged; Submit focuses the field, and Submit again or leaving it ends the edit.
     // No typing is read headless.
     public class TMP_InputField : Selectable, ISubmitHandler
     {
         [Serializable]
         public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
         {
         }
 
@@ -27,13 +22,6 @@ namespace TMPro
         private int m_StringFocusPosition;
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-
-        public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
-
-        // The text shown for the field: it follows the field's text.
-        public TMP_Text textComponent { get; set; }
 
         public bool isFocused { get; private set; }
 
@@ -76,10 +64,6 @@ namespace TMPro
             m_Text = value;
             m_StringAnchorPosition = Math.Min(m_StringAnchorPosition, m_Text.Length);
             m_StringFocusPosition = Math.Min(m_StringFocusPosition, m_Text.Length);
-            if (textComponent != null)
-            {
-                textComponent.text = m_Text;
-            }
             onValueChanged.Invoke(m_Text);
         }
 
@@ -94,12 +78,7 @@ namespace TMPro
 
         public void DeactivateInputField()
         {
-            if (!isFocused)
-            {
-                return;
-            }
             isFocused = false;
-            onEndEdit.Invoke(m_Text);
         }
 
         public virtual void OnSubmit(BaseEventData eventData)
@@ -113,7 +92,6 @@ namespace TMPro
                 ActivateInputField();
                 return;
             }
-            onSubmit.Invoke(m_Text);
             DeactivateInputField();
         }
 

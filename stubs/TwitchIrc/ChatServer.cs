@@ -25,29 +25,45 @@ namespace TwitchIrc
         private static readonly object gate = new object();
         private static readonly List<Client> clients = new List<Client>();
         private static TcpListener listener;
+        private static bool started;
 
-        /// <summary>Listens at host:port, once per process. If another stand-in on this machine already serves that
-        /// port, it is left to serve it (it relays the same lines) and false is returned.</summary>
-        public static bool Start(string host, int port)
+        /// <summary>Listens at host:port, once per process. If another stand-in on this machine already serves that port, it
+        /// is left to serve it (it relays the same lines), and this one takes the port over once that one has gone, so that
+        /// the game's next connection still finds a server.</summary>
+        public static void Start(string host, int port)
         {
             lock (gate)
             {
-                if (listener != null)
+                if (started)
                 {
-                    return true;
+                    return;
                 }
-                var candidate = new TcpListener(IPAddress.Parse(host), port);
-                try
-                {
-                    candidate.Start();
-                }
-                catch (SocketException e) when (e.SocketErrorCode == SocketError.AddressAlreadyInUse)
-                {
-                    return false;
-                }
-                listener = candidate;
+                started = true;
             }
-            new Thread(AcceptLoop) { IsBackground = true, Name = "IRC stand-in" }.Start();
+            bool listening = Listen(host, port);
+            new Thread(() =>
+            {
+                while (!listening)
+                {
+                    Thread.Sleep(100);
+                    listening = Listen(host, port);
+                }
+                AcceptLoop();
+            }) { IsBackground = true, Name = "IRC stand-in" }.Start();
+        }
+
+        private static bool Listen(string host, int port)
+        {
+            var candidate = new TcpListener(IPAddress.Parse(host), port);
+            try
+            {
+                candidate.Start();
+            }
+            catch (SocketException e) when (e.SocketErrorCode == SocketError.AddressAlreadyInUse)
+            {
+                return false;
+            }
+            listener = candidate;
             return true;
         }
 

@@ -6,9 +6,6 @@ namespace UnityEngine.InputSystem.Controls
         internal KeyControl(Key key, Keyboard keyboard)
             : base(key.ToString(), keyboard)
         {
-            keyCode = key;
         }
-
-        public Key keyCode { get; }
     }
 }

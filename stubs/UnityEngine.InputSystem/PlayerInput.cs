@@ -10,19 +10,12 @@ namespace UnityEngine.InputSystem
     {
         private static readonly List<PlayerInput> enabledInputs = new List<PlayerInput>();
 
-        // The scheme used until another device is used; set from the scene data.
-        public string defaultControlScheme { get; set; }
-
         public string currentControlScheme { get; private set; }
 
         public event Action<PlayerInput> onControlsChanged;
 
         private void OnEnable()
         {
-            if (currentControlScheme == null)
-            {
-                currentControlScheme = defaultControlScheme;
-            }
             enabledInputs.Add(this);
         }
 

@@ -15,10 +15,5 @@ namespace UnityEngine.SceneManagement
         public string name => record?.name;
 
         public bool IsValid() => record != null && !record.unloaded;
-
-        public static bool operator ==(Scene a, Scene b) => a.record == b.record;
-        public static bool operator !=(Scene a, Scene b) => a.record != b.record;
-        public override bool Equals(object obj) => obj is Scene s && s.record == record;
-        public override int GetHashCode() => record?.handle ?? 0;
     }
 }

@@ -1,14 +1,10 @@
 // Stand-in for UnityEngine.SceneManagement.SceneManager: loads scenes from their data files (Resources/Scenes/<name>.json), single or additive, over the next frames.
 using System.Linq;
-using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-
         public static int sceneCount => Engine.Scenes.Count;
 
         public static Scene GetSceneAt(int index) => new Scene(Engine.Scenes[index]);
@@ -24,9 +20,5 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
 
         public static AsyncOperation UnloadSceneAsync(Scene scene) => scene.record == null ? null : Engine.QueueUnload(scene.record);
-
-        internal static void RaiseLoaded(SceneRecord record, LoadSceneMode mode) => sceneLoaded?.Invoke(new Scene(record), mode);
-
-        internal static void RaiseUnloaded(SceneRecord record) => sceneUnloaded?.Invoke(new Scene(record));
     }
 }

@@ -1,11 +1,11 @@
-// Stand-in for UnityEngine.UI.Button: a Selectable whose onClick runs when it is clicked or submitted while active and interactable.
+// Stand-in for UnityEngine.UI.Button: a Selectable whose onClick runs when it is submitted while active and interactable.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, ISubmitHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -27,11 +27,6 @@ namespace UnityEngine.UI
                 return;
             }
             m_OnClick.Invoke();
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            Press();
         }
 
         public virtual void OnSubmit(BaseEventData eventData)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Selectable: a UI element that can be interactable and selected; keeps its navigation and selection state (no visual transition headless).
+// Stand-in for UnityEngine.UI.Selectable: a UI element that can be interactable and selected, with its navigation (no visual transition headless).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -38,42 +38,8 @@ namespace UnityEngine.UI
                 {
                     EventSystem.currentIfAny.SetSelectedGameObject(null);
                 }
-                OnSetProperty();
             }
         }
-
-        protected bool isPointerInside { get; set; }
-
-        protected bool isPointerDown { get; set; }
-
-        protected bool hasSelection { get; set; }
-
-        protected SelectionState currentSelectionState
-        {
-            get
-            {
-                if (!IsInteractable())
-                {
-                    return SelectionState.Disabled;
-                }
-                if (isPointerDown)
-                {
-                    return SelectionState.Pressed;
-                }
-                if (hasSelection)
-                {
-                    return SelectionState.Selected;
-                }
-                if (isPointerInside)
-                {
-                    return SelectionState.Highlighted;
-                }
-                return SelectionState.Normal;
-            }
-        }
-
-        // The state last shown, kept for what a transition would draw.
-        protected SelectionState shownSelectionState { get; private set; }
 
         // Interactable, and no CanvasGroup above it turns interaction off.
         public virtual bool IsInteractable()
@@ -100,62 +66,25 @@ namespace UnityEngine.UI
             return true;
         }
 
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            hasSelection = EventSystem.currentIfAny != null && EventSystem.currentIfAny.currentSelectedGameObject == gameObject;
-            DoStateTransition(currentSelectionState, true);
-        }
-
-        protected override void OnDisable()
-        {
-            isPointerInside = false;
-            isPointerDown = false;
-            DoStateTransition(currentSelectionState, true);
-            base.OnDisable();
-        }
-
-        private void OnSetProperty()
-        {
-            DoStateTransition(currentSelectionState, false);
-        }
-
+        // Nothing is drawn headless: no transition shows.
         protected virtual void DoStateTransition(SelectionState state, bool instant)
         {
-            shownSelectionState = state;
-        }
-
-        private void EvaluateAndTransitionToSelectionState()
-        {
-            if (!IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            DoStateTransition(currentSelectionState, false);
         }
 
         public virtual void OnSelect(BaseEventData eventData)
         {
-            hasSelection = true;
-            EvaluateAndTransitionToSelectionState();
         }
 
         public virtual void OnDeselect(BaseEventData eventData)
         {
-            hasSelection = false;
-            EvaluateAndTransitionToSelectionState();
         }
 
         public virtual void OnPointerEnter(PointerEventData eventData)
         {
-            isPointerInside = true;
-            EvaluateAndTransitionToSelectionState();
         }
 
         public virtual void OnPointerExit(PointerEventData eventData)
         {
-            isPointerInside = false;
-            EvaluateAndTransitionToSelectionState();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.RectOffset: left, right, top and bottom offsets.
+// Stand-in for UnityEngine.RectOffset: offsets of a layout's edges (the top one is read).
 using System;
 
 namespace UnityEngine
@@ -6,9 +6,7 @@ namespace UnityEngine
     [Serializable]
     public class RectOffset
     {
-        [SerializeField] private int m_Right;
         [SerializeField] private int m_Top;
-        public int right { get => m_Right; set => m_Right = value; }
         public int top { get => m_Top; set => m_Top = value; }
     }
 }

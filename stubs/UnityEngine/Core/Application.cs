@@ -15,10 +15,8 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         public static event LogCallback logMessageReceived;
-        public static event Action quitting;
 
         public static string version => version_ ??= ReadVersion();
-        public static bool isQuitting { get; private set; }
 
         public static string persistentDataPath
         {
@@ -32,17 +30,9 @@ namespace UnityEngine
             }
         }
 
-        public static void Quit()
-        {
-            if (isQuitting) return;
-            isQuitting = true;
-            quitting?.Invoke();
-            Engine.Quit();
-        }
+        public static void Quit() => Engine.Quit();
 
         public static void OpenURL(string url) => Debug.Log($"OpenURL: {url}");
-
-        internal static void ResetQuit() => isQuitting = false;
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
 

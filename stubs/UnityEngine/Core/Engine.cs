@@ -54,7 +54,7 @@ namespace UnityEngine
                 if (loadingScene != null) return loadingScene;
                 if (ActiveSceneRecord == null)
                 {
-                    var untitled = new SceneRecord("Untitled", -1) { loaded = true };
+                    var untitled = new SceneRecord("Untitled") { loaded = true };
                     Scenes.Add(untitled);
                     activeScene = untitled;
                 }
@@ -91,7 +91,6 @@ namespace UnityEngine
             sceneOperations.Clear();
             Resources.ClearCache();
             QuitRequested = false;
-            Application.ResetQuit();
             Time.frameCount = 0;
             Time.time = Time.unscaledTime = 0f;
             Time.timeScale = 1f;
@@ -132,11 +131,12 @@ namespace UnityEngine
 
         internal static void Quit()
         {
+            if (QuitRequested) return;
             QuitRequested = true;
             foreach (MonoBehaviour mb in behaviours.ToList()) CallMessage(mb, "OnApplicationQuit", null);
         }
 
-        private static SceneRecord NewDontDestroyScene() => new SceneRecord("DontDestroyOnLoad", -1) { loaded = true };
+        private static SceneRecord NewDontDestroyScene() => new SceneRecord("DontDestroyOnLoad") { loaded = true };
 
         #region Objects
 
@@ -496,7 +496,7 @@ namespace UnityEngine
 
         internal static AsyncOperation QueueLoad(string sceneName, LoadSceneMode mode, bool immediate)
         {
-            var record = new SceneRecord(sceneName, -1);
+            var record = new SceneRecord(sceneName);
             Scenes.Add(record);
             var op = new SceneOperation { record = record, mode = mode, operation = new AsyncOperation(), load = true };
             sceneOperations.Add(op);
@@ -525,7 +525,6 @@ namespace UnityEngine
                     LoadNow(op.record);
                     if (op.mode == LoadSceneMode.Single || ActiveSceneRecord == null) activeScene = op.record;
                     op.operation.Complete();
-                    SceneManager.RaiseLoaded(op.record, op.mode);
                 }
                 else
                 {
@@ -557,7 +556,6 @@ namespace UnityEngine
             DestroyScene(record);
             Scenes.Remove(record);
             if (activeScene == record) activeScene = null;
-            SceneManager.RaiseUnloaded(record);
         }
 
         private static void DestroyScene(SceneRecord record)

@@ -5,17 +5,12 @@ namespace UnityEngine
 {
     internal sealed class SceneRecord
     {
-        private static int nextHandle = 1;
-
-        internal SceneRecord(string name, int buildIndex)
+        internal SceneRecord(string name)
         {
             this.name = name;
-            this.buildIndex = buildIndex;
         }
 
         internal readonly string name;
-        internal readonly int buildIndex;
-        internal readonly int handle = nextHandle++;
         internal readonly List<GameObject> roots = new List<GameObject>();
         internal bool loaded;
         internal bool unloaded;

@@ -152,7 +152,7 @@ public class TwitchChatManager : MonoBehaviour
 
     public void EndPoll()
     {
-        pollTime = 0;
+        StopAllCoroutines();
 
         GetPollResults();
 

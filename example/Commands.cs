@@ -1,4 +1,5 @@
-// The start's commands: key, call, wait, show, chat (a viewer's line through the IRC stand-in).
+// The start's commands: key, call, wait, show, chat (a viewer's line through the IRC stand-in),
+// purchase and datastream (a viewer's purchase and an extension's datastream event through the Muxy service stand-in).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,6 +10,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
+using Muxy.GameLink;
 using Newtonsoft.Json.Linq;
 using TwitchIrc;
 using wcbm;
@@ -70,6 +72,12 @@ namespace Example
                 case "chat":
                     Chat(words[1], string.Join(" ", words.Skip(2)));
                     break;
+                case "purchase":
+                    Purchase(words[1], words[2]);
+                    break;
+                case "datastream":
+                    Datastream(string.Join(" ", words.Skip(1)));
+                    break;
                 default:
                     output.WriteLine($"! unknown command '{words[0]}'");
                     break;
@@ -118,6 +126,22 @@ namespace Example
             object conn = typeof(TwitchChatManager).GetField("ircConn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
             string Setting(string name) => conn.GetType().GetField(name).GetValue(conn).ToString();
             ChatViewer.Say(Setting("uri"), int.Parse(Setting("port")), Setting("channelName"), user, message);
+            Engine.Step();
+            Engine.Step();
+        }
+
+        /// <summary>A viewer's purchase of the SKU through the Muxy service stand-in, which hands it to the games signed in; then two frames run.</summary>
+        public void Purchase(string user, string sku)
+        {
+            GameLinkServer.Purchase(user, sku);
+            Engine.Step();
+            Engine.Step();
+        }
+
+        /// <summary>An event of the game's extension on the Muxy datastream (its JSON: pollData or profileURL), handed to the games signed in; then two frames run.</summary>
+        public void Datastream(string json)
+        {
+            GameLinkServer.PublishDatastream(json);
             Engine.Step();
             Engine.Step();
         }

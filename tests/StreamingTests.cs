@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using IntegrationGameplayEventModule;
-using Muxy.GameLink;
 using TMPro;
 using UnityEngine;
 using wcbm;
@@ -94,8 +93,9 @@ namespace WCBM.Tests
             Assert.False(TwitchChatManager.instance.IsPollRuning());
         }
 
+        // Muxy purchases and datastream events reach the game only once it is signed in.
         [Fact]
-        public void ChatCommandAndMuxyPurchaseTriggerTheirEventDefinitions()
+        public void ChatCommandMuxyPurchaseAndDatastreamReachTheGame()
         {
             using var game = new Game();
             var logs = Logs();
@@ -105,11 +105,17 @@ namespace WCBM.Tests
             game.Commands.Chat("dave", "!sponsor");
             Assert.Contains("Inside triggered event of SKU sponsor-match with bool True", logs);
 
+            game.Commands.Purchase("erin", "hype-cheer");
+            game.Commands.Datastream("{\"profileURL\":\"https://example.com/erin.png\"}");
+            Assert.DoesNotContain("Inside triggered event of SKU hype-cheer with bool False", logs);
+            Assert.False(Find("StreamingUI/MatchSponsor").activeSelf);
+
             SignIn(game, "482913");
-            GameLinkServer.Purchase("hype-cheer", "Hype Cheer", 100, "42", "erin");
-            game.Wait(0.2f);
+            game.Commands.Purchase("erin", "hype-cheer");
             Assert.Contains("Inside triggered event of SKU hype-cheer with bool False", logs);
             Assert.StartsWith("HypeCheer | MUXY", Find("IntegrationEvents/EventsLog").GetComponent<TMP_Text>().text);
+            game.Commands.Datastream("{\"profileURL\":\"https://example.com/erin.png\"}");
+            Assert.True(Find("StreamingUI/MatchSponsor").activeSelf);
             Assert.Empty(game.Errors);
         }
         // A career with a boxer booked for a fight today; the Fight scene opens and the pre-match is left.
@@ -198,6 +204,23 @@ namespace WCBM.Tests
             Assert.Equal("Poll Winner: 2 with 2 votes", Find("StreamingUI/PollTimer").GetComponent<TMP_Text>().text);
             Assert.Same(offered[1], Assert.Single(GameData.GetOwnedTrinkets()));
             Assert.Equal(offered[1].Name, Find("NewTrinketPrompt/TrinketName").GetComponent<TMP_Text>().text);
+            Assert.Empty(game.Errors);
+        }
+
+        // A poll stopped early is settled once: the timer does not settle it again.
+        [Fact]
+        public void StoppedTrinketPollGivesOneTrinket()
+        {
+            using var game = OfficeTests.CareerInOffice();
+            var logs = Logs();
+
+            game.Commands.Call("MuxyGameLinkAuthentication.OnClickStartPoll", new[] { "4" });
+            game.Commands.Call("MuxyGameLinkAuthentication.OnClickStopPoll", new string[0]);
+            game.Wait(3);
+
+            Assert.Single(logs, l => l.StartsWith("Trigger Event with ID of "));
+            Assert.Contains(Assert.Single(GameData.GetOwnedTrinkets()), MuxyGameLinkAuthentication.instance.GetGeneratedTrinkets());
+            Assert.Equal("Nobody voted", Find("StreamingUI/PollTimer").GetComponent<TMP_Text>().text);
             Assert.Empty(game.Errors);
         }
     }

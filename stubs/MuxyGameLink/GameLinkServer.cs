@@ -17,7 +17,6 @@ namespace Muxy.GameLink
         }
 
         private static readonly Dictionary<int, Session> sessions = new Dictionary<int, Session>();
-        private static readonly List<KeyValuePair<string, string>> broadcasts = new List<KeyValuePair<string, string>>();
         private static int nextSession = 1;
 
         public static int Open()
@@ -79,9 +78,6 @@ namespace Muxy.GameLink
                         reply.Error = "Not authenticated";
                         break;
                     }
-                    parameters.TryGetValue("topic", out string topic);
-                    parameters.TryGetValue("json", out string body);
-                    broadcasts.Add(new KeyValuePair<string, string>(topic, body));
                     reply.Data = new Dictionary<string, string> { { "ok", "true" } };
                     break;
                 default:
@@ -105,8 +101,8 @@ namespace Muxy.GameLink
             return messages;
         }
 
-        // A viewer's purchase, pushed to every signed-in session subscribed to purchases.
-        public static void Purchase(string sku, string displayName, int cost, string userId, string userName)
+        // A viewer's purchase, pushed to every signed-in session subscribed to purchases. The stand-in knows a viewer by name only.
+        public static void Purchase(string userName, string sku)
         {
             var push = new Message
             {
@@ -115,15 +111,26 @@ namespace Muxy.GameLink
                 {
                     { "id", Guid.NewGuid().ToString("N") },
                     { "sku", sku },
-                    { "displayName", displayName },
-                    { "cost", cost.ToString() },
-                    { "userId", userId },
+                    { "userId", userName },
                     { "userName", userName }
                 }
             };
             foreach (Session state in sessions.Values)
             {
                 if (state.Authenticated && state.PurchasesSubscribed)
+                {
+                    state.Outbox.Enqueue(push.ToJson());
+                }
+            }
+        }
+
+        // An extension's datastream event, pushed to every signed-in session subscribed to the datastream.
+        public static void PublishDatastream(string json)
+        {
+            var push = new Message { Action = "datastream", Data = new Dictionary<string, string> { { "json", json } } };
+            foreach (Session state in sessions.Values)
+            {
+                if (state.Authenticated && state.DatastreamSubscribed)
                 {
                     state.Outbox.Enqueue(push.ToJson());
                 }

@@ -9,6 +9,7 @@ namespace UnityEngine.EventSystems
 
         public static readonly EventFunction<ISelectHandler> selectHandler = (handler, data) => handler.OnSelect(data);
         public static readonly EventFunction<IDeselectHandler> deselectHandler = (handler, data) => handler.OnDeselect(data);
+        public static readonly EventFunction<IMoveHandler> moveHandler = (handler, data) => handler.OnMove((AxisEventData)data);
 
         // True when at least one handler received the event.
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler

@@ -1,9 +1,13 @@
 // Stand-in for UnityEngine.UI.Selectable: a UI element that can be interactable and selected; keeps its navigation and selection state (no visual transition headless).
+// A move hands the selection on: explicit navigation as set, automatic navigation (nothing is laid out headless) to the
+// previous or next interactable Selectable among its siblings.
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler, IMoveHandler
     {
         protected enum SelectionState
         {
@@ -144,6 +148,56 @@ namespace UnityEngine.UI
         {
             hasSelection = false;
             EvaluateAndTransitionToSelectionState();
+        }
+
+        public virtual void OnMove(AxisEventData eventData)
+        {
+            Selectable next = eventData.moveDir == MoveDirection.Left ? FindSelectableOnLeft()
+                : eventData.moveDir == MoveDirection.Right ? FindSelectableOnRight()
+                : eventData.moveDir == MoveDirection.Up ? FindSelectableOnUp()
+                : FindSelectableOnDown();
+            if (next != null)
+            {
+                EventSystem.current.SetSelectedGameObject(next.gameObject);
+            }
+        }
+
+        public virtual Selectable FindSelectableOnLeft()
+        {
+            return m_Navigation.mode == Navigation.Mode.Explicit ? m_Navigation.selectOnLeft
+                : (m_Navigation.mode & Navigation.Mode.Horizontal) != 0 ? FindSibling(-1) : null;
+        }
+
+        public virtual Selectable FindSelectableOnRight()
+        {
+            return m_Navigation.mode == Navigation.Mode.Explicit ? m_Navigation.selectOnRight
+                : (m_Navigation.mode & Navigation.Mode.Horizontal) != 0 ? FindSibling(1) : null;
+        }
+
+        public virtual Selectable FindSelectableOnUp()
+        {
+            return m_Navigation.mode == Navigation.Mode.Explicit ? m_Navigation.selectOnUp
+                : (m_Navigation.mode & Navigation.Mode.Vertical) != 0 ? FindSibling(-1) : null;
+        }
+
+        public virtual Selectable FindSelectableOnDown()
+        {
+            return m_Navigation.mode == Navigation.Mode.Explicit ? m_Navigation.selectOnDown
+                : (m_Navigation.mode & Navigation.Mode.Vertical) != 0 ? FindSibling(1) : null;
+        }
+
+        private Selectable FindSibling(int step)
+        {
+            if (transform.parent == null)
+            {
+                return null;
+            }
+            List<Selectable> siblings = transform.parent.Cast<Transform>()
+                .Select(t => t.GetComponent<Selectable>())
+                .Where(s => s != null && s.isActiveAndEnabled && (s == this || s.IsInteractable()))
+                .ToList();
+            int index = siblings.IndexOf(this) + step;
+            return index >= 0 && index < siblings.Count ? siblings[index] : null;
         }
 
         public virtual void OnPointerEnter(PointerEventData eventData)

@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.UI.Slider: a value kept between minValue and maxValue (whole numbers if asked); onValueChanged runs when it changes.
+// Left to right: selected, a move left or right with nothing to navigate to that way steps the value (a tenth of the range, or 1 with whole numbers).
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -24,6 +26,8 @@ namespace UnityEngine.UI
             set => Set(value);
         }
 
+        private float stepSize => m_WholeNumbers ? 1 : (m_MaxValue - m_MinValue) * 0.1f;
+
         private float ClampValue(float input)
         {
             float newValue = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
@@ -39,6 +43,27 @@ namespace UnityEngine.UI
             }
             m_Value = newValue;
             onValueChanged.Invoke(newValue);
+        }
+
+        public override void OnMove(AxisEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable())
+            {
+                base.OnMove(eventData);
+                return;
+            }
+            switch (eventData.moveDir)
+            {
+                case MoveDirection.Left when FindSelectableOnLeft() == null:
+                    Set(value - stepSize);
+                    break;
+                case MoveDirection.Right when FindSelectableOnRight() == null:
+                    Set(value + stepSize);
+                    break;
+                default:
+                    base.OnMove(eventData);
+                    break;
+            }
         }
     }
 }

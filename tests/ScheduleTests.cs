@@ -50,10 +50,10 @@ namespace WCBM.Tests
             Press(game, "Submit");
         }
 
-        /// <summary>From the calendar's selected day: a daily fight of that type, the boxer at that place of the list, confirmed.</summary>
-        private static void BookDailyFight(Game game, string onSelectType, int boxerIndex)
+        /// <summary>From the calendar's selected day (Secondary: another boxer that day): a daily fight of that type, the boxer at that place of the list, confirmed.</summary>
+        private static void BookDailyFight(Game game, string onSelectType, int boxerIndex, string key = "Submit")
         {
-            Press(game, "Submit");
+            Press(game, key);
             game.Commands.Call("FightBookingLayout." + onSelectType, new string[0]);
             game.Wait(0.5f);
             PickBoxer(game, boxerIndex);
@@ -211,6 +211,24 @@ namespace WCBM.Tests
             {
                 Assert.Contains("Not enough money...", Commands.Show());
             }
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
+        public void AnAdvertisementKeepsTheTypeOfTheFightItAdvertises()
+        {
+            using var game = CareerInSchedule(boxers: 2, pastBookingTutorial: true, cash: 500);
+            OwnedBoxers(out Boxer first, out Boxer second);
+            Press(game, "Down"); // day 8: an exhibition, then a local match for the other boxer (the day's first event)
+            BookDailyFight(game, "OnSelectExhibition", 1);
+            BookDailyFight(game, "OnSelectLocalMatch", 1, "Secondary");
+
+            Press(game, "Submit", "Down", "Submit", "Submit"); // the day's adverts: the second one, the exhibition's, paid
+            game.Wait(1);
+
+            CalendarEvent exhibition = Assert.Single(FightsOn(8), cal => cal.fight.scheduledBoxerId == first.GetId());
+            Assert.True(exhibition.fight.isAdvertised);
+            Assert.Equal(FightType.Exhibition, exhibition.fight.fightType);
             Assert.Empty(game.Errors);
         }
 

@@ -128,7 +128,7 @@ namespace wcbm
                     new LocalDate(day, month, year),
                     CalendarEventType.FightEvent,
                     new Fight(
-                    Controller.CurrentFightType,
+                    _fightEvent[selectedIndex].fight.fightType,
                     _fightEvent[selectedIndex].fight.scheduledBoxerId,
                     isAdvertised: true,
                     reputationGain: adsItems[selectedIndex].ReputationGain,
@@ -141,7 +141,7 @@ namespace wcbm
                     new LocalDate(day, month, year),
                     CalendarEventType.FightEvent,
                     new Fight(
-                    Controller.CurrentFightType,
+                    _fightEvent[selectedIndex].fight.fightType,
                     _fightEvent[selectedIndex].fight.scheduledBoxerId,
                     isAdvertised: true,
                     adsItems[selectedIndex].ReputationGain,

@@ -2,6 +2,8 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using wcbm;
 using Xunit;
 
@@ -83,6 +85,55 @@ namespace WCBM.Tests
             game.Wait(1);
             Assert.Equal((1600, 900), (Screen.width, Screen.height));
             Assert.Equal("Spanish", EasyLocalizationManager.Language);
+        }
+
+        [Fact]
+        public void ASelectedVolumeSliderStepsOnLeftAndRightAndTheNextStartAppliesIt()
+        {
+            using var game = StartAtTitle();
+            game.Commands.Call("TitleMainLayout.OnSelectOptions", new string[0]);
+            game.Wait(1);
+            foreach (int i in Enumerable.Range(0, 7)) game.Commands.Press("Down");
+            Assert.Equal("MasterVolume", EventSystem.current.currentSelectedGameObject.name);
+            game.Commands.Press("Left");
+            game.Commands.Press("Left");
+            game.Commands.Press("Right");                             // 1 -> 0.9 -> 0.8 -> 0.9
+            Assert.Equal("MasterVolume", EventSystem.current.currentSelectedGameObject.name);
+            Assert.Equal(0.9f * 0.55f, App.AudioManager.MasterVolume, 4);
+            game.Commands.Press("Secondary");                         // apply
+            game.Wait(2);
+            Assert.Equal(0.9f, (float)JObject.Parse(File.ReadAllText(DataManager.SettingsPath))["masterVolume"], 4);
+
+            Engine.Boot("Initialization");
+            game.Wait(1);
+            Assert.Equal(0.9f * 0.55f, App.AudioManager.MasterVolume, 4);
+        }
+
+        [Fact]
+        public void CameraShakeAndFogSwitchOffAsToggleGroupsAndStayOffAtTheNextStart()
+        {
+            using var game = StartAtTitle();
+            game.Commands.Call("TitleMainLayout.OnSelectOptions", new string[0]);
+            game.Wait(1);
+            foreach (int i in Enumerable.Range(0, 5)) game.Commands.Press("Down");
+            game.Commands.Press("Left");                              // camera shake: Off
+            game.Commands.Press("Down");
+            game.Commands.Press("Left");                              // fog: Off
+            game.Commands.Press("Secondary");                         // apply
+            game.Wait(2);
+            JObject settings = JObject.Parse(File.ReadAllText(DataManager.SettingsPath));
+            Assert.False((bool)settings["cameraShakeEnabled"]);
+            Assert.False((bool)settings["fogEnabled"]);
+
+            Engine.Boot("Initialization");
+            game.Wait(8);
+            game.Commands.Press("Submit");
+            game.Wait(3);
+            game.Commands.Call("TitleMainLayout.OnSelectOptions", new string[0]);
+            game.Wait(1);
+            Transform options = Object.FindObjectOfType<OptionsController>().transform;
+            bool IsOn(string toggle) => options.Find(toggle).GetComponent<Toggle>().isOn;
+            Assert.Equal(new[] { false, true, false, true }, new[] { IsOn("CameraShake/On"), IsOn("CameraShake/Off"), IsOn("Fog/On"), IsOn("Fog/Off") });
         }
 
         [Fact]

@@ -7,10 +7,10 @@ namespace Example
 {
     public static class Program
     {
-        public static int Main()
+        public static int Main(string[] args)
         {
             var commands = new Commands(Console.Out);
-            Engine.Boot("Initialization");
+            Engine.Boot(args.Length > 0 ? args[0] : "Initialization");
             string line;
             while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
             {

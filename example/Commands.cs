@@ -31,6 +31,7 @@ namespace Example
             ["Down"] = ("Navigate", Vector2.down),
             ["Left"] = ("Navigate", Vector2.left),
             ["Right"] = ("Navigate", Vector2.right),
+            ["Backslash"] = ("<Keyboard>/backslash", Vector2.zero),
         };
 
         private readonly TextWriter output;

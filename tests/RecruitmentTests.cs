@@ -86,6 +86,40 @@ namespace WCBM.Tests
         }
 
         [Fact]
+        public void ABoxerUnlockedByAStoryIsANewCareersCandidateAndIsHiredWithHisDescription()
+        {
+            using var game = new Game();
+            var c = game.Commands;
+            PlayerPrefs.SetInt("UNLOCK_AXEL", 1);      // as An Underdog Story's ending leaves it
+            game.Wait(12);
+            c.Press("Submit");
+            game.Wait(2);
+            c.Call("TitleMainLayout.OnSelectCareerMode", new[] { "TitleCareerLayout" });
+            game.Wait(2);
+            c.Press("Submit"); game.Wait(1);       // "Axel is now recruitable in Career mode!"
+            c.Call("TitleCareerLayout.OnSelectNewGame", new string[0]);
+            game.Wait(5);
+            c.Press("Right"); game.Wait(0.5f);
+            c.Press("Submit"); game.Wait(1);
+            c.Press("Submit"); game.Wait(3);
+            c.Press("Submit"); game.Wait(0.5f);    // closes the recruitment tutorial
+
+            c.Press("Left"); game.Wait(0.5f);      // the unlocked boxers follow the eight candidates
+            Assert.Equal("Axel", Controller.CurrentBoxer.GetName());
+            Assert.Equal("A scrappy fighter from the docks who never stays down.", Text("Recruitment/Layouts/BoxerLayout/CurrentCandidate/descriptionText"));
+            c.Press("Submit"); game.Wait(3);
+
+            Assert.Equal(new[] { "System", "Office" }, Engine.LoadedSceneNames.ToArray());
+            Boxer axel = Assert.Single(GameData.GetOwnedBoxers());
+            Assert.True(axel.GetBoxerCustomization().head.isStoryModeCustomized);
+            Assert.Equal("A scrappy fighter from the docks who never stays down.", axel.BoxerDescription);
+            c.Press("Submit"); game.Wait(1);       // closes the Office tutorial
+            c.Call("OfficeSceneController.OpenBoxerListUI", new string[0]);
+            game.Wait(1);
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
         public void CandidatesAreGeneratedFromTheArchetypeTierAndNameData()
         {
             using var game = NewCareerInRecruitment(managerHired: true);

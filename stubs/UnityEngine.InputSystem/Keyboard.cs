@@ -5,8 +5,7 @@ using UnityEngine.InputSystem.Controls;
 
 namespace UnityEngine.InputSystem
 {
-    // Press and Release are called by the engine's part. A press shows in the next frame, and counts as a keyboard use
-    // for PlayerInput's control scheme and for InputSystem.onAnyButtonPress.
+    // PressAndRelease is called through PlayerInput.SendAction by the engine's part. A press shows in the next frame.
     public class Keyboard : InputDevice
     {
         private readonly Dictionary<Key, KeyControl> keys = new Dictionary<Key, KeyControl>();
@@ -38,5 +37,11 @@ namespace UnityEngine.InputSystem
         public KeyControl digit2Key => keys[Key.Digit2];
         public KeyControl digit3Key => keys[Key.Digit3];
         public KeyControl digit4Key => keys[Key.Digit4];
+
+        internal void PressAndRelease(Key key)
+        {
+            keys[key].Press();
+            keys[key].Release();
+        }
     }
 }

@@ -8,6 +8,8 @@ namespace UnityEngine.InputSystem
     // to the object of every active PlayerInput.
     public class PlayerInput : MonoBehaviour
     {
+        private const string KeyboardPath = "<Keyboard>/";
+
         private static readonly List<PlayerInput> enabledInputs = new List<PlayerInput>();
 
         // The scheme used until another device is used; set from the scene data.
@@ -33,8 +35,14 @@ namespace UnityEngine.InputSystem
 
         // A press on the controller: the controller's button counts as pressed, then the action goes out as a message.
         // A direction (a non-zero value) is let go again at once, which sends the message once more with a zero value.
+        // A keyboard key, named by its control path ("<Keyboard>/backslash"), is pressed and let go on the keyboard instead.
         public static void SendAction(string actionName, Vector2 value = default)
         {
+            if (actionName.StartsWith(KeyboardPath))
+            {
+                Keyboard.current.PressAndRelease(Enum.Parse<Key>(actionName.Substring(KeyboardPath.Length), true));
+                return;
+            }
             Gamepad.PressAction(actionName);
             DeviceUsed("Gamepad");
             Send(actionName, value, true);

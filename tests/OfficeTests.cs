@@ -289,6 +289,27 @@ namespace WCBM.Tests
         }
 
         [Fact]
+        public void ClosingTheRosterWithBackLetsTheTutorialClockOutAgain()
+        {
+            using var game = CareerInOffice();
+            GameData.SetTutorialCompleted(TutorialType.AfterRosterClosed.ToString(), false);
+
+            Call(game, "OfficeSceneController.OpenBoxerListUI");
+            game.Wait(1);
+            game.Commands.Press("Back");
+            game.Wait(1);
+            // The roster's closing animation calls Deactivate, which shows the tutorial that the clock out waits for.
+            Assert.Equal("Come back to the roster whenever you want to check on your boxers.", Text("prefabTutorialUI(Clone)/textDescription"));
+            game.Commands.Press("Submit");
+            game.Wait(1);
+
+            ClockOut(game);
+
+            Assert.Equal(2, GameData.GetCurrentDate().Day);
+            Assert.Equal("WEEK 1, DAY 2", Text("DateCurrency/WeekDay"));
+        }
+
+        [Fact]
         public void ClockOutIsRefusedOnAFightDay()
         {
             using var game = CareerInOffice();

@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.Animator: plays and parameters are kept as state. A state or trigger that names one of the clips given
 // in scene data plays it on the engine clock and sends its animation events to this object, as Unity does; other states count as finished.
+// The default state that scene data names plays each time the animator is enabled, as Unity's controller starts there, and a bool set
+// plays the clip named "<bool>=<true|false>", the state that Unity's controller moves to on that condition.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,16 +9,12 @@ namespace UnityEngine
     public class Animator : MonoBehaviour
     {
         [SerializeField] private AnimationClip[] clips;
+        [SerializeField] private string defaultState;
         private AnimationClip playing;
         private float playingTime;
         private int nextEvent;
 
-        private const string BaseLayerName = "Base Layer";
-
-        private readonly Dictionary<int, string> playedStates = new Dictionary<int, string>();
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        private readonly Dictionary<string, int> integers = new Dictionary<string, int>();
-        private readonly HashSet<string> triggers = new HashSet<string>();
 
         private RuntimeAnimatorController controller;
 
@@ -25,19 +23,22 @@ namespace UnityEngine
             get => controller ??= new RuntimeAnimatorController(clips ?? new AnimationClip[0]);
             set => controller = value;
         }
-        public float speed { get; set; } = 1f;
+
+        private void OnEnable()
+        {
+            if (!string.IsNullOrEmpty(defaultState)) Play(defaultState);
+        }
 
         public void Play(string stateName)
         {
             Play(stateName, -1, 0f);
         }
 
-        // A name with a layer prefix ("Layer.State") is kept whole; a bare state name goes to the given layer (-1: the first).
+        // A name with a layer prefix ("Layer.State") names the state after the dot; a state with no clip counts as finished.
         public void Play(string stateName, int layer, float normalizedTime)
         {
-            string fullPath = stateName.Contains(".") ? stateName : BaseLayerName + "." + stateName;
-            playedStates[layer < 0 ? 0 : layer] = fullPath;
-            StartClip(fullPath.Substring(fullPath.IndexOf('.') + 1));
+            playing = null;
+            StartClip(stateName.Substring(stateName.IndexOf('.') + 1));
         }
 
         private void StartClip(string name)
@@ -52,36 +53,34 @@ namespace UnityEngine
         private void Update()
         {
             if (playing == null) return;
-            playingTime += Time.deltaTime * speed;
-            AnimationEvent[] events = playing.events ?? new AnimationEvent[0];
-            while (playing != null && nextEvent < events.Length && events[nextEvent].time <= playingTime)
+            AnimationClip clip = playing;
+            playingTime += Time.deltaTime;
+            AnimationEvent[] events = clip.events ?? new AnimationEvent[0];
+            while (playing == clip && nextEvent < events.Length && events[nextEvent].time <= playingTime)
             {
                 AnimationEvent e = events[nextEvent++];
                 gameObject.SendMessage(e.functionName, e.Parameter, SendMessageOptions.DontRequireReceiver);
             }
-            if (playing != null && playingTime >= playing.length && nextEvent >= events.Length) playing = null;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            playedStates.TryGetValue(layerIndex, out string fullPath);
-            return new AnimatorStateInfo(fullPath ?? string.Empty);
+            return new AnimatorStateInfo(playing == null || playing.length <= 0f ? 1f : playingTime / playing.length);
         }
 
         public void SetTrigger(string name)
         {
-            triggers.Add(name);
             StartClip(name);
         }
 
         public void ResetTrigger(string name)
         {
-            triggers.Remove(name);
         }
 
         public void SetBool(string name, bool value)
         {
             bools[name] = value;
+            StartClip(name + "=" + (value ? "true" : "false"));
         }
 
         public bool GetBool(string name)
@@ -91,7 +90,6 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value)
         {
-            integers[name] = value;
         }
     }
 }

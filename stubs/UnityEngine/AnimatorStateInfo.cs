@@ -1,15 +1,13 @@
-// Stand-in for UnityEngine.AnimatorStateInfo: the last state an Animator played; with no clips it is always at its end.
+// Stand-in for UnityEngine.AnimatorStateInfo: how far the current state's clip has played (past 1 once it has ended; 1 with no clip).
 namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        private readonly string fullPath;
-
-        internal AnimatorStateInfo(string fullPath)
+        internal AnimatorStateInfo(float normalizedTime)
         {
-            this.fullPath = fullPath;
+            this.normalizedTime = normalizedTime;
         }
 
-        public float normalizedTime => 1f;
+        public float normalizedTime { get; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator: plays and parameters are kept as state. A state or trigger that names one of the clips given
+// Stand-in for UnityEngine.Animator: bools are kept as state. A state or trigger that names one of the clips given
 // in scene data plays it on the engine clock and sends its animation events to this object, as Unity does; other states count as finished.
 // The default state that scene data names plays each time the animator is enabled, as Unity's controller starts there, and a bool set
 // plays the clip named "<bool>=<true|false>", the state that Unity's controller moves to on that condition.

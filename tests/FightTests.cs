@@ -11,7 +11,7 @@ namespace WCBM.Tests
     {
         // A career with one boxer booked for a fight today, the way the Schedule books it (the boxer's stats for the fight
         // scaled by the game's next-fight stat modifier); then the day's fight opens.
-        private static Boxer BookFightToday(Game game, FightType fightType, float statModifier = 1f)
+        internal static Boxer BookFightToday(Game game, FightType fightType, float statModifier = 1f)
         {
             game.Wait(12);
             DataManager.NewGame(GameMode.CareerMode);

@@ -121,16 +121,8 @@ namespace WCBM.Tests
         // A career with a boxer booked for a fight today; the Fight scene opens and the pre-match is left.
         private static FightSceneController FightToday(Game game)
         {
-            game.Wait(8);
-            DataManager.NewGame(GameMode.CareerMode);
-            foreach (TutorialType tutorial in new[] { TutorialType.Fights, TutorialType.FightSpeed, TutorialType.TacticsAndEndOfRound, TutorialType.Items, TutorialType.PostMatch })
-                GameData.SetTutorialCompleted(tutorial.ToString());
-            Boxer boxer = App.BoxersManager.GenerateBoxer(BoxerTier.Amateur);
-            GameData.AddBoxer(boxer);
-            GameData.AddCalendarEvent(new CalendarEvent(GameData.GetCurrentDate(), CalendarEventType.FightEvent, new Fight(FightType.LocalMatch, boxer.GetId(), false)));
-            boxer.AddScheduleForFight(GameData.GetCurrentDate());
-            App.GameManager.UnloadAndGo(SceneName.Fight);
-            game.Wait(4);
+            FightTests.BookFightToday(game, FightType.LocalMatch);
+            game.Wait(3);
             game.Commands.Press("Submit");
             game.Wait(1);
             return Object.FindObjectsOfType<FightSceneController>(true).First();

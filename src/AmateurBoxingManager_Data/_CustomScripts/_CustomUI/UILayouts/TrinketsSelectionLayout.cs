@@ -193,9 +193,11 @@ namespace wcbm
             }
             
             LocalDate currentDate = GameData.GetCurrentDate();
-            if (GameData.GetCalendar().Where(cal => cal.date.Year == currentDate.Year
-                                                      && (cal.date.Month == currentDate.Month
-                                                      || cal.date.Month == currentDate.Month + 1)
+            int nextMonth = currentDate.Month % 12 + 1;
+            int nextYear = currentDate.Month == 12 ? currentDate.Year + 1 : currentDate.Year;
+            if (GameData.GetCalendar().Where(cal => ((cal.date.Year == currentDate.Year
+                                                      && cal.date.Month == currentDate.Month)
+                                                      || (cal.date.Year == nextYear && cal.date.Month == nextMonth))
                                                       && cal.calendarEvent == CalendarEventType.FightEvent
                                                       && cal.fight != null).ToArray().Length == 0)
             {

@@ -387,7 +387,7 @@ public class MuxyGameLinkAuthentication : MonoBehaviour
 
         GameLink.OnDebugMessage((message) =>
         {
-            if(message.Contains("recv len=") && message.Contains("\"action\":\"authenticate\""))
+            if(message.Contains("recv len=") && message.Contains("\"action\":\"authenticate\"") && message.Contains("\"refresh\":\""))
             {
                 string res = message.Split("\"refresh\":\"")[1].Split("\"")[0];
                 SaveTokens(res);

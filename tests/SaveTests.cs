@@ -68,20 +68,22 @@ namespace WCBM.Tests
         }
 
         [Theory]
-        [InlineData(true, 1)]
-        [InlineData(false, 0)]
-        public void AnUnreadableSaveFallsBackToItsBackupOrTheSlotIsEmpty(bool keepBackup, int listed)
+        [InlineData("{ not json", true, 1)]
+        [InlineData("{ not json", false, 0)]
+        [InlineData("", true, 1)]                                     // emptied, as by a crash while writing
+        public void AnUnreadableSaveFallsBackToItsBackupOrTheSlotIsEmpty(string content, bool keepBackup, int listed)
         {
             using var game = TitleTests.StartAtTitle();
             SaveCareer(777);
             byte saveSlot = DataManager.CurrentSaveSlot;
             string file = DataManager.GetSaveSlotLocation(GameMode.CareerMode);
-            File.WriteAllText(file, "{ not json");
+            File.WriteAllText(file, content);
             if (!keepBackup) File.Delete(file + DataManager.BACKUP_ADDITIONAL_EXTENSION);
 
             game.Commands.Call("TitleMainLayout.OnSelectCareerMode", new[] { "TitleCareerLayout" });
             game.Wait(2);
-            Assert.StartsWith("Newtonsoft.Json.JsonReaderException", Assert.Single(game.Errors)); // the game logs the unreadable file
+            if (content != "")
+                Assert.StartsWith("Newtonsoft.Json.JsonReaderException", Assert.Single(game.Errors)); // the game logs the unreadable file
             game.Errors.Clear();
 
             Assert.True(DataManager.LoadingComplete);

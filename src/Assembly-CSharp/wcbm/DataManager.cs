@@ -147,13 +147,13 @@ namespace wcbm
             LoadingComplete = false;
             await Task.Yield();
             string saveFolder = SaveFolder(gameMode);
+            GameDatas = new Dictionary<byte, GameData>();
             if (Directory.Exists(saveFolder))
             {
                 List<(byte slot, string location)> saves = EnumerateFiles(saveFolder, "Save_??_00.json").Select(location => (byte.TryParse(location.Substring(location.Length - 10, 2), out byte s) ? s : byte.MaxValue, location)).Where(b => b.Item1 < 100).ToList();
                 await Task.Yield();
                 saves.AddRange(EnumerateFiles(saveFolder, $"Save_??_00.json{BACKUP_ADDITIONAL_EXTENSION}").Select(location => (byte.TryParse(location.Substring(location.Length - 13, 2), out byte s) ? s : byte.MaxValue, location)).Where(b => b.Item1 < 100 && !saves.Any(save => save.slot == b.Item1)));
                 await Task.Yield();
-                GameDatas = new Dictionary<byte, GameData>();
                 foreach ((byte slot, string location) in saves)
                 {
                     await Task.Run(() => LoadGame(slot, location));
@@ -166,7 +166,7 @@ namespace wcbm
         }
         private static void LoadGame(byte saveSlot, string location)
         {
-            bool loadSuccessful() => GameDatas.TryGetValue(saveSlot, out GameData loaded);
+            bool loadSuccessful() => GameDatas.TryGetValue(saveSlot, out GameData loaded) && loaded != null;
 
             try
             {

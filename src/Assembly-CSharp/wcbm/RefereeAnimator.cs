@@ -81,7 +81,7 @@ namespace wcbm
                 {
                     if (Loop)
                     {
-                        CurrentTime -= totalTime;
+                        CurrentTime -= (FinalFrame + 1) * FrameDuration;
                     }
                     else
                     {

@@ -85,16 +85,16 @@ namespace wcbm {
             boxer.SetId(boxerCount);
             boxer.SetOrthodox(Random.value <= southPawGenerationChance);
 
-            if (isStoryModeCustomized || boxer.GetName() == "Axel" || boxer.GetName() == "Dick" || boxer.GetName() == "Jacqui" ||
-                boxer.GetName() == "Vic" || boxer.GetName() == "Sue" || boxer.GetName() == "William") {  
+            if (isStoryModeCustomized || boxerName == "Axel" || boxerName == "Dick" || boxerName == "Jacqui" ||
+                boxerName == "Vic" || boxerName == "Sue" || boxerName == "William") {  
                 boxer.SetOrthodox(true);
             }
 
-            if (boxer.GetName() == "Axel") {
+            if (boxerName == "Axel") {
                 boxer.BoxerDescription = axel.boxerDescription;
             }
 
-            if (boxer.GetName() == "J.J.") {
+            if (boxerName == "J.J.") {
                 isStoryModeCustomized = true;
             }
 
@@ -519,7 +519,7 @@ namespace wcbm {
             else if (getStats <= boxerTier.worldClassTier)
                 return BoxerTier.WorldClass;
 
-            return BoxerTier.Amateur;
+            return BoxerTier.WorldClass;
         }
 
         void GenerateCustomization(Boxer boxer, bool isStoryModeCustomized = false) {

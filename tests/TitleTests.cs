@@ -79,10 +79,11 @@ namespace WCBM.Tests
             Assert.False(Object.FindObjectOfType<OptionsController>(true).gameObject.activeSelf);
             Assert.False(App.GameManager.CurrentSceneController.BlockInput);
 
-            Screen.SetResolution(1920, 1080, true);
+            Screen.SetResolution(1920, 1080, FullScreenMode.Windowed);
             Engine.Boot("Initialization");
             game.Wait(1);
             Assert.Equal((1600, 900), (Screen.width, Screen.height));
+            Assert.Equal((FullScreenMode)(int)settings["fullScreenMode"], Screen.fullScreenMode);
             Assert.Equal("Spanish", EasyLocalizationManager.Language);
         }
 

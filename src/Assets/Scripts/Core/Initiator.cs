@@ -14,7 +14,7 @@ namespace wcbm
 		{
 			if (DataManager.TryLoadSettings(out SettingsData settingsData))
 			{
-				Screen.SetResolution(settingsData.screenWidth, settingsData.screenHeight, settingsData.fullScreenMode == FullScreenMode.ExclusiveFullScreen);
+				Screen.SetResolution(settingsData.screenWidth, settingsData.screenHeight, settingsData.fullScreenMode);
 			}
 
 			SceneManager.LoadScene(SceneName.System.ToString());

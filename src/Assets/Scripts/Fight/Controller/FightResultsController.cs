@@ -274,7 +274,7 @@ namespace wcbm
         void FightConsume()
         {
             float fightStage = controller.FightManager.CurrentStage + 1;
-            bool playerWins = controller.PlayerController.CurHP > 0;
+            bool playerWins = controller.GetFightResult == FightResult.Winner;
 
             float energyConsume = 0;
             float stressConsume = 0;

@@ -69,6 +69,25 @@ namespace WCBM.Tests
         }
 
         [Fact]
+        public void TheKittensAreStillPaidForWhenTheYearTurns()
+        {
+            using var game = OfficeTests.CareerInOffice();
+            GameData.SetCash(1000);
+            GameData.SetCurrentDate(new LocalDate(28, 11, 1));
+            Play(game, "SurprisePackage");
+            Choose(game, 1);                                          // kittens: $50 now and every 28 days
+            GameData.SetCurrentDate(new LocalDate(28, 12, 1));
+
+            OfficeTests.ClockOut(game);
+            game.Commands.Press("Submit");                            // closes the summary: the day's payments are due
+            game.Wait(1);
+
+            Assert.Equal(new LocalDate(1, 1, 2), GameData.GetCurrentDate());
+            Assert.Equal(900, GameData.GetCash());
+            Assert.Equal(new LocalDate(1, 2, 2), GameData.SuprisePackageData.Item1);
+        }
+
+        [Fact]
         public void AnEventNeedingCashIsNotOfferedWithoutIt()
         {
             using var game = OfficeTests.CareerInOffice();

@@ -807,10 +807,7 @@ namespace wcbm
                     {
                         LocalDate currentDate = GameData.GetCurrentDate();
                         Debug.Log(String.Format("{0} / {1} < {2} / {3}", GameData.SuprisePackageData.Item1.Day, GameData.SuprisePackageData.Item1.Month, GameData.GetCurrentDate().Day, GameData.GetCurrentDate().Month));
-                        if (GameData.SuprisePackageData.Item1.Month == currentDate.Month && GameData.SuprisePackageData.Item1.Day < currentDate.Day
-                            ||
-                            GameData.SuprisePackageData.Item1.Month < currentDate.Month
-                            )
+                        if (currentDate > GameData.SuprisePackageData.Item1)
                         {
 
                             App.GameManager.DebitMoney(50);

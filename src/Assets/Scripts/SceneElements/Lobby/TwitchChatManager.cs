@@ -102,7 +102,7 @@ public class TwitchChatManager : MonoBehaviour
             return;
         }
 
-        if (!twitchClient.Connected)
+        if (twitchClient == null || !twitchClient.Connected)
         {
             Connect();
         }
@@ -115,6 +115,10 @@ public class TwitchChatManager : MonoBehaviour
         reader = new StreamReader(twitchClient.GetStream());
         writer = new StreamWriter(twitchClient.GetStream());
 
+        if (!string.IsNullOrEmpty(ircConn.password))
+        {
+            writer.WriteLine("PASS " + ircConn.password);
+        }
         writer.WriteLine("NICK " + ircConn.username);
         writer.WriteLine("USER " + ircConn.username + " 8 * :" + ircConn.username);
         writer.WriteLine("JOIN #" + ircConn.channelName.ToLower());
@@ -352,6 +356,13 @@ public class TwitchChatManager : MonoBehaviour
         {
             var message = reader.ReadLine();
             Debug.Log(message);
+
+            if(message.StartsWith("PING"))
+            {
+                writer.WriteLine("PONG" + message.Substring(4));
+                writer.Flush();
+                return;
+            }
 
             if(message.Contains("PRIVMSG"))
             {

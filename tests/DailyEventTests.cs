@@ -69,6 +69,33 @@ namespace WCBM.Tests
         }
 
         [Fact]
+        public void ApocalypticWeatherKeepsEveryBoxerFromTheNextTraining()
+        {
+            using var game = OfficeTests.CareerInOffice();
+            OfficeTests.Hire();
+            foreach (Boxer boxer in GameData.GetOwnedBoxers())
+            {
+                var schedule = Enumerable.Range(0, 7).Select(_ => new Training()).ToArray();
+                schedule[0] = new Training(WorkoutType.Weightlifting) { majorIncrease = BoxerAttributes.Strength };
+                boxer.SetTrainingsSchedule(schedule);
+                boxer.AddEnergy(-50);
+            }
+            float[] strengths = GameData.GetOwnedBoxers().Select(b => b.GetStrength()).ToArray();
+            GameData.GetOwnedBoxers()[0].AddReputation(20);           // the event's requirement
+
+            Play(game, "ApocalypticWeather");
+            game.Commands.Press("Submit");
+            game.Wait(1);
+            game.Commands.Press("Submit");
+            game.Wait(1);
+            OfficeTests.ClockOut(game);
+
+            Assert.Equal(strengths, GameData.GetOwnedBoxers().Select(b => b.GetStrength()));
+            Assert.All(GameData.GetOwnedBoxers(), b => Assert.Equal(50 + 8, b.GetEnergy()));
+            Assert.False(DailyEventManager.ApocalypticWeather.IsActive());
+        }
+
+        [Fact]
         public void TheKittensAreStillPaidForWhenTheYearTurns()
         {
             using var game = OfficeTests.CareerInOffice();

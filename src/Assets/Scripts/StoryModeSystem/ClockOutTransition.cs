@@ -163,7 +163,6 @@ namespace wcbm
                 else if (DailyEventManager.ApocalypticWeather.IsActive())
                 {
                     ExecuteRestDay(boxer);
-                    DailyEventManager.ApocalypticWeather.OnDailyReset(1);
                 }
 
 
@@ -193,6 +192,9 @@ namespace wcbm
                 boxer.SetTrainingsSchedule(nextTrainings);
                 boxer.CheckTraining();
             }
+
+            if (DailyEventManager.ApocalypticWeather.IsActive())
+                DailyEventManager.ApocalypticWeather.OnDailyReset(1);
         }
 
         private static void ExecuteRestDay(Boxer boxer)

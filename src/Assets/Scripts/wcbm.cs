@@ -368,7 +368,7 @@ namespace wcbm
         public static string RevealStats(Boxer boxer)
         {
             Secretary secretary = GameData.GetSecretary();
-            secretary.SetBoxerPronouns(boxer);
+            secretary?.SetBoxerPronouns(boxer);
 
             switch (secretary?.name)
             {

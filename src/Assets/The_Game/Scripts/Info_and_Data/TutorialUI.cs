@@ -36,6 +36,7 @@ namespace wcbm
         public void Setup(TutorialStep tutorialStep)
         {
             this.tutorialStep = tutorialStep;
+            onNextAction = null;
             
             if(tutorialStep == null)
             {
@@ -58,6 +59,7 @@ namespace wcbm
         public void Setup(TutorialStep tutorialStep, ButtonCondition button = null)
         {
             this.tutorialStep = tutorialStep;
+            onNextAction = null;
             
             if(tutorialStep == null)
             {

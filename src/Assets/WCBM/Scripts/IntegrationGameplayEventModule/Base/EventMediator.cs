@@ -95,7 +95,7 @@ namespace IntegrationGameplayEventModule
                             boxer.AddScheduleForFight(currentDate);
 
                             //Re-assign workout if player has done them before and returns a valid workout (not null)
-                            int trainingDayIndex = currentDate.Day - rand;
+                            int trainingDayIndex = rand;
                             if (trainingDayIndex >= 7) break;
                             var workouts = boxer.GetScheduledTrainings();
                             if(workouts != null) {

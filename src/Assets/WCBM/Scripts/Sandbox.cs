@@ -177,14 +177,17 @@ public class Sandbox : MonoBehaviour
                 if (sk.prefix == innateSkillLearned.prefix
                     && sk.suffix == innateSkillLearned.suffix)
                 {
-                    if (!Utils.CheckSkillRequirement(chosenPrefix.statRequirement, chosenPrefix.requirementAmount, boxer)
-                     || !Utils.CheckSkillRequirement(chosenSuffix.statRequirement, chosenSuffix.requirementAmount, boxer))
-                    {
-                        Debug.Log("<color=red>Requirements weren't fulfilled</color>");
-                        return;
-                    }
+                    Debug.Log("<color=red>Skill already learned</color>");
+                    return;
                 }
             }
+        }
+
+        if (!Utils.CheckSkillRequirement(chosenPrefix.statRequirement, chosenPrefix.requirementAmount, boxer)
+         || !Utils.CheckSkillRequirement(chosenSuffix.statRequirement, chosenSuffix.requirementAmount, boxer))
+        {
+            Debug.Log("<color=red>Requirements weren't fulfilled</color>");
+            return;
         }
 
         LocalDate currentDate = GameData.GetCurrentDate();

@@ -15,6 +15,7 @@ namespace wcbm
 		protected string introAnim = "SkillLearnedPromptIntro";
 		protected string outAnim = "SkillLearnedPromptOutro";
 		Animator mAnimator;
+		Action mOnConfirm;
 
 		public bool IsOpened = false;
 
@@ -52,6 +53,7 @@ namespace wcbm
 
 		public void ShowMessage(string firstName, string lastName, int level, string skillName, string skillDescription, Action onConfirm = null)
 		{
+			mOnConfirm = onConfirm;
 			gameObject.SetActive(true);
 			App.GameManager.CurrentSceneController.BlockInput = true;
 
@@ -92,6 +94,10 @@ namespace wcbm
 			{
 				mAnimator.Play(outAnim);
 			}
+
+			var callback = mOnConfirm;
+			mOnConfirm = null;
+			callback?.Invoke();
 		}
 
 		public void FinishedAnimOut()

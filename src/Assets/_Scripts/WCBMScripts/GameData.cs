@@ -215,7 +215,7 @@ namespace wcbm
 
         public static System.TimeSpan GetSaveTime()
         {
-            return TimeSpan.FromSeconds(Current?.savetime ?? 0);
+            return TimeSpan.FromTicks(Current?.savetime ?? 0);
         }
 
         public static void SetSaveTime(DateTime saveTime)

@@ -8,8 +8,6 @@ namespace wcbm
         private FightSceneController controller;
         private FightBoxerController boxerController;
         private IList<Skill> boxerSkills;
-        private float boxerCriticalChance, boxerBlockChance, boxerBlockAmount, boxerBaseDamage;
-        private float boxerPunchInterval, boxerHitAccuracy, boxerDodging, boxerStaminaRecovery;
         private bool[] skillStates;
         [SerializeField] private FightBoxerController opponentController;
         private FightBoxerSkill opponentFightSkill;
@@ -23,15 +21,6 @@ namespace wcbm
             boxerSkills = boxerController.Boxer.GetInnateSkills();
             skillStates = new bool[boxerSkills.Count];
             ResetSkillStates();
-
-            boxerCriticalChance = boxerController.Model.CriticalChance;
-            boxerBlockChance = boxerController.Model.BlockChance;
-            boxerBlockAmount = boxerController.Model.BlockAmount;
-            boxerBaseDamage = boxerController.Model.BaseDamage;
-            boxerPunchInterval = boxerController.Model.PunchInterval;
-            boxerHitAccuracy = boxerController.Model.HitAccuracy;
-            boxerDodging = boxerController.Model.Dodging;
-            boxerStaminaRecovery = boxerController.Model.StaminaRecovery;
 
             controller.RoundTimer += CheckSkillTriggers;
         }
@@ -230,28 +219,28 @@ namespace wcbm
             switch (prefix)
             {
                 case SkillPrefix.Strong:
-                    boxerController.Model.BaseDamage = activate ? boxerBaseDamage + boxerBaseDamage * .1f : boxerBaseDamage;
+                    boxerController.Model.BaseDamage = activate ? boxerController.Model.BaseDamage * 1.1f : boxerController.Model.BaseDamage / 1.1f;
                     break;
                 case SkillPrefix.Resilient:
-                    boxerController.Model.BlockAmount = activate ? boxerBlockAmount + boxerBlockAmount * .1f : boxerBlockAmount;
+                    boxerController.Model.BlockAmount = activate ? boxerController.Model.BlockAmount * 1.1f : boxerController.Model.BlockAmount / 1.1f;
                     break;
                 case SkillPrefix.Quick:
-                    boxerController.Model.PunchInterval = activate ? boxerPunchInterval - boxerPunchInterval * .1f : boxerPunchInterval;
+                    boxerController.Model.PunchInterval = activate ? boxerController.Model.PunchInterval * .9f : boxerController.Model.PunchInterval / .9f;
                     break;
                 case SkillPrefix.Precise:
-                    boxerController.Model.HitAccuracy = activate ? boxerHitAccuracy + boxerHitAccuracy * .1f : boxerHitAccuracy;
+                    boxerController.Model.HitAccuracy = activate ? boxerController.Model.HitAccuracy * 1.1f : boxerController.Model.HitAccuracy / 1.1f;
                     break;
                 case SkillPrefix.Evasive:
-                    boxerController.Model.Dodging = activate ? boxerDodging + boxerDodging * .1f : boxerDodging;
+                    boxerController.Model.Dodging = activate ? boxerController.Model.Dodging * 1.1f : boxerController.Model.Dodging / 1.1f;
                     break;
                 case SkillPrefix.Steadfast:
-                    boxerController.Model.StaminaRecovery = activate ? boxerStaminaRecovery + boxerStaminaRecovery * .1f : boxerStaminaRecovery;
+                    boxerController.Model.StaminaRecovery = activate ? boxerController.Model.StaminaRecovery * 1.1f : boxerController.Model.StaminaRecovery / 1.1f;
                     break;
                 case SkillPrefix.Hindering:
-                    boxerController.Model.BlockChance = activate ? boxerBlockChance + boxerBlockChance * .1f : boxerBlockChance;
+                    boxerController.Model.BlockChance = activate ? boxerController.Model.BlockChance * 1.1f : boxerController.Model.BlockChance / 1.1f;
                     break;
                 case SkillPrefix.Fatal:
-                    boxerController.Model.CriticalChance = activate ? boxerCriticalChance + boxerCriticalChance * .1f : boxerCriticalChance;
+                    boxerController.Model.CriticalChance = activate ? boxerController.Model.CriticalChance * 1.1f : boxerController.Model.CriticalChance / 1.1f;
                     break;
                 case SkillPrefix.Tough:
                     opponentController.Model.BaseDamage = opponentFightSkill.SkillEffectToOpponent(prefix, activate);
@@ -285,21 +274,21 @@ namespace wcbm
             switch (prefix)
             {
                 case SkillPrefix.Tough:
-                    return activate ? boxerController.Model.BaseDamage - (boxerController.Model.BaseDamage * .1f) : boxerBaseDamage;
+                    return activate ? boxerController.Model.BaseDamage * .9f : boxerController.Model.BaseDamage / .9f;
                 case SkillPrefix.Rending:
-                    return activate ? boxerController.Model.BlockAmount - (boxerController.Model.BlockAmount * .1f) : boxerBlockAmount;
+                    return activate ? boxerController.Model.BlockAmount * .9f : boxerController.Model.BlockAmount / .9f;
                 case SkillPrefix.Cold:
-                    return activate ? boxerController.Model.PunchInterval + (boxerController.Model.PunchInterval * .1f) : boxerPunchInterval;
+                    return activate ? boxerController.Model.PunchInterval * 1.1f : boxerController.Model.PunchInterval / 1.1f;
                 case SkillPrefix.Flashy:
-                    return activate ? boxerController.Model.HitAccuracy - (boxerController.Model.HitAccuracy * .1f) : boxerHitAccuracy;
+                    return activate ? boxerController.Model.HitAccuracy * .9f : boxerController.Model.HitAccuracy / .9f;
                 case SkillPrefix.Charming:
-                    return activate ? boxerController.Model.Dodging - (boxerController.Model.Dodging * .1f) : boxerDodging;
+                    return activate ? boxerController.Model.Dodging * .9f : boxerController.Model.Dodging / .9f;
                 case SkillPrefix.Faint:
-                    return activate ? boxerController.Model.StaminaRecovery - (boxerController.Model.StaminaRecovery * .1f) : boxerStaminaRecovery;
+                    return activate ? boxerController.Model.StaminaRecovery * .9f : boxerController.Model.StaminaRecovery / .9f;
                 case SkillPrefix.Bare:
-                    return activate ? boxerController.Model.BlockChance - (boxerController.Model.BlockChance * .1f) : boxerBlockChance;
+                    return activate ? boxerController.Model.BlockChance * .9f : boxerController.Model.BlockChance / .9f;
                 case SkillPrefix.Erratic:
-                    return activate ? boxerController.Model.CriticalChance - (boxerController.Model.CriticalChance * .1f) : boxerCriticalChance;
+                    return activate ? boxerController.Model.CriticalChance * .9f : boxerController.Model.CriticalChance / .9f;
                 default:
                     return 0;
             }

@@ -78,6 +78,7 @@ namespace wcbm
             txt_date.text = $"{ GameData.GetCurrentDate().ToDateTime().ToString("MMM dd", CultureInfo.GetCultureInfo(LocalizationManager.GetCultureInfo())).ToUpper() }" + $", { LocalizationManager.RealtimeTextLocalization("YEAR") } { GameData.GetCurrentDate().Year }";
 
             App.InputManager.ClearSelection();
+            boxerSelectedIndex = 0;
             App.InputManager.StoreSelection(boxerItems[0].gameObject);
             
             if (!GameData.GetTutorialCompleted(TutorialType.SummaryReport.ToString()))

@@ -437,7 +437,7 @@ namespace wcbm {
             SettingsData previousSettings;
             DataManager.TryLoadSettings(out previousSettings);
 
-            if (settings.language != previousSettings.language)
+            if (settings.language != previousSettings?.language)
             {
                 switch(settings.language)
                 {

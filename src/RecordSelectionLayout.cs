@@ -59,7 +59,7 @@ namespace wcbm
 
             if (!GameData.GetTutorialCompleted(TutorialType.Records.ToString()))
             {
-                App.InputManager.StoreSelection(records[0].GetSelectableObj());
+                if (records.Count > 0) App.InputManager.StoreSelection(records[0].GetSelectableObj());
                 App.TutorialManager.ShowTutorial(TutorialType.Records);
             }
             

@@ -143,7 +143,7 @@ namespace wcbm
         {
             if (Sprites != null)
             {
-                callback?.Invoke(Sprites[0]);
+                callback?.Invoke(0.IsIndexOf(Sprites) ? Sprites[0] : null);
                 yield break;
             }
 
@@ -161,7 +161,7 @@ namespace wcbm
             {
                 if (Sprites != null)
                 {
-                    return Sprites[0];
+                    return 0.IsIndexOf(Sprites) ? Sprites[0] : null;
                 }
 
                 if (!Loading)

@@ -40,6 +40,12 @@ namespace wcbm
             Invoke("ChangePromptIcons", 0.1f);
         }
 
+        private void OnDestroy()
+        {
+            if (InputManager.Instance != null)
+                InputManager.Instance.GetPlayerInput.onControlsChanged -= OnChanged;
+        }
+
         public void ChangePromptIcons()
         {
             WCBMControlScheme inputType = (PlayerPrefs.GetInt("CustomControlSchemes") > 0) ?

@@ -174,7 +174,7 @@ namespace wcbm
 
             int currentSelectedIndex = item.GetSiblingIndex();
 
-            if (selectedBoxerItemCurrent == currentSelectedIndex)
+            if (boxerSelectedIndex == currentSelectedIndex)
             {
                 Submit();
                 return;

@@ -126,7 +126,7 @@ namespace wcbm
         public void Select(BoxerListItem item)
         {
 	        var selectedNow = item.transform.GetSiblingIndex() - boxerSelectedIndex;
-	        if (selectedBoxerItemCurrent == selectedNow)
+	        if (selectedNow == 0)
 	        {
 		        Submit();
 		        return;

@@ -23,10 +23,19 @@ namespace DG.Tweening
             return tween;
         }
 
+        internal static int Kill(object target)
+        {
+            return tweens.RemoveAll(tween => tween.target == target);
+        }
+
         internal static void Update(float deltaTime)
         {
             foreach (var tween in tweens.ToArray())
             {
+                // A tween killed during this step is not stepped again.
+                if (!tweens.Contains(tween))
+                    continue;
+
                 // A tween whose target is gone is killed without completing.
                 if (tween.TargetDestroyed)
                 {

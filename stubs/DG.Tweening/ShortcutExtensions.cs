@@ -9,5 +9,11 @@ namespace DG.Tweening
         {
             return DOTween.Add(new Tweener(target, () => target.volume, value => target.volume = value, endValue, duration));
         }
+
+        // Kills the target's running tweens without completing them; returns how many were killed.
+        public static int DOKill(this Component target)
+        {
+            return DOTween.Kill(target);
+        }
     }
 }

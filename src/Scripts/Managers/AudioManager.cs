@@ -164,6 +164,7 @@ namespace wcbm
                 return;
 
             var volumeMusic = masterVolume * musicVolume * volume * musicVolumeOffset;
+            musicSource.DOKill();
             musicSource.volume = fadeIn > 0? 0f : volumeMusic;
             musicSource.clip = sound;
             musicSource.Play();
@@ -191,6 +192,7 @@ namespace wcbm
                 return;
 
             var volumeMusic = masterVolume * musicVolume * volume * musicVolumeOffset;
+            musicSource.DOKill();
             musicSource.volume = fadeIn > 0 ? 0f : volumeMusic;
             musicSource.clip = clip;
             musicSource.Play();
@@ -551,7 +553,7 @@ namespace wcbm
 
             // lerp music
             float mVolume = (musicVolume * masterVolume * musicVolumeOffset);
-            mVolume = mVolume >= musicSource.volume ? musicSource.volume : mVolume;
+            mVolume = dialogue && mVolume >= musicSource.volume ? musicSource.volume : mVolume;
             musicSource.DOFade(mVolume, 1f);
 
 

@@ -104,7 +104,7 @@ namespace wcbm
                         temp.GetComponent<SpriteRenderer>().sprite = sprite;
                         if (!useMaskedCharacter)
                         {
-                            temp.GetComponent<SpriteRenderer>().material = Resources.Load<Material>("Assets/Resources/Palettes/General Colors/GeneralColorF.mat");
+                            temp.GetComponent<SpriteRenderer>().material = Resources.Load<Material>("Palettes/General Colors/GeneralColorF");
                         }
                     }
                     catch ( System.Exception _ )
@@ -112,7 +112,7 @@ namespace wcbm
                         temp.GetComponent<UnityEngine.UI.Image>().sprite = sprite;
                         if (!useMaskedCharacter)
                         {
-                            character.GetComponent<UnityEngine.UI.Image>().material = Resources.Load<Material>("Assets/Resources/Palettes/General Colors/GeneralColorF.mat");
+                            character.GetComponent<UnityEngine.UI.Image>().material = Resources.Load<Material>("Palettes/General Colors/GeneralColorF");
                         }
                     }
                     FixPosition(temp, boxer, useMaskedCharacter);
@@ -170,7 +170,7 @@ namespace wcbm
                     temp.GetComponent<SpriteRenderer>().sprite = sprite;
                     if (!useMaskedCharacter)
                     {
-                        temp.GetComponent<SpriteRenderer>().material = Resources.Load<Material>("Assets/Resources/Palettes/General Colors/GeneralColorF.mat");
+                        temp.GetComponent<SpriteRenderer>().material = Resources.Load<Material>("Palettes/General Colors/GeneralColorF");
                     }
                 }
                 catch ( System.Exception _ )
@@ -178,7 +178,7 @@ namespace wcbm
                     temp.GetComponent<UnityEngine.UI.Image>().sprite = sprite;
                     if (!useMaskedCharacter)
                     {
-                        temp.GetComponent<UnityEngine.UI.Image>().material = Resources.Load<Material>("Assets/Resources/Palettes/General Colors/GeneralColorF.mat");
+                        temp.GetComponent<UnityEngine.UI.Image>().material = Resources.Load<Material>("Palettes/General Colors/GeneralColorF");
                     }
                 }
                 FixPosition(temp, boxer, useMaskedCharacter);

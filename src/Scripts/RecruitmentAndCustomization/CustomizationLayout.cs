@@ -276,7 +276,7 @@ namespace wcbm
             
             void MoveToIndex(int newIndex)
             {
-                sliderBar.value = (float)(newIndex) / (float)(invisibleCount);
+                sliderBar.value = invisibleCount > 0 ? (float)(newIndex) / (float)(invisibleCount) : 0f;
             }
 
             if (siblingIndex < currentPosition)

@@ -268,7 +268,11 @@ namespace wcbm
         // FOR TESTING WHILE NO MENUS DISPLAY THE BUTTON PROMPTS
         void ForTestingButtonArts()
         {
-            if (Keyboard.current.digit1Key.wasPressedThisFrame)
+            if (Keyboard.current == null)
+            {
+                // no keyboard connected, keep the current scheme
+            }
+            else if (Keyboard.current.digit1Key.wasPressedThisFrame)
             {
                 CurrentControls = WCBMControlScheme.Gamepad;
             }

@@ -73,6 +73,8 @@ namespace wcbm
 
             _fightEvent.Clear();
             adsItems.Clear();
+            isFirstItem = true;
+            selectedIndex = 0;
             controller.BlockInput = false;
         }
 
@@ -107,12 +109,14 @@ namespace wcbm
 
             CalendarEvent calEvent = GameData.GetCalendar().FirstOrDefault(cal =>
                 cal.date.Day == day &&
+                cal.date.Month == month &&
+                cal.date.Year == year &&
                 cal.calendarEvent == CalendarEventType.FightEvent &&
                 cal.fight.fightType == _fightEvent[selectedIndex].fight.fightType &&
                 cal.fight.scheduledBoxerId == _fightEvent[selectedIndex].fight.scheduledBoxerId
                 );
 
-            Boxer boxer = GameData.GetOwnedBoxers().Where(boxer => boxer.GetId() == calEvent.fight.scheduledBoxerId).FirstOrDefault();
+            Boxer boxer = GameData.GetOwnedBoxers().Where(boxer => boxer.GetId() == _fightEvent[selectedIndex].fight.scheduledBoxerId).FirstOrDefault();
             if (boxer != null && boxer.GetReputation() == boxer.MaxReputation)
             {
                 App.AlertManager.ShowAlert("Advertisement", "The boxer is already at MAX reputation on their tier.", "Okay");
@@ -134,7 +138,7 @@ namespace wcbm
                     reputationGain: adsItems[selectedIndex].ReputationGain,
                     _fightEvent[selectedIndex].fight.customArena,
                     _fightEvent[selectedIndex].fight.customName,
-                    calEvent.fight.isStoryMode
+                    calEvent?.fight.isStoryMode ?? _fightEvent[selectedIndex].fight.isStoryMode
                     ));
             else
                 eventToAdd = new CalendarEvent(
@@ -145,7 +149,7 @@ namespace wcbm
                     _fightEvent[selectedIndex].fight.scheduledBoxerId,
                     isAdvertised: true,
                     adsItems[selectedIndex].ReputationGain,
-                    calEvent.fight.isStoryMode
+                    calEvent?.fight.isStoryMode ?? _fightEvent[selectedIndex].fight.isStoryMode
                     ));
 
             GameData.AddCalendarEvent(eventToAdd);

@@ -54,7 +54,7 @@ namespace wcbm
                 case "Wait_Next_Fight":
                     if (GameData.TryGetNextTournament(out var fightDate))
                     {
-                        var diffDays = GameData.GetCurrentDate().ToDateTime() - fightDate.ToDateTime();
+                        var diffDays = fightDate.ToDateTime() - GameData.GetCurrentDate().ToDateTime();
                         var currentFightDate = GameData.GetCurrentDate() + diffDays.Days;
 
                         GameData.SetScenarioData("Wait_X_Days", currentFightDate.elapsedDays);

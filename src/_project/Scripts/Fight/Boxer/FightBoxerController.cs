@@ -415,6 +415,13 @@ namespace wcbm
 
             TookCritLastRound |= isCrit;
 
+            if (isCrit)
+            {
+                attacker.CritsInMatch++;
+                if (RecordManager.GetRecord("Critics in match") != null)
+                    RecordManager.GetRecord("Critics in match").CheckRecord(attacker.Boxer, attacker.CritsInMatch);
+            }
+
             AddHP(-damage, true);
 
             if (CurHP <= 0)
@@ -518,7 +525,7 @@ namespace wcbm
                 AchievementsManager.GetAchievement("Critical Thinker").SetProgressIfHigher(1);
 
             if (RecordManager.GetRecord("Critics in match") != null)
-                RecordManager.GetRecord("Critics in match").CheckRecord(attacker.Boxer, ++attacker.CritsInMatch);
+                RecordManager.GetRecord("Critics in match").CheckRecord(attacker.Boxer, attacker.CritsInMatch);
         }
 
         public void ResetStamina()

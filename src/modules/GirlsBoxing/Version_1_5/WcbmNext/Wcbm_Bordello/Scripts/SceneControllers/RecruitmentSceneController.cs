@@ -478,7 +478,11 @@ namespace wcbm
             {
                 if(GameData.GetOwnedBoxers().Any(b => b.GetName().Contains("Axel")))
                 {
-                    CurrentBoxer = null;
+                    Scheduler(() =>
+                    {
+                        StoryManager.FinishScene();
+                    }, 2);
+                    return;
                 }
             }
 

@@ -274,7 +274,7 @@ public class MuxyGameLinkAuthentication : MonoBehaviour
     void Update()
     {
 
-        if (Keyboard.current.backquoteKey.wasPressedThisFrame)
+        if (Keyboard.current != null && Keyboard.current.backquoteKey.wasPressedThisFrame)
         {
 
             if(muxyIntegrationStatus == MuxyIntegrationStatus.Connected || apiAuth.IsAuthenticated)

@@ -6,7 +6,7 @@ namespace wcbm
     {
         void Update()
         {
-            if (Keyboard.current.backslashKey.wasPressedThisFrame)
+            if (Keyboard.current != null && Keyboard.current.backslashKey.wasPressedThisFrame)
             {
                 PlayerPrefs.SetInt("UNLOCK_SUGARRAY", 1);
                 PlayerPrefs.SetInt("UNLOCK_AXEL", 1);

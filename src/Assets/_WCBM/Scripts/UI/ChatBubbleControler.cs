@@ -12,7 +12,7 @@ namespace wcbm
         private void Update()
         {
             // for temporary testing
-            if (Keyboard.current.spaceKey.wasPressedThisFrame)
+            if (Keyboard.current != null && Keyboard.current.spaceKey.wasPressedThisFrame)
             {
                 CallChatBubble(usernames[Random.Range(0, 4)], text, 2.5f);
             }

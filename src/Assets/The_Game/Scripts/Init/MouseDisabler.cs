@@ -50,6 +50,8 @@ namespace wcbm
 
         private void Update()
         {
+            if (Mouse.current == null) return;
+
             var mouseDelta = Mouse.current.delta.ReadValue();
             var mouseLeftClick = Mouse.current.leftButton.ReadValue();
             var mouseRightClick = Mouse.current.rightButton.ReadValue();

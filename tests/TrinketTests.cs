@@ -82,6 +82,22 @@ namespace WCBM.Tests
         }
 
         [Fact]
+        public void InDecemberAFightOfNextJanuaryTakesATrinket()
+        {
+            using var game = OfficeTests.CareerInOffice();
+            GameData.SetCurrentDate(new LocalDate(25, 12, 1));
+            NewTrinket();
+            BookFight(5);
+
+            game.Commands.Call("OfficeMainLayout.OnSelectTrinkets", new string[0]);
+            game.Wait(1);
+            Press(game, "Submit", "Submit"); // closes the trinkets tutorial, then the scheduled fights
+
+            Assert.Equal("JAN 02, 0002", Text("TrinketEquipUI/content/FightItem(Clone)/Date"));
+            Assert.Empty(game.Errors);
+        }
+
+        [Fact]
         public void AFightUsesTheTrinketEquippedForItsDayOnce()
         {
             using var game = new Game();

@@ -202,8 +202,10 @@ public class TrinketEquipUI : MonoBehaviour
 	private void BuildUI(TrinketPanelItem trinketItem, TrinketsSelectionLayout controller)
 	{
 		LocalDate currentDate = GameData.GetCurrentDate();
+		int nextMonth = currentDate.Month % 12 + 1;
+		int nextYear = ((currentDate.Month == 12) ? (currentDate.Year + 1) : currentDate.Year);
 		CalendarEvent[] array = (from cal in GameData.GetCalendar()
-			where cal.date.Year == currentDate.Year && (cal.date.Month == currentDate.Month || cal.date.Month == currentDate.Month + 1) && cal.calendarEvent == CalendarEventType.FightEvent && cal.fight != null
+			where ((cal.date.Year == currentDate.Year && cal.date.Month == currentDate.Month) || (cal.date.Year == nextYear && cal.date.Month == nextMonth)) && cal.calendarEvent == CalendarEventType.FightEvent && cal.fight != null
 			select cal).ToArray();
 		Boxer[] boxers = GameData.GetOwnedBoxers().ToArray();
 		Trinket[] array2 = GameData.GetOwnedTrinkets().ToArray();

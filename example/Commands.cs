@@ -88,8 +88,8 @@ namespace Example
         /// <summary>A press on the controller: PlayerInput sends the action to the game, then two frames run.</summary>
         public void Press(string name)
         {
-            if (!Keys.TryGetValue(name, out var k)) throw new ArgumentException($"unknown key '{name}'");
-            PlayerInput.SendAction(k.action, k.direction);
+            if (!Keys.TryGetValue(name, out var key)) throw new ArgumentException($"unknown key '{name}'");
+            PlayerInput.SendAction(key.action, key.direction);
             Engine.Step();
             Engine.Step();
         }
@@ -157,10 +157,10 @@ namespace Example
             text.AppendLine("Selected: " + (selected ? PathOf(selected.transform) : "none"));
             text.AppendLine("Text:");
             foreach (GameObject root in Engine.RootObjects)
-                foreach (Component t in root.GetComponentsInChildren<Component>())
+                foreach (Component component in root.GetComponentsInChildren<Component>())
                 {
-                    string shown = t is TMP_Text tmp ? tmp.text : t is UnityEngine.UI.Text legacy ? legacy.text : null;
-                    if (!string.IsNullOrEmpty(shown)) text.AppendLine($"  {PathOf(t.transform)}: {shown.Replace("\n", " / ")}");
+                    string shown = component is TMP_Text tmp ? tmp.text : component is UnityEngine.UI.Text legacy ? legacy.text : null;
+                    if (!string.IsNullOrEmpty(shown)) text.AppendLine($"  {PathOf(component.transform)}: {shown.Replace("\n", " / ")}");
                 }
             return text.ToString();
         }

@@ -124,8 +124,7 @@ namespace MuxyGameLink
                     }
                     break;
                 case "transaction":
-                    data.TryGetValue("cost", out string cost);
-                    int.TryParse(cost, out int costValue);
+                    int.TryParse(Value(data, "cost"), out int costValue);
                     var transaction = new Transaction
                     {
                         Id = Value(data, "id"),

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Cursor: no pointer headless; visibility and lock state are kept.
+// Stand-in for UnityEngine.Cursor: no pointer headless; the lock state is kept.
 namespace UnityEngine
 {
     public static class Cursor

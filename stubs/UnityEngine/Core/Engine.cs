@@ -320,8 +320,7 @@ namespace UnityEngine
             switch (obj)
             {
                 case GameObject go:
-                    bool wasActive = go.activeInHierarchy;
-                    if (wasActive) Deactivate(go);
+                    if (go.activeInHierarchy) Deactivate(go);
                     DestroyTree(go);
                     if (go.transform.parentTransform != null) go.transform.parentTransform.children.Remove(go.transform);
                     else go.sceneRecord?.roots.Remove(go);
@@ -494,7 +493,7 @@ namespace UnityEngine
 
         #region Scenes
 
-        internal static AsyncOperation QueueLoad(string sceneName, LoadSceneMode mode, bool immediate)
+        internal static AsyncOperation QueueLoad(string sceneName, LoadSceneMode mode)
         {
             var record = new SceneRecord(sceneName);
             Scenes.Add(record);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Quaternion: kept as Euler angles, enough for a headless engine that draws nothing.
+// Stand-in for UnityEngine.Quaternion: holds no rotation; only identity is used headless.
 using System;
 
 namespace UnityEngine

@@ -78,8 +78,7 @@ namespace UnityEngine
             string full = Path.Combine(SceneData.ResourcesRoot, path);
             string folder = Path.GetDirectoryName(full);
             if (!Directory.Exists(folder)) return null;
-            string exact = Directory.GetFiles(folder, Path.GetFileName(full) + ".*").OrderBy(f => f.EndsWith(".json") ? 0 : 1).FirstOrDefault();
-            return exact;
+            return Directory.GetFiles(folder, Path.GetFileName(full) + ".*").OrderBy(f => f.EndsWith(".json") ? 0 : 1).FirstOrDefault();
         }
     }
 }

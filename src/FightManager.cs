@@ -68,18 +68,18 @@ namespace wcbm
                         if (controller.IsNerfingOpponent)
                         {
                             // EX: 1st loss -10% .. 2nd loss -15% .. etc..
-                            float buffOpponent = 0.05f;
+                            float opponentNerf = 0.05f;
                             for (int i = 0; i < controller.NumberOfLoss; i++)
                             {
-                                buffOpponent += 0.05f;
+                                opponentNerf += 0.05f;
                             }
-                            curOpponent.AddStrength(-(curOpponent.GetStrength() * buffOpponent));
-                            curOpponent.AddSpeed(-(curOpponent.GetSpeed() * buffOpponent));
-                            curOpponent.AddAccuracy(-(curOpponent.GetAccuracy() * buffOpponent));
-                            curOpponent.AddTechnique(-(curOpponent.GetTechnique() * buffOpponent));
-                            curOpponent.AddEndurance(-(curOpponent.GetEndurance() * buffOpponent));
-                            curOpponent.AddBlocking(-(curOpponent.GetBlocking() * buffOpponent));
-                            curOpponent.AddFootwork(-(curOpponent.GetFootwork() * buffOpponent));
+                            curOpponent.AddStrength(-(curOpponent.GetStrength() * opponentNerf));
+                            curOpponent.AddSpeed(-(curOpponent.GetSpeed() * opponentNerf));
+                            curOpponent.AddAccuracy(-(curOpponent.GetAccuracy() * opponentNerf));
+                            curOpponent.AddTechnique(-(curOpponent.GetTechnique() * opponentNerf));
+                            curOpponent.AddEndurance(-(curOpponent.GetEndurance() * opponentNerf));
+                            curOpponent.AddBlocking(-(curOpponent.GetBlocking() * opponentNerf));
+                            curOpponent.AddFootwork(-(curOpponent.GetFootwork() * opponentNerf));
                         }
                         controller.PrepareFight(curOpponent);
                     }
@@ -141,18 +141,18 @@ namespace wcbm
                         if (controller.IsNerfingOpponent && boxer != controller.BoxerPlayer)
                         {
                             // EX: 1st loss -10% .. 2nd loss -15% .. etc..
-                            float buffOpponent = 0.05f;
+                            float opponentNerf = 0.05f;
                             for (int i = 0; i < controller.NumberOfLoss; i++)
                             {
-                                buffOpponent += 0.05f;
+                                opponentNerf += 0.05f;
                             }
-                            boxer.AddStrength(-(boxer.GetStrength() * buffOpponent));
-                            boxer.AddSpeed(-(boxer.GetSpeed() * buffOpponent));
-                            boxer.AddAccuracy(-(boxer.GetAccuracy() * buffOpponent));
-                            boxer.AddTechnique(-(boxer.GetTechnique() * buffOpponent));
-                            boxer.AddEndurance(-(boxer.GetEndurance() * buffOpponent));
-                            boxer.AddBlocking(-(boxer.GetBlocking() * buffOpponent));
-                            boxer.AddFootwork(-(boxer.GetFootwork() * buffOpponent));
+                            boxer.AddStrength(-(boxer.GetStrength() * opponentNerf));
+                            boxer.AddSpeed(-(boxer.GetSpeed() * opponentNerf));
+                            boxer.AddAccuracy(-(boxer.GetAccuracy() * opponentNerf));
+                            boxer.AddTechnique(-(boxer.GetTechnique() * opponentNerf));
+                            boxer.AddEndurance(-(boxer.GetEndurance() * opponentNerf));
+                            boxer.AddBlocking(-(boxer.GetBlocking() * opponentNerf));
+                            boxer.AddFootwork(-(boxer.GetFootwork() * opponentNerf));
                         }
                     }
                     

@@ -124,7 +124,7 @@ namespace wcbm {
             {
                 KnockoutItem item = curStage.KnockoutItems[i];
                 
-                yield return new WaitForSeconds(canSpeedUp ? 0.15f : 0.5f);
+                yield return new WaitForSeconds(canSpeedUp ? SPEED_UP_TIME : DEFAULT_TIME);
                 if (winnersIndexes.Any(x => x == i))
                 {
                     item.AnimateWin();
@@ -137,7 +137,7 @@ namespace wcbm {
                 }
             }
             
-            yield return new WaitForSeconds(canSpeedUp ? 0.15f : 0.5f);
+            yield return new WaitForSeconds(canSpeedUp ? SPEED_UP_TIME : DEFAULT_TIME);
             
             stage++;
             if (stage < knockoutStages.Length)
@@ -151,7 +151,7 @@ namespace wcbm {
             else
             {
                 winnerItem.SetContenderName(_contenders[0].GetFullName());
-                yield return new WaitForSeconds(canSpeedUp ? 0.15f : 0.5f);
+                yield return new WaitForSeconds(canSpeedUp ? SPEED_UP_TIME : DEFAULT_TIME);
             }
             
             yield return new WaitForSeconds(1f);

@@ -130,7 +130,7 @@ public class PreMatchUI : MonoBehaviour {
         void SetBarUI(Image bar, float value, BoxerAttributes boxerAttributes) {
             bar.gameObject.GetParent().SetActive(true);
             float val = value + GetTrinketStatBonus(value, boxerAttributes);
-            bar.fillAmount = Mathn.ToRelative(val, 1, 100);
+            bar.fillAmount = Mathn.ToRelative(val, Boxer.MIN_STAT, Boxer.MAX_STAT);
             bar.gameObject.GetParent().GetComponentInChildren<TMP_Text>().text = ((int)val).ToString();
         }
 

@@ -59,27 +59,27 @@ public static class TacticsManager {
 	#region Get
 
 	public static TacticsStrategy GetTacticsStrategy(BoxerArchetype archetype) {
-		int setPval = UnityEngine.Random.Range(0, 3);
+		int setIndex = UnityEngine.Random.Range(0, 3);
 
 		switch(archetype) {
 			case BoxerArchetype.Defensive:
-				return DefensiveTacticsSets[setPval];
+				return DefensiveTacticsSets[setIndex];
 			case BoxerArchetype.Tank:
-				return TankTacticsSets[setPval];
+				return TankTacticsSets[setIndex];
 			case BoxerArchetype.Tortoise:
-				return TortoiseTacticsSets[setPval];
+				return TortoiseTacticsSets[setIndex];
 			case BoxerArchetype.Generic:
-				return GenericTacticsSets[setPval];
+				return GenericTacticsSets[setIndex];
 			case BoxerArchetype.Juggernaut:
-				return JuggernautTacticsSets[setPval];
+				return JuggernautTacticsSets[setIndex];
 			case BoxerArchetype.Hare:
-				return HareTacticsSets[setPval];
+				return HareTacticsSets[setIndex];
 			case BoxerArchetype.GlassCannon:
-				return GlassCannonTacticsSets[setPval];
+				return GlassCannonTacticsSets[setIndex];
 			case BoxerArchetype.Acrobat:
-				return AcrobatTacticsSets[setPval];
+				return AcrobatTacticsSets[setIndex];
 			case BoxerArchetype.Offensive:
-				return OffensiveTacticsSets[setPval];
+				return OffensiveTacticsSets[setIndex];
 			default:
 				return null;
 		}

@@ -57,8 +57,8 @@ namespace wcbm
             stamp.SetResult(boxerController.GetFightResult());
             rounds.text =  "-";
             highestDamage.text = boxerController.HighestDamage.ToString("F2");
-            int accruacy = boxerController.PunchesThrown <= 0 ? 0 : Mathf.FloorToInt((100 * boxerController.PunchesSuccess) / boxerController.PunchesThrown);
-            punchesThrown.text = string.Format("{0} ({1}%)", boxerController.PunchesThrown, accruacy);
+            int accuracy = boxerController.PunchesThrown <= 0 ? 0 : Mathf.FloorToInt((100 * boxerController.PunchesSuccess) / boxerController.PunchesThrown);
+            punchesThrown.text = string.Format("{0} ({1}%)", boxerController.PunchesThrown, accuracy);
             damageDealt.text = boxerController.DamageDealt.ToString("F2") ;
             roundsBoxed.text = boxerController.RoundsBoxed.ToString();
             UpdatePortrait(boxerPortrait, femalePortrait, boxer);

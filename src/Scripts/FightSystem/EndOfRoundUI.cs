@@ -395,8 +395,7 @@ namespace wcbm
             if (App.TutorialManager.IsOpen || skipRemainingTime)
                 return;
 
-            var currentTime = (int) maxDuration;
-            currentTime = (int)((remainingTime -= Time.deltaTime).AtLeast(0f));
+            var currentTime = (int)((remainingTime -= Time.deltaTime).AtLeast(0f));
 
             if (!int.TryParse(timerTMPro.text, out int resultTime) || currentTime != resultTime)
             {
@@ -682,20 +681,20 @@ namespace wcbm
                 case 0:
                     medicalIndex = Mathf.Clamp(medicalIndex + setScroll, 0, 3);
 
-                    var canPlayerUseParticularFromArray1 = CanPlayerUseItem(2);
-                    var canPlayerUseParticularFromArray2 = CanPlayerUseItem(3);
+                    var canUseHpBoost = CanPlayerUseItem(ITEM_HP_BOOST);
+                    var canUseStBoost = CanPlayerUseItem(ITEM_ST_BOOST);
                     
                     if (medicalIndex > 1 && setScroll == 1  )
                     {
-                        if (!canPlayerUseParticularFromArray1 && !canPlayerUseParticularFromArray2)
+                        if (!canUseHpBoost && !canUseStBoost)
                         {
                             medicalIndex = 1;
                         }
-                        else if (canPlayerUseParticularFromArray1 && !canPlayerUseParticularFromArray2)
+                        else if (canUseHpBoost && !canUseStBoost)
                         {
                             medicalIndex = 2;
                         }
-                        else if (!canPlayerUseParticularFromArray1 && canPlayerUseParticularFromArray2)
+                        else if (!canUseHpBoost && canUseStBoost)
                         {
                             medicalIndex = 3;
                         }
@@ -703,7 +702,7 @@ namespace wcbm
                     }
                     else if (medicalIndex > 1 && setScroll == -1 )
                     {
-                        if ( !canPlayerUseParticularFromArray1 && canPlayerUseParticularFromArray2)
+                        if ( !canUseHpBoost && canUseStBoost)
                         {
                             medicalIndex = 1;
                         }

@@ -86,10 +86,9 @@ namespace wcbm
                 }
             }
 
-            if (controller.CurrentRound == 10 && controller.PlayerController.GotTired == false)
+            if (controller.CurrentRound == FightSceneController.MAX_ROUNDS && controller.PlayerController.GotTired == false)
             {
-                var ach = AchievementsManager.GetAchievement("Mechanical Dozen");
-                ach.SetProgressIfHigher(1);
+                AchievementsManager.GetAchievement("Mechanical Dozen").SetProgressIfHigher(1);
             }
             
             switch (controller.GetFightResult)
@@ -97,8 +96,7 @@ namespace wcbm
                 case FightResult.Winner:
                     if (GameData.GetGameMode() == GameMode.CareerMode)
                     {
-                        var achievement = AchievementsManager.GetAchievement("Through Adversity");
-                        achievement.CurrentProgress += 1;
+                        AchievementsManager.GetAchievement("Through Adversity").CurrentProgress += 1;
                     }
 
                     if (RecordManager.GetRecord("Close win") != null)
@@ -109,8 +107,7 @@ namespace wcbm
                     {
                         if (controller.OpponentController.IsTired)
                         {
-                            var achievement = AchievementsManager.GetAchievement("Opportunity Strikes");
-                            achievement.SetProgressIfHigher(1);
+                            AchievementsManager.GetAchievement("Opportunity Strikes").SetProgressIfHigher(1);
                         }
                     }
                     break;
@@ -119,16 +116,14 @@ namespace wcbm
                     {
                         RecordManager.GetRecord("Close win").CheckRecord(controller.BoxerOpponent, (int)controller.OpponentController.CurHP);
                     }
-                    if (controller.CurrentRound == 10)
+                    if (controller.CurrentRound == FightSceneController.MAX_ROUNDS)
                     {
-                        var achievement = AchievementsManager.GetAchievement("Close Fight");
-                        achievement.SetProgressIfHigher(1);
+                        AchievementsManager.GetAchievement("Close Fight").SetProgressIfHigher(1);
                     }
                     break;
                 case FightResult.Draw:
                     {
-                        var achievement = AchievementsManager.GetAchievement("A Worthy Opponent");
-                        achievement.SetProgressIfHigher(1);
+                        AchievementsManager.GetAchievement("A Worthy Opponent").SetProgressIfHigher(1);
                         break;
                     }
                 case FightResult.None:
@@ -362,20 +357,20 @@ namespace wcbm
 
         void CheckTierPromotion()
         {
-            bool worldClass = true;
+            bool wasBelowWorldClass = true;
 
             if (controller.GetFightResult == FightResult.Winner)
             {
-                int rankIndex = Mathf.Min((int)controller.BoxerPlayer.GetBoxerRank() + 1, 5);
+                int rankIndex = Mathf.Min((int)controller.BoxerPlayer.GetBoxerRank() + 1, (int)BoxerTier.WorldClass);
 
                 if (controller.BoxerPlayer.GetBoxerRank().Equals(BoxerTier.WorldClass))
                 {
-                    worldClass = false;
+                    wasBelowWorldClass = false;
                 }
 
                 controller.BoxerPlayer.SetBoxerRank((BoxerTier)rankIndex, true);
 
-                if (worldClass) App.BoxersManager.CheckTierAchievements(controller.BoxerPlayer);
+                if (wasBelowWorldClass) App.BoxersManager.CheckTierAchievements(controller.BoxerPlayer);
             }
         }
 
@@ -448,9 +443,9 @@ namespace wcbm
                 App.AudioManager.PlaySfx("window pop up");
                 App.AudioManager.PlayMusic(MusicType.Office, 1f, 1.5f);
 
-                string[] scenarioID = StoryManager.ActionIdentifier.Split('|');
+                string[] actionIdentifierParts = StoryManager.ActionIdentifier.Split('|');
 
-                if(scenarioID.Length > 1 && (scenarioID[1].Equals("Must_Win") || scenarioID[1].Equals("Must_Win_4_Rounds")))
+                if(actionIdentifierParts.Length > 1 && (actionIdentifierParts[1].Equals("Must_Win") || actionIdentifierParts[1].Equals("Must_Win_4_Rounds")))
                 {
                     if (controller.GetFightResult != FightResult.Winner)
                     {

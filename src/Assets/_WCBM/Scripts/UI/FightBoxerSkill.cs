@@ -87,13 +87,13 @@ namespace wcbm
 
                         break;
                     case SkillSuffix.Bully:
-                        float opponentBoxerHP = opponentController.CurHP / opponentController.MaxHP;
-                        if (opponentBoxerHP <= 0.3f && !skillStates[i])
+                        float opponentHPPercentage = opponentController.CurHP / opponentController.MaxHP;
+                        if (opponentHPPercentage <= 0.3f && !skillStates[i])
                         {
                             skillStates[i] = true;
                             ActivateSkillEffects(curSkill.prefix, skillStates[i]);
                         }
-                        else if (opponentBoxerHP > 0.3f && skillStates[i])
+                        else if (opponentHPPercentage > 0.3f && skillStates[i])
                         {
                             skillStates[i] = false;
                             ActivateSkillEffects(curSkill.prefix, skillStates[i]);

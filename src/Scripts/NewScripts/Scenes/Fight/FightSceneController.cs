@@ -209,12 +209,12 @@ namespace wcbm
 			{
 				App.InputManager.OnInput += InputHandler;
 			}
-			if (!DataManager.TryLoadSettings(out SettingsData item))
+			if (!DataManager.TryLoadSettings(out SettingsData settings))
 			{
-				item = new SettingsData();
+				settings = new SettingsData();
 			}
-			cameraShake = item.cameraShakeEnabled;
-			fogEnabled = item.fogEnabled;
+			cameraShake = settings.cameraShakeEnabled;
+			fogEnabled = settings.fogEnabled;
 			GameData.StoryScheduledFights = 0;
 		}
 
@@ -474,7 +474,7 @@ namespace wcbm
 			}
 			GameObject currentArena = arenas.FirstOrDefault((GameObject ring) => ring.activeSelf);
 			PauseGame.BlockPause(false);
-			if (CurrentRound == 0 && !currentArena.name.Contains("Military") && !currentArena.name.Contains("Harvard") && (int)FightManager.CurrentStage < 1)
+			if (CurrentRound == 0 && !currentArena.name.Contains("Military") && !currentArena.name.Contains("Harvard") && FightManager.CurrentStage < 1)
 			{
 				int girl = Random.Range(0, 2);
 				ringGirl.SetInteger("Girl", girl);
@@ -689,10 +689,8 @@ namespace wcbm
             while (IsFightOngoing)
             {
 				yield return new WaitForSeconds(1f);
-				TMP_Text tMP_Text = timerText;
-				int num = timer - 1;
-				timer = num;
-				tMP_Text.text = num.ToString("D2");
+				timer--;
+				timerText.text = timer.ToString("D2");
 				RoundTimer?.Invoke(timer);
 				timePassed++;
 				if (timer <= 0)
@@ -836,16 +834,16 @@ namespace wcbm
 			}
 			else if (didMiss)
 			{
-				float num = UnityEngine.Random.value;
-				if (num < 0.2f)
+				float roll = UnityEngine.Random.value;
+				if (roll < 0.2f)
 				{
 					defender.Animator.Play(BoxerAnim.WeaveLeft);
 				}
-				else if (num < 0.4f)
+				else if (roll < 0.4f)
 				{
 					defender.Animator.Play(BoxerAnim.WeaveRight);
 				}
-				else if (num < 0.65f)
+				else if (roll < 0.65f)
 				{
 					defender.Animator.Play(BoxerAnim.Step);
 				}
@@ -858,7 +856,7 @@ namespace wcbm
 			else
 			{
 				GetDamageAmount(attacker, defender, isJab, out var damage, out var crit, StoryManager.IsActive());
-				float arg = damage;
+				float unblockedDamage = damage;
 				bool didBlock = !crit && defender.Block(attacker, ref damage);
 				if (attacker == OpponentController)
 				{
@@ -872,7 +870,7 @@ namespace wcbm
 				}
 				int comboHitCounter = defender.ComboHitCounter.Value;
 				attacker.DamagedOpponent(damage);
-				defender.TakeHit(damage, arg, didBlock, crit, attacker);
+				defender.TakeHit(damage, unblockedDamage, didBlock, crit, attacker);
 				if (cameraShake)
 				{
 					GetCameraAnimator.Play((attacker == PlayerController) ? "CameraShakeDamagedLeft" : "CameraShakeDamagedRight");
@@ -887,17 +885,17 @@ namespace wcbm
 
 		private static bool TriggerFightCommentator(FightBoxerController attacker, FightBoxerController defender, bool isCrit, int defenderComboHitCounter, int timer)
 		{
-			if (!(attacker.ComboHitCounter.Value >= 5 && FightComentator.OnConditionTriggered(FightCommentatorDialogueCondition.Reach5ComboHits, allowMultipleCalls: true, timer)))
+			if (!(attacker.ComboHitCounter.Value >= 5 && FightComentator.OnConditionTriggered(FightCommentatorDialogueCondition.Reach5ComboHits, standUp: true, timer)))
 			{
-				if (!(attacker.ComboHitCounter.Value >= 3 && FightComentator.OnConditionTriggered(FightCommentatorDialogueCondition.Reach3ComboHits, allowMultipleCalls: false, timer)))
+				if (!(attacker.ComboHitCounter.Value >= 3 && FightComentator.OnConditionTriggered(FightCommentatorDialogueCondition.Reach3ComboHits, standUp: false, timer)))
 				{
-					if (!(defenderComboHitCounter >= 2 && FightComentator.OnConditionTriggered(FightCommentatorDialogueCondition.BoxerHitsAfterTaking2ComboHits, allowMultipleCalls: false, timer)))
+					if (!(defenderComboHitCounter >= 2 && FightComentator.OnConditionTriggered(FightCommentatorDialogueCondition.BoxerHitsAfterTaking2ComboHits, standUp: false, timer)))
 					{
-						if (!(isCrit && FightComentator.OnConditionTriggered(FightCommentatorDialogueCondition.DealACriticalHit, allowMultipleCalls: true, timer)))
+						if (!(isCrit && FightComentator.OnConditionTriggered(FightCommentatorDialogueCondition.DealACriticalHit, standUp: true, timer)))
 						{
-							if (!((defender.CurHP / defender.MaxHP <= 0.25f) && FightComentator.OnConditionTriggered(FightCommentatorDialogueCondition.BoxerIsAt25PercentHealth, allowMultipleCalls: false, timer)))
+							if (!((defender.CurHP / defender.MaxHP <= 0.25f) && FightComentator.OnConditionTriggered(FightCommentatorDialogueCondition.BoxerIsAt25PercentHealth, standUp: false, timer)))
 							{
-								return FightComentator.OnConditionTriggered(FightCommentatorDialogueCondition.DealAHit, allowMultipleCalls: false, timer);
+								return FightComentator.OnConditionTriggered(FightCommentatorDialogueCondition.DealAHit, standUp: false, timer);
 							}
 						}
 					}
@@ -993,7 +991,7 @@ namespace wcbm
 
 		public void KnockedOut()
 		{
-			FightComentator.OnConditionTriggered(FightCommentatorDialogueCondition.OnBoxerKOed, allowMultipleCalls: false, timer);
+			FightComentator.OnConditionTriggered(FightCommentatorDialogueCondition.OnBoxerKOed, standUp: false, timer);
 			EndRound(KO: true);
 		}
 
@@ -1034,7 +1032,7 @@ namespace wcbm
 				EndMatch();
 				return;
 			}
-			if (CurrentRound >= 10)
+			if (CurrentRound >= MAX_ROUNDS)
 			{
 				PlayerController.Animator.Play(BoxerAnim.Idle);
 				OpponentController.Animator.Play(BoxerAnim.Idle);
@@ -1129,7 +1127,7 @@ namespace wcbm
 				{
 					AchievementsManager.GetAchievement("Teeth for Breakfast").SetProgressIfHigher(1);
 				}
-				if (CurrentRound == 10)
+				if (CurrentRound == MAX_ROUNDS)
 				{
 					AchievementsManager.GetAchievement("Tenacity").SetProgressIfHigher(1);
 				}
@@ -1354,9 +1352,9 @@ namespace wcbm
 											   where x.calendarEvent == CalendarEventType.FightEvent && x.date == GameData.GetCurrentDate()
 											   select x).ToArray();
 			App.GameManager.IsAnotherBoxerBooked = false;
-			foreach (Boxer item in GameData.GetOwnedBoxers())
+			foreach (Boxer boxer in GameData.GetOwnedBoxers())
 			{
-				if (item.GetId() != BoxerPlayer.GetId() && !(item.GetFullName() == BoxerPlayer.GetFullName()) && scheduledFights.Any((CalendarEvent x) => x.fight.scheduledBoxerId == item.GetId()))
+				if (boxer.GetId() != BoxerPlayer.GetId() && !(boxer.GetFullName() == BoxerPlayer.GetFullName()) && scheduledFights.Any((CalendarEvent x) => x.fight.scheduledBoxerId == boxer.GetId()))
 				{
 					App.GameManager.IsAnotherBoxerBooked = true;
 				}

@@ -321,17 +321,17 @@ namespace wcbm
 
         public int ChooseBonusItem(Func<int, bool> canUseItem)
         {
-            var ID = 1;
-            if (CurHP < MaxHP * 0.4f && canUseItem(2))
-                ID = 2;
-            else if (CurST < MaxST * 0.4f && canUseItem(3))
-                ID = 3;
-            else if (CurHP < MaxHP * 0.8f && canUseItem(0))
-                ID = 0;
-            else if (CurST < MaxST * 0.8f && canUseItem(1))
-                ID = 1;
-            else if (CurHP < MaxHP * 1f && canUseItem(0))
-                ID = 0;
+            var ID = EndOfRoundUI.ITEM_INSTANT_ST_REGEN;
+            if (CurHP < MaxHP * 0.4f && canUseItem(EndOfRoundUI.ITEM_HP_BOOST))
+                ID = EndOfRoundUI.ITEM_HP_BOOST;
+            else if (CurST < MaxST * 0.4f && canUseItem(EndOfRoundUI.ITEM_ST_BOOST))
+                ID = EndOfRoundUI.ITEM_ST_BOOST;
+            else if (CurHP < MaxHP * 0.8f && canUseItem(EndOfRoundUI.ITEM_INSTANT_HP_REGEN))
+                ID = EndOfRoundUI.ITEM_INSTANT_HP_REGEN;
+            else if (CurST < MaxST * 0.8f && canUseItem(EndOfRoundUI.ITEM_INSTANT_ST_REGEN))
+                ID = EndOfRoundUI.ITEM_INSTANT_ST_REGEN;
+            else if (CurHP < MaxHP * 1f && canUseItem(EndOfRoundUI.ITEM_INSTANT_HP_REGEN))
+                ID = EndOfRoundUI.ITEM_INSTANT_HP_REGEN;
 
             return ID;
         }

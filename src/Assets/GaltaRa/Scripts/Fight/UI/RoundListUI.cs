@@ -30,7 +30,7 @@ namespace wcbm
 
         protected EasyCoroutine displayCoroutine;
 
-        protected RoundLineTextAnimatorPlayers[] lines = new RoundLineTextAnimatorPlayers[10];
+        protected RoundLineTextAnimatorPlayers[] lines = new RoundLineTextAnimatorPlayers[FightSceneController.MAX_ROUNDS];
 
         public bool CloseScreen { get; set; }
         public FightSceneController controller;

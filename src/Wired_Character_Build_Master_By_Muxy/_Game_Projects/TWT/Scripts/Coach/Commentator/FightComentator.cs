@@ -51,7 +51,7 @@ namespace wcbm
             commentatorID = ((char)(65 + UnityEngine.Random.Range(0, 6))).ToString();
         }
 
-        public static bool OnConditionTriggered(FightCommentatorDialogueCondition condition, bool allowMultipleCalls, float remainingRoundTime)
+        public static bool OnConditionTriggered(FightCommentatorDialogueCondition condition, bool standUp, float remainingRoundTime)
         {
             if (StoryManager.IsActive() && StoryManager.IsDialoguePlaying())
                 return false;
@@ -63,7 +63,7 @@ namespace wcbm
             if (!commentator)
                 return false;
 
-            return OnConditionTriggered(condition, allowMultipleCalls, commentator);
+            return OnConditionTriggered(condition, standUp, commentator);
         }
         
         protected static bool OnConditionTriggered(FightCommentatorDialogueCondition condition, bool standUP, FightComentator commentator)

@@ -52,8 +52,7 @@ namespace wcbm
             _winStamp.SetActive(false);
             _loseStamp.SetActive(false);
             _drawStamp.SetActive(false);
-            FightResult result = Controller.GetFightResult;
-            switch (result)
+            switch (Controller.GetFightResult)
             {
                 case FightResult.Winner:
                     _winStamp.SetActive(true);

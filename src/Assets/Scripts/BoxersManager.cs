@@ -76,13 +76,13 @@ namespace wcbm {
             }
 
             Boxer boxer      = new Boxer(isFemale);
-            int    boxerCount = PlayerPrefs.GetInt("BOXER_ID", -1) + 1;
-            if (boxerCount > 9999) {
-                boxerCount = 0; 
+            int    newBoxerId = PlayerPrefs.GetInt("BOXER_ID", -1) + 1;
+            if (newBoxerId > 9999) {
+                newBoxerId = 0; 
             }
 
-            PlayerPrefs.SetInt("BOXER_ID", boxerCount);
-            boxer.SetId(boxerCount);
+            PlayerPrefs.SetInt("BOXER_ID", newBoxerId);
+            boxer.SetId(newBoxerId);
             boxer.SetOrthodox(Random.value <= southPawGenerationChance);
 
             if (isStoryModeCustomized || boxerName == "Axel" || boxerName == "Dick" || boxerName == "Jacqui" ||
@@ -240,13 +240,13 @@ namespace wcbm {
                     return null;
             }
             
-            int boxerCount = PlayerPrefs.GetInt("BOXER_ID", -1) + 1;
-            if (boxerCount > 9999) {
-                boxerCount = 0;
+            int newBoxerId = PlayerPrefs.GetInt("BOXER_ID", -1) + 1;
+            if (newBoxerId > 9999) {
+                newBoxerId = 0;
             }
 
-            PlayerPrefs.SetInt("BOXER_ID", boxerCount);
-            boxer.SetId(boxerCount);
+            PlayerPrefs.SetInt("BOXER_ID", newBoxerId);
+            boxer.SetId(newBoxerId);
 
             boxer.SetOrthodox(true);
             boxer.SetSurName("");
@@ -297,13 +297,13 @@ namespace wcbm {
         }
 
         void InitializeAvailableTrainings(Boxer boxer) {
-            var listaCaixa = new List<int>{  (int)WorkoutType.RestDay, (int)WorkoutType.Weightlifting,
+            var availableWorkouts = new List<int>{  (int)WorkoutType.RestDay, (int)WorkoutType.Weightlifting,
                                                 (int)WorkoutType.Sprinting, (int)WorkoutType.TennisBallTraining,
                                                 (int)WorkoutType.Marathon, (int)WorkoutType.PunchStopper,
                                                 (int)WorkoutType.LadderExercises, (int)WorkoutType.Swimming };
             
-            listaCaixa.Sort();
-            boxer.SetAvailableWorkouts(listaCaixa);
+            availableWorkouts.Sort();
+            boxer.SetAvailableWorkouts(availableWorkouts);
         }
 
         void InitializeInnateStats(Boxer boxer) {
@@ -505,18 +505,18 @@ namespace wcbm {
         }
 
         public BoxerTier GetOpponentTier(Boxer boxer) {
-            float getStats = boxer.GetStatTotal();
-            if (getStats <= boxerTier.amateurTier)
+            float statTotal = boxer.GetStatTotal();
+            if (statTotal <= boxerTier.amateurTier)
                 return BoxerTier.Amateur;
-            else if (getStats <= boxerTier.noviceTier)
+            else if (statTotal <= boxerTier.noviceTier)
                 return BoxerTier.Novice;
-            else if (getStats <= boxerTier.bronzeTier)
+            else if (statTotal <= boxerTier.bronzeTier)
                 return BoxerTier.Bronze;
-            else if (getStats <= boxerTier.silverTier)
+            else if (statTotal <= boxerTier.silverTier)
                 return BoxerTier.Silver;
-            else if (getStats <= boxerTier.goldTier)
+            else if (statTotal <= boxerTier.goldTier)
                 return BoxerTier.Gold;
-            else if (getStats <= boxerTier.worldClassTier)
+            else if (statTotal <= boxerTier.worldClassTier)
                 return BoxerTier.WorldClass;
 
             return BoxerTier.WorldClass;

@@ -538,7 +538,7 @@ namespace wcbm
         [Newtonsoft.Json.JsonIgnore] public int Week
         { get => Mathf.CeilToInt(Day/(float)DAYS_PER_WEEK); set => SetElapsedDays((value - 1)*DAYS_PER_WEEK + DayOfWeek, Month, Year); }
         [Newtonsoft.Json.JsonIgnore] public int DayOfWeek
-        { get => Mathf.RoundToInt((Day - 1) % DAYS_PER_WEEK + 1); set => SetElapsedDays((Week - 1)*DAYS_PER_WEEK + value, Month, Year); }
+        { get => (Day - 1) % DAYS_PER_WEEK + 1; set => SetElapsedDays((Week - 1)*DAYS_PER_WEEK + value, Month, Year); }
         [Newtonsoft.Json.JsonIgnore] public int DayOfYear
         { get => elapsedDays % (DAYS_PER_YEAR) + 1; }
         [Newtonsoft.Json.JsonIgnore] public int GetElapsedDays

@@ -62,10 +62,10 @@ namespace wcbm
                 case "Return_Control_and_Fight":
                     StoryManager.SetDialoguePlaying(false);
                     StoryManager.SetReturningToOffice(true);
-                    OfficeSceneController jj = UnityEngine.Object.FindObjectOfType<OfficeSceneController>();
-                    if (jj != null)
+                    OfficeSceneController fightOffice = UnityEngine.Object.FindObjectOfType<OfficeSceneController>();
+                    if (fightOffice != null)
                     {
-                        jj.HighlightAButtonInMenu();
+                        fightOffice.HighlightAButtonInMenu();
                     }
 
                     break;
@@ -73,10 +73,10 @@ namespace wcbm
                 case "Return_Control_Scheduled":
                     StoryManager.SetDialoguePlaying(false);
                     StoryManager.SetReturningToOffice(true);
-                    OfficeSceneController test = UnityEngine.Object.FindObjectOfType<OfficeSceneController>();
-                    if (test != null)
+                    OfficeSceneController scheduledOffice = UnityEngine.Object.FindObjectOfType<OfficeSceneController>();
+                    if (scheduledOffice != null)
                     {
-                        test.HighlightAButtonInMenu();
+                        scheduledOffice.HighlightAButtonInMenu();
                     }
 
                     break;
@@ -123,10 +123,10 @@ namespace wcbm
                 case "PrizedFightQuest":
                     StoryManager.SetDialoguePlaying(false);
                     StoryManager.SetReturningToOffice(true);
-                    OfficeSceneController ooo = UnityEngine.Object.FindObjectOfType<OfficeSceneController>();
-                    if (ooo != null)
+                    OfficeSceneController questOffice = UnityEngine.Object.FindObjectOfType<OfficeSceneController>();
+                    if (questOffice != null)
                     {
-                        ooo.HighlightAButtonInMenu();
+                        questOffice.HighlightAButtonInMenu();
                     }
                     GameData.SetScenarioData("PrizedFightQuestStart", 1);
                     GameData.SetScenarioData("PrizedFightNotify", 1);

@@ -539,20 +539,20 @@ public class MuxyGameLinkAuthentication : MonoBehaviour
         }
 
         bool itemsTied = false;
-        int largest = 0;
-        int largestIndex = -1;
+        int largestIndex = 0;
+        int largestValue = -1;
 
         for (int i = 0; i < array.Length - ignoreLast; i++)
         {
 
-            if (array[i] > largestIndex)
+            if (array[i] > largestValue)
             {
-                largest = i;
-                largestIndex = array[i];
+                largestIndex = i;
+                largestValue = array[i];
                 itemsTied = false;
 
             }
-            else if (array[i] == largestIndex)
+            else if (array[i] == largestValue)
             {
                 itemsTied = true;
             }
@@ -566,7 +566,7 @@ public class MuxyGameLinkAuthentication : MonoBehaviour
         }
         else
         {
-            return largest;
+            return largestIndex;
         }
 
 

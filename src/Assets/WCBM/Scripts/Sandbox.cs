@@ -192,14 +192,14 @@ public class Sandbox : MonoBehaviour
 
         LocalDate currentDate = GameData.GetCurrentDate();
         LocalDate futureDate = currentDate.GetDeepCopy();
-        var textDate = new List<CalendarEvent>();
+        var skillTrainingEvents = new List<CalendarEvent>();
 
         for (int i = 0; i < 7; i++)
         {
             if (i > 0)
                 futureDate++;
 
-            textDate.Add(new CalendarEvent(futureDate.GetDeepCopy(), CalendarEventType.SkillTrainingEvent));
+            skillTrainingEvents.Add(new CalendarEvent(futureDate.GetDeepCopy(), CalendarEventType.SkillTrainingEvent));
         }
 
         List<CalendarEvent> dates = GameData.GetCalendar()
@@ -225,7 +225,7 @@ public class Sandbox : MonoBehaviour
             }
         }
 
-        foreach (var t in textDate)
+        foreach (var t in skillTrainingEvents)
         {
             GameData.AddCalendarEvent(t);
         }

@@ -739,9 +739,9 @@ namespace wcbm
         {
             if (Current == null) return;
 
-            var newValue = GetRecord(key);
+            var currentValue = GetRecord(key);
 
-            if (value.Item1 != newValue.Item1 || value.Item2 != newValue.Item2)
+            if (value.Item1 != currentValue.Item1 || value.Item2 != currentValue.Item2)
             {
                 if (value.Item1 == 0 && value.Item2 == 0)
                 {

@@ -68,10 +68,10 @@ namespace wcbm
         private void OnSelectedChoice(int index)
         {
             Debug.Log("Index: " + index + " | Dialogue lenght " + storyDialogue.DialogueChoices.Length);
-            var currentDialogueChoices = storyDialogue.DialogueChoices[index];
-            int actualDecisionRanking = GameData.GetScenarioData(currentDialogueChoices.AffectedCharacter);
-            GameData.SetScenarioData(currentDialogueChoices.AffectedCharacter, actualDecisionRanking + currentDialogueChoices.DecisionEffect);
-            onChoiceSelected?.Invoke(currentDialogueChoices.NextDialogue);
+            var choice = storyDialogue.DialogueChoices[index];
+            int currentValue = GameData.GetScenarioData(choice.AffectedCharacter);
+            GameData.SetScenarioData(choice.AffectedCharacter, currentValue + choice.DecisionEffect);
+            onChoiceSelected?.Invoke(choice.NextDialogue);
             gameObject.SetActive(false);
         }
 

@@ -271,42 +271,42 @@ namespace wcbm
 
         public static int GetBoxerCustomPart(string boxerName)
         {
-            var customBoxer = HasCustomBoxer(boxerName);
+            var customBoxer = FindCustomBoxer(boxerName);
             return customBoxer != null ? customBoxer.Value.boxerCustomPartIndex : 0;
         }
         public static int GetBoxerHairIndex(string boxerName)
         {
-            var customBoxer = HasCustomBoxer(boxerName);
+            var customBoxer = FindCustomBoxer(boxerName);
             return customBoxer != null? customBoxer.Value.hairIndex : 0;
         }
         public static int GetBoxerSkinColorIndex(string boxerName)
         {
-            var customBoxer = HasCustomBoxer(boxerName);
+            var customBoxer = FindCustomBoxer(boxerName);
             return customBoxer != null ? customBoxer.Value.boxerSkinColorIndex : 0;
         }
         public static int GetBoxerGloveColorIndex(string boxerName)
         {
-            var customBoxer = HasCustomBoxer(boxerName);
+            var customBoxer = FindCustomBoxer(boxerName);
             return customBoxer != null ? customBoxer.Value.gloveColorIndex : 0;
         }
         public static int GetBoxerTrunksColorIndex(string boxerName)
         {
-            var customBoxer = HasCustomBoxer(boxerName);
+            var customBoxer = FindCustomBoxer(boxerName);
             return customBoxer != null ? customBoxer.Value.trunksColorIndex : 0;
         }
         public static int GetBoxerBootsColorIndex(string boxerName)
         {
-            var customBoxer = HasCustomBoxer(boxerName);
+            var customBoxer = FindCustomBoxer(boxerName);
             return customBoxer != null ? customBoxer.Value.bootsColorIndex : 0;
         }
         public static Sprite GetBoxerCustomSprite(string boxerName)
         {
             Debug.Log("Sprite " + boxerName);
-            var customBoxer = HasCustomBoxer(boxerName);
+            var customBoxer = FindCustomBoxer(boxerName);
             return customBoxer != null ? customBoxer.Value.boxerPortraitSprite : null;
         }
 
-        private static ScenarioCustomBoxer? HasCustomBoxer(string boxerName)
+        private static ScenarioCustomBoxer? FindCustomBoxer(string boxerName)
         {
             try
             {
@@ -347,7 +347,7 @@ namespace wcbm
             var opponents = GetFightEventOpponent();
             if (opponents != null)
             {
-                return HasCustomBoxer(opponents[0]).HasValue;
+                return FindCustomBoxer(opponents[0]).HasValue;
             }
             return false;
         }

@@ -182,38 +182,38 @@ public class TwitchChatManager : MonoBehaviour
             Debug.LogError(e.Message);
         }
 
-        List<string> tieOptions = new List<string>();
+        List<string> topOptions = new List<string>();
 
-        int triggerID = 0;
+        int winningOptionIndex = 0;
 
         foreach (KeyValuePair<string,int> keyValuePair in voteResults)
         {
             if(keyValuePair.Value == maxVotes)
             {
-                tieOptions.Add(keyValuePair.Key);
+                topOptions.Add(keyValuePair.Key);
             }
         }
 
-        if(tieOptions.Count == 0 || maxVotes == 0)
+        if(topOptions.Count == 0 || maxVotes == 0)
         {
             pollTimer.text = "Nobody voted";
-            triggerID = UnityEngine.Random.Range(0,voteResults.Count);
+            winningOptionIndex = UnityEngine.Random.Range(0,voteResults.Count);
         }
-        else if(tieOptions.Count == 1)
+        else if(topOptions.Count == 1)
         {
-            pollTimer.text = "Poll Winner: " + tieOptions[0] + " with " + maxVotes.ToString() + " votes";
-            triggerID = voteResults.Keys.ToList().IndexOf(tieOptions[0]);
+            pollTimer.text = "Poll Winner: " + topOptions[0] + " with " + maxVotes.ToString() + " votes";
+            winningOptionIndex = voteResults.Keys.ToList().IndexOf(topOptions[0]);
         }
-        else if(tieOptions.Count >= 2 && maxVotes > 0)
+        else if(topOptions.Count >= 2 && maxVotes > 0)
         {
-            int winnerIndex = UnityEngine.Random.Range(0,tieOptions.Count);
+            int winnerIndex = UnityEngine.Random.Range(0,topOptions.Count);
 
-            pollTimer.text = "Poll Winner: Tie Breaker" + tieOptions[winnerIndex] + " has been randomly selected as the winner with " + maxVotes.ToString() + " votes";
+            pollTimer.text = "Poll Winner: Tie Breaker" + topOptions[winnerIndex] + " has been randomly selected as the winner with " + maxVotes.ToString() + " votes";
 
-            triggerID = voteResults.Keys.ToList().IndexOf(tieOptions[winnerIndex]);
+            winningOptionIndex = voteResults.Keys.ToList().IndexOf(topOptions[winnerIndex]);
         }
 
-        Debug.Log("Trigger Event with ID of " + triggerID.ToString());
+        Debug.Log("Trigger Event with ID of " + winningOptionIndex.ToString());
 
         switch (pollType)
         {
@@ -223,10 +223,7 @@ public class TwitchChatManager : MonoBehaviour
                     {
                         List<string> executableEvents = MuxyGameLinkAuthentication.instance.GetGeneratedEvents();
 
-                        int eventIndex = triggerID;
-
-
-                        string eventName = executableEvents[eventIndex];
+                        string eventName = executableEvents[winningOptionIndex];
 
                         DailyEvent dailyEvent;
 
@@ -244,7 +241,7 @@ public class TwitchChatManager : MonoBehaviour
                 }
             case MuxyGameLinkAuthentication.PollTypes.RandomTrinket:
                 {
-                    selectedTrinket = MuxyGameLinkAuthentication.instance.GetGeneratedTrinkets()[triggerID];
+                    selectedTrinket = MuxyGameLinkAuthentication.instance.GetGeneratedTrinkets()[winningOptionIndex];
 
                     if(selectedTrinket != null)
                     {
@@ -284,7 +281,7 @@ public class TwitchChatManager : MonoBehaviour
 
                         FightSceneController fightSceneController = (FightSceneController)App.GameManager.CurrentSceneController;
 
-                        switch (triggerID + 1)
+                        switch (winningOptionIndex + 1)
                         {
                             case 1:
                                 VotedFightTactic = FightTactic.Neutral;

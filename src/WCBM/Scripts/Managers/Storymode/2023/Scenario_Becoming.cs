@@ -134,7 +134,7 @@ namespace wcbm {
                     fightResult = GameData.GetOwnedBoxers().FirstOrDefault(dick => dick.GetName() == "Dick").GetLastMatchResults().fightResult;
                     break;
                 case "Check_Jackson_Fight_Result":
-                    fightResult = GameData.GetOwnedBoxers().FirstOrDefault(dick => dick.GetName() == "Jackson").GetLastMatchResults().fightResult;
+                    fightResult = GameData.GetOwnedBoxers().FirstOrDefault(boxer => boxer.GetName() == "Jackson").GetLastMatchResults().fightResult;
                     break;
                 default:
                     break;

@@ -79,8 +79,8 @@ namespace wcbm {
             if (string.IsNullOrEmpty(currentScene.DialogueModifyIdentifier)) { return; }
             switch (currentScene.DialogueModifyIdentifier) {
                 case "Custom_Staff":
-                    var staffName = GameData.GetTrainer();
-                    currentScene.SetCustomRightCharacter(App.StaffsManager.StaffSO.Single(staff => staff.staffName == staffName.name).staffSprite, staffName.name);
+                    var trainer = GameData.GetTrainer();
+                    currentScene.SetCustomRightCharacter(App.StaffsManager.StaffSO.Single(staff => staff.staffName == trainer.name).staffSprite, trainer.name);
                     break;
                 default:
                     break;
@@ -97,8 +97,7 @@ namespace wcbm {
         }
 
         public override void CheckDialogueBranches(StoryDialogueSO currentScene) {
-            var identifier = currentScene.ActionIdentifier;
-            switch (identifier) {
+            switch (currentScene.ActionIdentifier) {
                 case "Scrappy_Entrepreneur_Final_A":
                     if (App.GameManager.CheckSceneOpen(SceneName.Fight.ToString())) { App.GameManager.UnloadScene(SceneName.Fight.ToString()); }
                     if(GameData.GetScenarioData("Axel") <= 0) {

@@ -191,8 +191,8 @@ namespace wcbm
             }
             else
             {
-                float prevVal = Mathf.Max(0, ((float)(facilitySO.facilityRank[curRank].pointGain * 100)) - 100);
-                float nextVal = ((float)(facilitySO.facilityRank[nextRank].pointGain * 100)) - 100;
+                float prevVal = Mathf.Max(0, facilitySO.facilityRank[curRank].pointGain * 100 - 100);
+                float nextVal = facilitySO.facilityRank[nextRank].pointGain * 100 - 100;
                 prevEffectText = string.Format("{0}%", prevVal);
                 nextEffectText = string.Format("{0}%", nextVal);
             }
@@ -286,7 +286,7 @@ namespace wcbm
                 
 
             canInput = true;
-            if ((int)currentFacility.rank < 5)
+            if (currentFacility.rank < BoxerTier.WorldClass)
             {
                 OnClose(false);
 

@@ -34,8 +34,7 @@ namespace wcbm
             // If the app was started directly in this scene, load the Initialization scene and return
             if (App.GameManager == null)
             {
-                SceneName sceneName = SceneName.Initialization;
-                SceneManager.LoadScene(sceneName.ToString());
+                SceneManager.LoadScene(SceneName.Initialization.ToString());
                 return;
             }
 

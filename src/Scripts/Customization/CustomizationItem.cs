@@ -59,7 +59,7 @@ namespace wcbm
 
         public void SetItemName(bool isAuxiliary = false)
         {
-            var multiplier = _customizationPart.NotRequired ? 0 : 1;
+            var indexOffset = _customizationPart.NotRequired ? 0 : 1;
 
             if (_customizationPart.CurrentVariantIndex == 0 && _customizationPart.NotRequired || _customizationPart.CurrentVariantSprite == null)
             {
@@ -71,7 +71,7 @@ namespace wcbm
                 _itemName.text = _itemName.text.Replace(_customizationPart.BodyPartName, LocalizationManager.RealtimeTextLocalization(_customizationPart.BodyPartName));
             } else if (_customizationPart.BoxerSpriteParts.Length > 1 || _customizationPart.CustomVariants[0].SubVariants.Length > 1)
             {
-                _itemName.text = $"{_customizationPart.BodyPartName} {_customizationPart.CurrentVariantIndex + multiplier}";
+                _itemName.text = $"{_customizationPart.BodyPartName} {_customizationPart.CurrentVariantIndex + indexOffset}";
                 _itemName.text = _itemName.text.Replace(_customizationPart.BodyPartName, LocalizationManager.RealtimeTextLocalization(_customizationPart.BodyPartName));
             }
             else

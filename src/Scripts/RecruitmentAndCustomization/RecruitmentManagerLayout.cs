@@ -61,12 +61,10 @@ namespace wcbm
         {
             Debug.Log("[RecruitmentManagerLayout] OnChangeManager() | Called");
             App.AudioManager.PlaySfx("UI cursor-pan through characters");
-            int currentIndex = managerIndex + dir;
-            managerIndex = GetManagerIndex(currentIndex);
+            managerIndex = GetManagerIndex(managerIndex + dir);
             currentManager = managerList[managerIndex];
             currentManager.managerDescription = currentManager.managerDescription.RealtimeTextLocalization();
-            int previousIndex = GetManagerIndex(managerIndex - 1);
-            previousManager = managerList[previousIndex];
+            previousManager = managerList[GetManagerIndex(managerIndex - 1)];
             previousManager.managerDescription = previousManager.managerDescription.RealtimeTextLocalization();
 
             managerCandidates[0].ShowManager(currentManager);

@@ -142,8 +142,7 @@ namespace wcbm
         public void OnChangeStaff(int dir = 0)
         {
             App.AudioManager.PlaySfx("UI cursor-pan through characters");
-            int currentIndex = staffIndex + dir;
-            staffIndex = GetStaffIndex(currentIndex);
+            staffIndex = GetStaffIndex(staffIndex + dir);
             currentStaff = staffList[staffIndex];
             int previousIndex = GetStaffIndex(staffIndex - 1);
             previousStaff = staffList[previousIndex];

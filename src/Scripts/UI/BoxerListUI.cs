@@ -242,11 +242,11 @@ namespace wcbm
                     var skill = boxer.GetInnateSkills()[skillIndex];
                     if (skill != null)
                     {
-                        string prefix = App.BoxersManager.SkillPrefixTrainings.First(x => x.prefix == skill.prefix).description;
-                        string suffix = App.BoxersManager.SkillSuffixTrainings.First(x => x.suffix == skill.suffix).description;
+                        string prefixDescription = App.BoxersManager.SkillPrefixTrainings.First(x => x.prefix == skill.prefix).description;
+                        string suffixDescription = App.BoxersManager.SkillSuffixTrainings.First(x => x.suffix == skill.suffix).description;
                         
-                        string skillFullName = LocalizationManager.RealtimeTextLocalization(prefix) + " " + LocalizationManager.RealtimeTextLocalization(suffix);
-                        skillItem.Setup(skill, skillFullName);
+                        string skillDescription = LocalizationManager.RealtimeTextLocalization(prefixDescription) + " " + LocalizationManager.RealtimeTextLocalization(suffixDescription);
+                        skillItem.Setup(skill, skillDescription);
                     }
                 }  
             }

@@ -155,15 +155,13 @@ namespace wcbm
             availablePrefixes = new List<BoxerSkillPrefixSO>();
             foreach (var prefix in App.BoxersManager.SkillPrefixTrainings)
             {
-                var normalizedTraining = prefix;
-                Utils.AddSkills(availablePrefixes, normalizedTraining, normalizedTraining.statRequirement, normalizedTraining.requirementAmount, SelectedBoxer);
+                Utils.AddSkills(availablePrefixes, prefix, prefix.statRequirement, prefix.requirementAmount, SelectedBoxer);
             }
 
             availableSuffixes = new List<BoxerSkillSuffixSO>();
             foreach (var suffix in App.BoxersManager.SkillSuffixTrainings)
             {
-                var normalizedTraining = suffix;
-                Utils.AddSkills(availableSuffixes, normalizedTraining, normalizedTraining.statRequirement, normalizedTraining.requirementAmount, SelectedBoxer);
+                Utils.AddSkills(availableSuffixes, suffix, suffix.statRequirement, suffix.requirementAmount, SelectedBoxer);
             }
         }
 

@@ -204,13 +204,13 @@ public class TrinketEquipUI : MonoBehaviour
 		LocalDate currentDate = GameData.GetCurrentDate();
 		int nextMonth = currentDate.Month % 12 + 1;
 		int nextYear = ((currentDate.Month == 12) ? (currentDate.Year + 1) : currentDate.Year);
-		CalendarEvent[] array = (from cal in GameData.GetCalendar()
+		CalendarEvent[] upcomingFights = (from cal in GameData.GetCalendar()
 			where ((cal.date.Year == currentDate.Year && cal.date.Month == currentDate.Month) || (cal.date.Year == nextYear && cal.date.Month == nextMonth)) && cal.calendarEvent == CalendarEventType.FightEvent && cal.fight != null
 			select cal).ToArray();
 		Boxer[] boxers = GameData.GetOwnedBoxers().ToArray();
-		Trinket[] array2 = GameData.GetOwnedTrinkets().ToArray();
-		isThereFightEvents = array != null;
-		slider.gameObject.SetActive(array.Length >= 10);
+		Trinket[] ownedTrinkets = GameData.GetOwnedTrinkets().ToArray();
+		isThereFightEvents = upcomingFights != null;
+		slider.gameObject.SetActive(upcomingFights.Length >= 10);
 		if (!isThereFightEvents)
 		{
 			App.AlertManager.ShowAlert("Fights", "There are no scheduled fights!", "Continue", delegate
@@ -223,8 +223,7 @@ public class TrinketEquipUI : MonoBehaviour
 		}
 		eventsList = new List<TrinketEquipUIItem>();
 		indexAssign = 0;
-		CalendarEvent[] array3 = array;
-		foreach (CalendarEvent cal in array3)
+		foreach (CalendarEvent cal in upcomingFights)
 		{
 			TrinketEquipUIItem item = UnityEngine.Object.Instantiate(itemPrefab, content);
 			int boxerIndex = 0;
@@ -271,9 +270,9 @@ public class TrinketEquipUI : MonoBehaviour
 			}
 			fightType = LocalizationManager.RealtimeTextLocalization(fightType);
 			Trinket trinket = null;
-			if (array2 != null)
+			if (ownedTrinkets != null)
 			{
-				trinket = array2.Where((Trinket t) => t.EquippedBoxerId == boxers[boxerIndex].GetId() && t.EquippedDate.Day == cal.date.Day && t.EquippedDate.Month == cal.date.Month && t.EquippedDate.Year == cal.date.Year).FirstOrDefault();
+				trinket = ownedTrinkets.Where((Trinket t) => t.EquippedBoxerId == boxers[boxerIndex].GetId() && t.EquippedDate.Day == cal.date.Day && t.EquippedDate.Month == cal.date.Month && t.EquippedDate.Year == cal.date.Year).FirstOrDefault();
 			}
 			item.Setup(boxers[boxerIndex], dateOfFight, fightType, trinket, indexAssign++, SubmitSelection, SetSelection);
 			eventsList.Add(item);
@@ -330,25 +329,25 @@ public class TrinketEquipUI : MonoBehaviour
 		countOfKO.text = boxer.GetKOs().ToString();
 		if (eventsList[selectedEventIndex].Trinket == null)
 		{
-			strengthBar.fillAmount = Mathn.ToRelative(boxer.GetStrength(), 1f, 100f);
-			accuracyBar.fillAmount = Mathn.ToRelative(boxer.GetAccuracy(), 1f, 100f);
-			blockingBar.fillAmount = Mathn.ToRelative(boxer.GetBlocking(), 1f, 100f);
-			speedBar.fillAmount = Mathn.ToRelative(boxer.GetSpeed(), 1f, 100f);
-			enduranceBar.fillAmount = Mathn.ToRelative(boxer.GetEndurance(), 1f, 100f);
-			techniqueBar.fillAmount = Mathn.ToRelative(boxer.GetTechnique(), 1f, 100f);
-			footworkBar.fillAmount = Mathn.ToRelative(boxer.GetFootwork(), 1f, 100f);
+			strengthBar.fillAmount = Mathn.ToRelative(boxer.GetStrength(), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			accuracyBar.fillAmount = Mathn.ToRelative(boxer.GetAccuracy(), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			blockingBar.fillAmount = Mathn.ToRelative(boxer.GetBlocking(), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			speedBar.fillAmount = Mathn.ToRelative(boxer.GetSpeed(), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			enduranceBar.fillAmount = Mathn.ToRelative(boxer.GetEndurance(), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			techniqueBar.fillAmount = Mathn.ToRelative(boxer.GetTechnique(), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			footworkBar.fillAmount = Mathn.ToRelative(boxer.GetFootwork(), Boxer.MIN_STAT, Boxer.MAX_STAT);
 			reputationBar.fillAmount = Mathn.ToRelative(boxer.GetReputation(), 1f, 100f);
 		}
 		else
 		{
 			Trinket trinket = eventsList[selectedEventIndex].Trinket;
-			strengthBar.fillAmount = Mathn.ToRelative(boxer.GetStrength() + trinket.GetStatBonus(BoxerAttributes.Strength, boxer.GetStrength()), 1f, 100f);
-			accuracyBar.fillAmount = Mathn.ToRelative(boxer.GetAccuracy() + trinket.GetStatBonus(BoxerAttributes.Accuracy, boxer.GetAccuracy()), 1f, 100f);
-			blockingBar.fillAmount = Mathn.ToRelative(boxer.GetBlocking() + trinket.GetStatBonus(BoxerAttributes.Blocking, boxer.GetBlocking()), 1f, 100f);
-			speedBar.fillAmount = Mathn.ToRelative(boxer.GetSpeed() + trinket.GetStatBonus(BoxerAttributes.Speed, boxer.GetSpeed()), 1f, 100f);
-			enduranceBar.fillAmount = Mathn.ToRelative(boxer.GetEndurance() + trinket.GetStatBonus(BoxerAttributes.Endurance, boxer.GetEndurance()), 1f, 100f);
-			techniqueBar.fillAmount = Mathn.ToRelative(boxer.GetTechnique() + trinket.GetStatBonus(BoxerAttributes.Technique, boxer.GetTechnique()), 1f, 100f);
-			footworkBar.fillAmount = Mathn.ToRelative(boxer.GetFootwork() + trinket.GetStatBonus(BoxerAttributes.Footwork, boxer.GetFootwork()), 1f, 100f);
+			strengthBar.fillAmount = Mathn.ToRelative(boxer.GetStrength() + trinket.GetStatBonus(BoxerAttributes.Strength, boxer.GetStrength()), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			accuracyBar.fillAmount = Mathn.ToRelative(boxer.GetAccuracy() + trinket.GetStatBonus(BoxerAttributes.Accuracy, boxer.GetAccuracy()), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			blockingBar.fillAmount = Mathn.ToRelative(boxer.GetBlocking() + trinket.GetStatBonus(BoxerAttributes.Blocking, boxer.GetBlocking()), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			speedBar.fillAmount = Mathn.ToRelative(boxer.GetSpeed() + trinket.GetStatBonus(BoxerAttributes.Speed, boxer.GetSpeed()), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			enduranceBar.fillAmount = Mathn.ToRelative(boxer.GetEndurance() + trinket.GetStatBonus(BoxerAttributes.Endurance, boxer.GetEndurance()), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			techniqueBar.fillAmount = Mathn.ToRelative(boxer.GetTechnique() + trinket.GetStatBonus(BoxerAttributes.Technique, boxer.GetTechnique()), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			footworkBar.fillAmount = Mathn.ToRelative(boxer.GetFootwork() + trinket.GetStatBonus(BoxerAttributes.Footwork, boxer.GetFootwork()), Boxer.MIN_STAT, Boxer.MAX_STAT);
 			reputationBar.fillAmount = Mathn.ToRelative(boxer.GetReputation(), 1f, 100f);
 		}
 		if (currentTrinket.EquippedBoxerId == boxer.GetId())
@@ -364,13 +363,13 @@ public class TrinketEquipUI : MonoBehaviour
 		}
 		else
 		{
-			projectedStrengthBar.fillAmount = Mathn.ToRelative(boxer.GetStrength() + currentTrinket.GetStatBonus(BoxerAttributes.Strength, boxer.GetStrength()), 1f, 100f);
-			projectedAccuracyBar.fillAmount = Mathn.ToRelative(boxer.GetAccuracy() + currentTrinket.GetStatBonus(BoxerAttributes.Accuracy, boxer.GetAccuracy()), 1f, 100f);
-			projectedBlockingBar.fillAmount = Mathn.ToRelative(boxer.GetBlocking() + currentTrinket.GetStatBonus(BoxerAttributes.Blocking, boxer.GetBlocking()), 1f, 100f);
-			projectedSpeedBar.fillAmount = Mathn.ToRelative(boxer.GetSpeed() + currentTrinket.GetStatBonus(BoxerAttributes.Speed, boxer.GetSpeed()), 1f, 100f);
-			projectedEnduranceBar.fillAmount = Mathn.ToRelative(boxer.GetEndurance() + currentTrinket.GetStatBonus(BoxerAttributes.Endurance, boxer.GetEndurance()), 1f, 100f);
-			projectedTechniqueBar.fillAmount = Mathn.ToRelative(boxer.GetTechnique() + currentTrinket.GetStatBonus(BoxerAttributes.Technique, boxer.GetTechnique()), 1f, 100f);
-			projectedFootworkBar.fillAmount = Mathn.ToRelative(boxer.GetFootwork() + currentTrinket.GetStatBonus(BoxerAttributes.Footwork, boxer.GetFootwork()), 1f, 100f);
+			projectedStrengthBar.fillAmount = Mathn.ToRelative(boxer.GetStrength() + currentTrinket.GetStatBonus(BoxerAttributes.Strength, boxer.GetStrength()), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			projectedAccuracyBar.fillAmount = Mathn.ToRelative(boxer.GetAccuracy() + currentTrinket.GetStatBonus(BoxerAttributes.Accuracy, boxer.GetAccuracy()), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			projectedBlockingBar.fillAmount = Mathn.ToRelative(boxer.GetBlocking() + currentTrinket.GetStatBonus(BoxerAttributes.Blocking, boxer.GetBlocking()), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			projectedSpeedBar.fillAmount = Mathn.ToRelative(boxer.GetSpeed() + currentTrinket.GetStatBonus(BoxerAttributes.Speed, boxer.GetSpeed()), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			projectedEnduranceBar.fillAmount = Mathn.ToRelative(boxer.GetEndurance() + currentTrinket.GetStatBonus(BoxerAttributes.Endurance, boxer.GetEndurance()), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			projectedTechniqueBar.fillAmount = Mathn.ToRelative(boxer.GetTechnique() + currentTrinket.GetStatBonus(BoxerAttributes.Technique, boxer.GetTechnique()), Boxer.MIN_STAT, Boxer.MAX_STAT);
+			projectedFootworkBar.fillAmount = Mathn.ToRelative(boxer.GetFootwork() + currentTrinket.GetStatBonus(BoxerAttributes.Footwork, boxer.GetFootwork()), Boxer.MIN_STAT, Boxer.MAX_STAT);
 			projectedReputationBar.fillAmount = reputationBar.fillAmount;
 		}
 	}

@@ -80,6 +80,6 @@ namespace wcbm
 	        }
 	    }
 
-	    private void SetBarWidth(Image img, float val) => img.fillAmount = val / 100f;
+	    private void SetBarWidth(Image img, float val) => img.fillAmount = val / Boxer.MAX_STAT;
     }
 }

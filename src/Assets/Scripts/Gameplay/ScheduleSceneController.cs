@@ -450,8 +450,8 @@ namespace wcbm
                 return;
             }
             
-            var hasBoxerBookedAlready = DetermineMultipleBooking(day);
-            if (!hasBoxerBookedAlready)
+            var isAnyBoxerAvailable = DetermineMultipleBooking(day);
+            if (!isAnyBoxerAvailable)
             {
                 App.AlertManager.ShowAlert("Booking", "No boxers are available for another booking.", "Continue");
                 return;

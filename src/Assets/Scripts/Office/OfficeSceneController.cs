@@ -859,17 +859,17 @@ namespace wcbm
 
         #region Dialogue&Audio
 
-        private void PlayBoxerDialogue(Boxer boxer, string anim)
+        private void PlayBoxerDialogue(Boxer boxer, string dialogueKind)
         {
             App.InputManager.StoreCurrentSelection();
             BlockInput = true;
             storyDialogueUI.gameObject.SetActive(true);
 
-            if (anim.Equals("No Fights"))
+            if (dialogueKind.Equals("No Fights"))
             {
                 currentScene = noFightsDialogues[UnityEngine.Random.Range(0, noFightsDialogues.Length)];
             }
-            else if (anim.Equals("Championship Won"))
+            else if (dialogueKind.Equals("Championship Won"))
             {
                 currentScene = championshipWonDialogues[UnityEngine.Random.Range(0, championshipWonDialogues.Length)];
             }

@@ -65,7 +65,7 @@ public class TitleSceneController : SceneController
 
         DataManager.CurrentSaveSlot = saveSlot;
 
-        StartGame((SceneName) (gameMode == GameMode.StoryMode ? SceneName.Story : SceneName.Office));
+        StartGame(gameMode == GameMode.StoryMode ? SceneName.Story : SceneName.Office);
     }
 
     public void StartGame(SceneName sceneName)
@@ -84,7 +84,7 @@ public class TitleSceneController : SceneController
 
         App.GameManager.ShowLoadingCircle();
 
-        Scheduler(() => { LoadScene((SceneName) sceneName); }, 2f);
+        Scheduler(() => { LoadScene(sceneName); }, 2f);
     }
 
     private void LoadScene(SceneName sceneName)

@@ -145,8 +145,7 @@ public class GameLoadLayout : LayoutController
 
     protected override void ChangeSelectionVertically(int dir)
     {
-        var index = Mathf.Clamp(selectedSlot + dir, 0, loadSlots.Count - 1);
-        selectedSlot = index;
+        selectedSlot = Mathf.Clamp(selectedSlot + dir, 0, loadSlots.Count - 1);
         App.InputManager.StoreSelection(loadSlots[selectedSlot].gameObject);
     }
     

@@ -125,14 +125,14 @@ namespace wcbm
 
         public void Select(BoxerListItem item)
         {
-	        var selectedNow = item.transform.GetSiblingIndex() - boxerSelectedIndex;
-	        if (selectedNow == 0)
+	        var indexOffset = item.transform.GetSiblingIndex() - boxerSelectedIndex;
+	        if (indexOffset == 0)
 	        {
 		        Submit();
 		        return;
             }
 
-	        selectedBoxerItemCurrent = selectedNow;
+	        selectedBoxerItemCurrent = indexOffset;
 	        ChangeSelectionVertically(selectedBoxerItemCurrent);
         }
 

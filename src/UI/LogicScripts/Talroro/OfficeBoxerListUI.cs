@@ -193,12 +193,12 @@ namespace wcbm
                 return;
             }
             promptOpen = true;
-            string temp = "Are you sure you want to fire {boxerPool.ElementAt(boxerSelectedIndex).GetBoxer.GetFullName()}?";
-            temp = LocalizationManager.RealtimeTextLocalization(temp);
-            temp = temp.Replace("{boxerPool.ElementAt(boxerSelectedIndex).GetBoxer.GetFullName()}", boxerPool.ElementAt(boxerSelectedIndex).GetBoxer.GetFullName() ?? ""); // Localized text has the s3cr3t v4r1abl3 replaced with the actual value.
+            string confirmText = "Are you sure you want to fire {boxerPool.ElementAt(boxerSelectedIndex).GetBoxer.GetFullName()}?";
+            confirmText = LocalizationManager.RealtimeTextLocalization(confirmText);
+            confirmText = confirmText.Replace("{boxerPool.ElementAt(boxerSelectedIndex).GetBoxer.GetFullName()}", boxerPool.ElementAt(boxerSelectedIndex).GetBoxer.GetFullName() ?? ""); // Localized text has the s3cr3t v4r1abl3 replaced with the actual value.
             App.InputManager.StoreCurrentSelection();
             App.InputManager.ClearSelection();
-            App.AlertManager.ShowPrompt("Fire Boxer", temp, "Confirm", "Decline", OnFireConfirmed, OnFireCancelled);
+            App.AlertManager.ShowPrompt("Fire Boxer", confirmText, "Confirm", "Decline", OnFireConfirmed, OnFireCancelled);
         }
         public virtual void OnFireConfirmed()
         {
@@ -222,8 +222,7 @@ namespace wcbm
                         bool isCustomized = boxer.GetBoxerCustomization().head.isStoryModeCustomized;
                         if (App.GameManager.IsStoryBoxer(boxerName, isCustomized))
                         {
-                            var setDAte = GameData.GetCurrentDate() + 30;
-                            GameData.SetRehireBoxerDate(boxerName, setDAte);
+                            GameData.SetRehireBoxerDate(boxerName, GameData.GetCurrentDate() + 30);
                         }
                         GameData.TurnOwnedBoxerToRival(boxer);
                         Trinket[] equippedTrinkets = GameData
@@ -282,13 +281,13 @@ namespace wcbm
 
             UpdatePortrait(boxerPortrait, femaleBoxerPortrait, boxer);
 
-            img_BoxerStrength.fillAmount = Mathn.ToRelative(boxer.GetStrength(), 1, 100);
-            img_BoxerSpeed.fillAmount = Mathn.ToRelative(boxer.GetSpeed(), 1, 100);
-            img_BoxerAccuracy.fillAmount = Mathn.ToRelative(boxer.GetAccuracy(), 1, 100);
-            img_BoxerTechnique.fillAmount = Mathn.ToRelative(boxer.GetTechnique(), 1, 100);
-            img_BoxerEndurance.fillAmount = Mathn.ToRelative(boxer.GetEndurance(), 1, 100);
-            img_BoxerBlocking.fillAmount = Mathn.ToRelative(boxer.GetBlocking(), 1, 100);
-            img_BoxerFootwork.fillAmount = Mathn.ToRelative(boxer.GetFootwork(), 1, 100);
+            img_BoxerStrength.fillAmount = Mathn.ToRelative(boxer.GetStrength(), Boxer.MIN_STAT, Boxer.MAX_STAT);
+            img_BoxerSpeed.fillAmount = Mathn.ToRelative(boxer.GetSpeed(), Boxer.MIN_STAT, Boxer.MAX_STAT);
+            img_BoxerAccuracy.fillAmount = Mathn.ToRelative(boxer.GetAccuracy(), Boxer.MIN_STAT, Boxer.MAX_STAT);
+            img_BoxerTechnique.fillAmount = Mathn.ToRelative(boxer.GetTechnique(), Boxer.MIN_STAT, Boxer.MAX_STAT);
+            img_BoxerEndurance.fillAmount = Mathn.ToRelative(boxer.GetEndurance(), Boxer.MIN_STAT, Boxer.MAX_STAT);
+            img_BoxerBlocking.fillAmount = Mathn.ToRelative(boxer.GetBlocking(), Boxer.MIN_STAT, Boxer.MAX_STAT);
+            img_BoxerFootwork.fillAmount = Mathn.ToRelative(boxer.GetFootwork(), Boxer.MIN_STAT, Boxer.MAX_STAT);
             img_BoxerReputation.fillAmount = Mathn.ToRelative(boxer.GetReputation(), 1, 100);
 
             tmPro_BoxerName.text = boxer.GetFullName();

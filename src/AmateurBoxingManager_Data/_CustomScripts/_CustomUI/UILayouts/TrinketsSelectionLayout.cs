@@ -228,9 +228,7 @@ namespace wcbm
         {
             if (isViewOnly) return;
             
-            SceneController controller = Controller;
-
-            if (controller is ScheduleSceneController scheduleController)
+            if (Controller is ScheduleSceneController scheduleController)
             {
                 LocalDate scheduleDate = new LocalDate(scheduleController.SelectedDay, scheduleController.CurrentDate.Month, scheduleController.CurrentDate.Year);
                 
@@ -288,7 +286,7 @@ namespace wcbm
         private void UpdateTrinketInfo()
         {
             if (TrinketTextSO.TryGetText(curTrinketItem.Trinket, out string trinketText, out string statText, 
-                    out Sprite trinketSprite, out int id))
+                    out Sprite trinketSprite, out _))
             {
                 trinketImage.sprite = trinketSprite;
                 trinketName.text = trinketText;
@@ -331,10 +329,7 @@ namespace wcbm
         private void UpdateTrinketStatValue(TMP_Text statName, TMP_Text statValue, BoxerAttributes boxerAttribute, float attributeValue)
         {
             statName.text = LocalizationManager.RealtimeTextLocalization(boxerAttribute.ToString());
-            float largestValue = default;
-            
-            largestValue = 100f * attributeValue;
-            statValue.text = $"+{largestValue:F2}%";
+            statValue.text = $"+{100f * attributeValue:F2}%";
         }
 
         public void OnScroll(PointerEventData eventData)

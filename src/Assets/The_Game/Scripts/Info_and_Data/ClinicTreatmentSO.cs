@@ -14,18 +14,18 @@ namespace wcbm
         public int GetCost()
         {
             var doc = GameData.GetDoctor();
-            var reduction = 0.0f;
+            var costMultiplier = 0.0f;
 
             if (doc?.name == "Dr. Gray")
             {
-                reduction = doc.paidDouble ? 0.50f : 0.75f;
+                costMultiplier = doc.paidDouble ? 0.50f : 0.75f;
             }
             else
             {
-                reduction = 1.0f;
+                costMultiplier = 1.0f;
             }
 
-            return Mathn.RoundToInt(reduction * cost);
+            return Mathn.RoundToInt(costMultiplier * cost);
         }
     }
 }

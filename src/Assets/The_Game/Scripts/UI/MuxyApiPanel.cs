@@ -49,9 +49,9 @@ namespace wcbm
             connectButton.OnPointerEntered -= OnPointerEnteredConnect;
         }
 
-        private void InputHandler(Key obj)
+        private void InputHandler(Key key)
         {
-            switch (obj)
+            switch (key)
             {
                 case Key.Enter:
                     EnterButton();

@@ -8,7 +8,7 @@ namespace wcbm
 {
     public class AchievementsNotification : MonoBehaviour
     {
-        private List<Achievement> achievement = new();
+        private List<Achievement> pendingAchievements = new();
         [SerializeField] private TextMeshProUGUI achievementTitle;
         [SerializeField] private Image achievementIcon;
         [SerializeField] private Animator anim;
@@ -20,7 +20,7 @@ namespace wcbm
         {
             if (gameObject.activeInHierarchy)
             {
-                achievement.Add(ach);
+                pendingAchievements.Add(ach);
                 return;
             }
             else
@@ -35,8 +35,8 @@ namespace wcbm
                 achName = achName.Replace(",", "");
 
                 achievementIcon.sprite =
-                    trophies.FirstOrDefault(spriteName =>
-                        spriteName.name.IndexOf(achName, System.StringComparison.OrdinalIgnoreCase) >= 0);
+                    trophies.FirstOrDefault(trophy =>
+                        trophy.name.IndexOf(achName, System.StringComparison.OrdinalIgnoreCase) >= 0);
             }
 
             Debug.Log("Showing notification " + ach.Name);
@@ -46,10 +46,10 @@ namespace wcbm
         public void OnFinishAnimation()
         {
             gameObject.SetActive(false);
-            if (achievement.Count > 0)
+            if (pendingAchievements.Count > 0)
             {
-                Setup(achievement[0]);
-                achievement.RemoveAt(0);
+                Setup(pendingAchievements[0]);
+                pendingAchievements.RemoveAt(0);
             }
         }
     }

@@ -79,11 +79,11 @@ namespace wcbm
                     continue;
 
                 // Is this boxer doing custom training instead of a bout?
-                int weeksForward = Controller.SelectedDay - Controller.CurrentDate.Day;
-                if (weeksForward < 7)
+                int daysForward = Controller.SelectedDay - Controller.CurrentDate.Day;
+                if (daysForward < 7)
                 {
                     Training[] training = boxer.GetScheduledTrainings();
-                    if (training != null && training[weeksForward] != null && training[weeksForward].workout == WorkoutType.SkillTraining)
+                    if (training != null && training[daysForward] != null && training[daysForward].workout == WorkoutType.SkillTraining)
                         continue;
                 }
 

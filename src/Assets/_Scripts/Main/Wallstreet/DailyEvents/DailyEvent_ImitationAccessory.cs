@@ -12,9 +12,7 @@ namespace wcbm
 
         public override bool RequirementsMet(float reputation, bool forcePlay = false)
         {
-            var originalRequirementsCheck = base.RequirementsMet(reputation, forcePlay);
-
-            return originalRequirementsCheck && GameData.GetOwnedTrinkets().Count() > 0;
+            return base.RequirementsMet(reputation, forcePlay) && GameData.GetOwnedTrinkets().Count() > 0;
         }
 
         public static string Action(string[] possibleOutcomesTexts)

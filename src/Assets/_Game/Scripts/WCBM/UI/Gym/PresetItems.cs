@@ -18,22 +18,19 @@ namespace wcbm
 		}
 
 
-		public void ReplacePreset(Training[] val)
+		public void ReplacePreset(Training[] preset)
 		{
-			Training[] tempWorkout = val;
-
-			for (int i = 0; i < tempWorkout.Length; i++)
+			for (int i = 0; i < preset.Length; i++)
 			{
-				var CurrentTraining = App.BoxersManager.StatsTrainings.FirstOrDefault(x => x.workout == tempWorkout[i].workout);
+				var CurrentTraining = App.BoxersManager.StatsTrainings.FirstOrDefault(x => x.workout == preset[i].workout);
 				if (CurrentTraining.IsNull())
 				{
-					WorkoutType currentWorkout = tempWorkout[i].workout;
-					switch (currentWorkout)
+					switch (preset[i].workout)
 					{
 						case WorkoutType.FightDay:
 						case WorkoutType.SkillTraining:
 							workoutImages[i].sprite = controller.RestDaySprite;
-							tempWorkout[i].workout = WorkoutType.RestDay;
+							preset[i].workout = WorkoutType.RestDay;
 							break;
 					}
 					continue;
@@ -41,13 +38,13 @@ namespace wcbm
 
 				workoutImages[i].sprite = CurrentTraining.trainingImage;
 
-				tempWorkout[i].workout = CurrentTraining.workout;
-				tempWorkout[i].majorIncrease = CurrentTraining.majorIncrease;
-				tempWorkout[i].minorIncrease = CurrentTraining.minorIncrease;
-				tempWorkout[i].minorDecrease = CurrentTraining.minorDecrease;
-				Debug.Log($"Temp Workout: {tempWorkout[i].workout} - Major {tempWorkout[i].majorIncrease} - Minor {tempWorkout[i].minorIncrease} - Decrease {tempWorkout[i].minorDecrease}");
+				preset[i].workout = CurrentTraining.workout;
+				preset[i].majorIncrease = CurrentTraining.majorIncrease;
+				preset[i].minorIncrease = CurrentTraining.minorIncrease;
+				preset[i].minorDecrease = CurrentTraining.minorDecrease;
+				Debug.Log($"Temp Workout: {preset[i].workout} - Major {preset[i].majorIncrease} - Minor {preset[i].minorIncrease} - Decrease {preset[i].minorDecrease}");
 			}
-			workouts = tempWorkout;
+			workouts = preset;
 		}
 
 		public Training[] GetPreset()

@@ -53,8 +53,7 @@ namespace wcbm {
 					var CurrentTraining = App.BoxersManager.StatsTrainings.FirstOrDefault(x => x.workout == trainings[i].workout);
 					if (CurrentTraining.IsNull())
 					{
-						WorkoutType currentWorkout = trainings[i].workout;
-						switch (currentWorkout)
+						switch (trainings[i].workout)
 						{
 							case WorkoutType.FightDay:
 								trainingImages[i].sprite = fightDaySprite;

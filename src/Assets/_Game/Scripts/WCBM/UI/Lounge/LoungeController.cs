@@ -88,7 +88,7 @@ namespace wcbm
 				}
 			}
 
-			if (GameData.GetLounge().rank == BoxerTier.Novice || (int)GameData.GetLounge().rank == 0)
+			if (GameData.GetLounge().rank == BoxerTier.Novice || GameData.GetLounge().rank == BoxerTier.Amateur)
 			{
 				background.sprite = loungeBackgrounds[0];
 			}

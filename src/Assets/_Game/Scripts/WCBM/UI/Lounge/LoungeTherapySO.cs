@@ -18,14 +18,14 @@ namespace wcbm
 		public int GetCost()
 		{
 			var therapist = GameData.GetTherapist();
-			var reduction = 1.0f;
+			var costMultiplier = 1.0f;
 
 			if (therapist?.name == "Samuel Davis")
 			{
-				reduction = therapist.paidDouble ? 0.50f : 0.75f;
+				costMultiplier = therapist.paidDouble ? 0.50f : 0.75f;
 			}
 
-			return Mathn.RoundToInt(reduction * cost);
+			return Mathn.RoundToInt(costMultiplier * cost);
 		}
 	}
 }

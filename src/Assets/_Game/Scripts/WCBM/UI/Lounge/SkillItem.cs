@@ -12,8 +12,7 @@ namespace wcbm
 		{
 			gameObject.SetActive(true);
 
-			string fullName = LocalizationManager.RealtimeTextLocalization($"{skill.prefix}") + " " + LocalizationManager.RealtimeTextLocalization($"{skill.suffix}");
-			skillName.text = fullName;
+			skillName.text = LocalizationManager.RealtimeTextLocalization($"{skill.prefix}") + " " + LocalizationManager.RealtimeTextLocalization($"{skill.suffix}");
 			skillDescription.text = description;
 		}
 	}

@@ -45,9 +45,9 @@ namespace wcbm
 
             if (GameData.Current.IsBoxerRecruitment)
             {
-                int maxBoxers = GameData.GetOwnedBoxers().Count;
+                int ownedBoxerCount = GameData.GetOwnedBoxers().Count;
 
-                if (maxBoxers >= BOXER_LIMIT)
+                if (ownedBoxerCount >= BOXER_LIMIT)
                 {
                     string message = LocalizationManager.RealtimeTextLocalization("Only {BOXER_LIMIT} boxers can be hired at one time.");
                     message = message.Replace("{BOXER_LIMIT}", BOXER_LIMIT.ToString());
@@ -185,7 +185,7 @@ namespace wcbm
             for (int i = 0; i < RECRUITABLE_BOXERS_COUNT; i++)
             {
                 Boxer tempBoxer;
-                bool couldGenerateNewDesc = false;
+                bool descriptionStillDuplicated = false;
                 int tryCount = 0;
                 do
                 {
@@ -197,7 +197,7 @@ namespace wcbm
                         item => item.archetypeIndex == tempBoxer.archetypeIndex &&
                         item.descriptionIndex == tempBoxer.descriptionIndex) >= 0)
                     {
-                        couldGenerateNewDesc = true;
+                        descriptionStillDuplicated = true;
                         Debug.Log("Found matching desc! Re-generating new desc!");
                         App.BoxersManager.GenerateNewDescription(tempBoxer);
                         tryCount++;
@@ -206,9 +206,9 @@ namespace wcbm
                             Debug.Log("[RecruitmentSceneController] GenerateBoxers() | Tried too many times to generate new description, re-generating boxer instead");
                             break;
                         }
-                        couldGenerateNewDesc = false;
+                        descriptionStillDuplicated = false;
                     }
-                } while (couldGenerateNewDesc);
+                } while (descriptionStillDuplicated);
 
                 generatedBoxers.Add(tempBoxer);
             }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.InputSystem.Key (Input System): the keyboard keys, numbered as in Unity, then the controller
-// names (Confirm, Cancel, DpadUp, ...) that the game's own Input System build added and its GaltaRa scripts use.
+// names (Confirm, Cancel, DpadUp, ...) that the game's own Input System build added and its scripts use.
 namespace UnityEngine.InputSystem
 {
     public enum Key

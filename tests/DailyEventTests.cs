@@ -69,6 +69,52 @@ namespace WCBM.Tests
         }
 
         [Fact]
+        public void ApocalypticWeatherKeepsEveryBoxerFromTheNextTraining()
+        {
+            using var game = OfficeTests.CareerInOffice();
+            OfficeTests.Hire();
+            foreach (Boxer boxer in GameData.GetOwnedBoxers())
+            {
+                var schedule = Enumerable.Range(0, 7).Select(_ => new Training()).ToArray();
+                schedule[0] = new Training(WorkoutType.Weightlifting) { majorIncrease = BoxerAttributes.Strength };
+                boxer.SetTrainingsSchedule(schedule);
+                boxer.AddEnergy(-50);
+            }
+            float[] strengths = GameData.GetOwnedBoxers().Select(b => b.GetStrength()).ToArray();
+            GameData.GetOwnedBoxers()[0].AddReputation(20);           // the event's requirement
+
+            Play(game, "ApocalypticWeather");
+            game.Commands.Press("Submit");
+            game.Wait(1);
+            game.Commands.Press("Submit");
+            game.Wait(1);
+            OfficeTests.ClockOut(game);
+
+            Assert.Equal(strengths, GameData.GetOwnedBoxers().Select(b => b.GetStrength()));
+            Assert.All(GameData.GetOwnedBoxers(), b => Assert.Equal(50 + 8, b.GetEnergy()));
+            Assert.False(DailyEventManager.ApocalypticWeather.IsActive());
+        }
+
+        [Fact]
+        public void TheKittensAreStillPaidForWhenTheYearTurns()
+        {
+            using var game = OfficeTests.CareerInOffice();
+            GameData.SetCash(1000);
+            GameData.SetCurrentDate(new LocalDate(28, 11, 1));
+            Play(game, "SurprisePackage");
+            Choose(game, 1);                                          // kittens: $50 now and every 28 days
+            GameData.SetCurrentDate(new LocalDate(28, 12, 1));
+
+            OfficeTests.ClockOut(game);
+            game.Commands.Press("Submit");                            // closes the summary: the day's payments are due
+            game.Wait(1);
+
+            Assert.Equal(new LocalDate(1, 1, 2), GameData.GetCurrentDate());
+            Assert.Equal(900, GameData.GetCash());
+            Assert.Equal(new LocalDate(1, 2, 2), GameData.SuprisePackageData.Item1);
+        }
+
+        [Fact]
         public void AnEventNeedingCashIsNotOfferedWithoutIt()
         {
             using var game = OfficeTests.CareerInOffice();

@@ -807,10 +807,7 @@ namespace wcbm
                     {
                         LocalDate currentDate = GameData.GetCurrentDate();
                         Debug.Log(String.Format("{0} / {1} < {2} / {3}", GameData.SuprisePackageData.Item1.Day, GameData.SuprisePackageData.Item1.Month, GameData.GetCurrentDate().Day, GameData.GetCurrentDate().Month));
-                        if (GameData.SuprisePackageData.Item1.Month == currentDate.Month && GameData.SuprisePackageData.Item1.Day < currentDate.Day
-                            ||
-                            GameData.SuprisePackageData.Item1.Month < currentDate.Month
-                            )
+                        if (currentDate > GameData.SuprisePackageData.Item1)
                         {
 
                             App.GameManager.DebitMoney(50);
@@ -862,17 +859,17 @@ namespace wcbm
 
         #region Dialogue&Audio
 
-        private void PlayBoxerDialogue(Boxer boxer, string anim)
+        private void PlayBoxerDialogue(Boxer boxer, string dialogueKind)
         {
             App.InputManager.StoreCurrentSelection();
             BlockInput = true;
             storyDialogueUI.gameObject.SetActive(true);
 
-            if (anim.Equals("No Fights"))
+            if (dialogueKind.Equals("No Fights"))
             {
                 currentScene = noFightsDialogues[UnityEngine.Random.Range(0, noFightsDialogues.Length)];
             }
-            else if (anim.Equals("Championship Won"))
+            else if (dialogueKind.Equals("Championship Won"))
             {
                 currentScene = championshipWonDialogues[UnityEngine.Random.Range(0, championshipWonDialogues.Length)];
             }

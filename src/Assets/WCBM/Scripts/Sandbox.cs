@@ -177,26 +177,29 @@ public class Sandbox : MonoBehaviour
                 if (sk.prefix == innateSkillLearned.prefix
                     && sk.suffix == innateSkillLearned.suffix)
                 {
-                    if (!Utils.CheckSkillRequirement(chosenPrefix.statRequirement, chosenPrefix.requirementAmount, boxer)
-                     || !Utils.CheckSkillRequirement(chosenSuffix.statRequirement, chosenSuffix.requirementAmount, boxer))
-                    {
-                        Debug.Log("<color=red>Requirements weren't fulfilled</color>");
-                        return;
-                    }
+                    Debug.Log("<color=red>Skill already learned</color>");
+                    return;
                 }
             }
         }
 
+        if (!Utils.CheckSkillRequirement(chosenPrefix.statRequirement, chosenPrefix.requirementAmount, boxer)
+         || !Utils.CheckSkillRequirement(chosenSuffix.statRequirement, chosenSuffix.requirementAmount, boxer))
+        {
+            Debug.Log("<color=red>Requirements weren't fulfilled</color>");
+            return;
+        }
+
         LocalDate currentDate = GameData.GetCurrentDate();
         LocalDate futureDate = currentDate.GetDeepCopy();
-        var textDate = new List<CalendarEvent>();
+        var skillTrainingEvents = new List<CalendarEvent>();
 
         for (int i = 0; i < 7; i++)
         {
             if (i > 0)
                 futureDate++;
 
-            textDate.Add(new CalendarEvent(futureDate.GetDeepCopy(), CalendarEventType.SkillTrainingEvent));
+            skillTrainingEvents.Add(new CalendarEvent(futureDate.GetDeepCopy(), CalendarEventType.SkillTrainingEvent));
         }
 
         List<CalendarEvent> dates = GameData.GetCalendar()
@@ -222,7 +225,7 @@ public class Sandbox : MonoBehaviour
             }
         }
 
-        foreach (var t in textDate)
+        foreach (var t in skillTrainingEvents)
         {
             GameData.AddCalendarEvent(t);
         }

@@ -215,7 +215,7 @@ namespace wcbm
 
         public static System.TimeSpan GetSaveTime()
         {
-            return TimeSpan.FromSeconds(Current?.savetime ?? 0);
+            return TimeSpan.FromTicks(Current?.savetime ?? 0);
         }
 
         public static void SetSaveTime(DateTime saveTime)
@@ -739,9 +739,9 @@ namespace wcbm
         {
             if (Current == null) return;
 
-            var newValue = GetRecord(key);
+            var currentValue = GetRecord(key);
 
-            if (value.Item1 != newValue.Item1 || value.Item2 != newValue.Item2)
+            if (value.Item1 != currentValue.Item1 || value.Item2 != currentValue.Item2)
             {
                 if (value.Item1 == 0 && value.Item2 == 0)
                 {

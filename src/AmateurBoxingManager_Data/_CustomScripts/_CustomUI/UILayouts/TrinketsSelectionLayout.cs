@@ -193,9 +193,11 @@ namespace wcbm
             }
             
             LocalDate currentDate = GameData.GetCurrentDate();
-            if (GameData.GetCalendar().Where(cal => cal.date.Year == currentDate.Year
-                                                      && (cal.date.Month == currentDate.Month
-                                                      || cal.date.Month == currentDate.Month + 1)
+            int nextMonth = currentDate.Month % 12 + 1;
+            int nextYear = currentDate.Month == 12 ? currentDate.Year + 1 : currentDate.Year;
+            if (GameData.GetCalendar().Where(cal => ((cal.date.Year == currentDate.Year
+                                                      && cal.date.Month == currentDate.Month)
+                                                      || (cal.date.Year == nextYear && cal.date.Month == nextMonth))
                                                       && cal.calendarEvent == CalendarEventType.FightEvent
                                                       && cal.fight != null).ToArray().Length == 0)
             {
@@ -226,9 +228,7 @@ namespace wcbm
         {
             if (isViewOnly) return;
             
-            SceneController controller = Controller;
-
-            if (controller is ScheduleSceneController scheduleController)
+            if (Controller is ScheduleSceneController scheduleController)
             {
                 LocalDate scheduleDate = new LocalDate(scheduleController.SelectedDay, scheduleController.CurrentDate.Month, scheduleController.CurrentDate.Year);
                 
@@ -286,7 +286,7 @@ namespace wcbm
         private void UpdateTrinketInfo()
         {
             if (TrinketTextSO.TryGetText(curTrinketItem.Trinket, out string trinketText, out string statText, 
-                    out Sprite trinketSprite, out int id))
+                    out Sprite trinketSprite, out _))
             {
                 trinketImage.sprite = trinketSprite;
                 trinketName.text = trinketText;
@@ -329,10 +329,7 @@ namespace wcbm
         private void UpdateTrinketStatValue(TMP_Text statName, TMP_Text statValue, BoxerAttributes boxerAttribute, float attributeValue)
         {
             statName.text = LocalizationManager.RealtimeTextLocalization(boxerAttribute.ToString());
-            float largestValue = default;
-            
-            largestValue = 100f * attributeValue;
-            statValue.text = $"+{largestValue:F2}%";
+            statValue.text = $"+{100f * attributeValue:F2}%";
         }
 
         public void OnScroll(PointerEventData eventData)

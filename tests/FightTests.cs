@@ -156,6 +156,32 @@ namespace WCBM.Tests
             Assert.Equal(result, judges.GetFightResultFromScores);
         }
 
+        // A Strike skill strengthens its boxer once he lands a critical hit, a Rage skill once the other boxer does: the
+        // opponent's skills as the player's.
+        [Fact]
+        public void SkillsTriggerOnTheActionsOfTheirOwnSide()
+        {
+            using var game = new Game();
+            BookFightToday(game, FightType.LocalMatch);
+            var fight = Find<FightSceneController>();
+            FightBoxerController opponent = fight.OpponentController;
+            opponent.BoxerSkillController.UnsubscribeToRoundTimerEvent();
+            fight.PlayerController.Boxer.ClearLearnedSkills();
+            opponent.Boxer.ClearLearnedSkills();
+            opponent.Boxer.AddSkill(new Skill { prefix = SkillPrefix.Strong, suffix = SkillSuffix.Strike });
+            opponent.Boxer.AddSkill(new Skill { prefix = SkillPrefix.Precise, suffix = SkillSuffix.Rage });
+            opponent.BoxerSkillController.Setup(fight);
+            float damage = opponent.Model.BaseDamage, accuracy = opponent.Model.HitAccuracy;
+
+            fight.DidPlayerCrit = true;
+            fight.RoundTimer(15);
+            Assert.Equal((damage, accuracy * 1.1f), (opponent.Model.BaseDamage, opponent.Model.HitAccuracy));
+
+            fight.DidOpponentCrit = true;
+            fight.RoundTimer(14);
+            Assert.Equal((damage * 1.1f, accuracy * 1.1f), (opponent.Model.BaseDamage, opponent.Model.HitAccuracy));
+        }
+
         // The opponent's tactics come from the sets of its archetype.
         [Fact]
         public void OpponentTacticsComeFromItsArchetypesSets()

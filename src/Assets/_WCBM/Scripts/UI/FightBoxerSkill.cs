@@ -11,12 +11,14 @@ namespace wcbm
         private bool[] skillStates;
         [SerializeField] private FightBoxerController opponentController;
         private FightBoxerSkill opponentFightSkill;
+        private bool isOpponent;
 
         public void Setup(FightSceneController controller)
         {
             this.controller = controller;
             boxerController = GetComponent<FightBoxerController>();
             opponentFightSkill = opponentController.GetComponent<FightBoxerSkill>();
+            isOpponent = boxerController == controller.OpponentController;
 
             boxerSkills = boxerController.Boxer.GetInnateSkills();
             skillStates = new bool[boxerSkills.Count];
@@ -27,6 +29,12 @@ namespace wcbm
 
         private void CheckSkillTriggers(int timer)
         {
+            ref bool didCrit = ref isOpponent ? ref controller.DidOpponentCrit : ref controller.DidPlayerCrit;
+            ref bool didBlock = ref isOpponent ? ref controller.DidOpponentBlock : ref controller.DidPlayerBlock;
+            ref bool didDodge = ref isOpponent ? ref controller.DidOpponentDodge : ref controller.DidPlayerDodge;
+            ref bool opponentDidCrit = ref isOpponent ? ref controller.DidPlayerCrit : ref controller.DidOpponentCrit;
+            ref bool opponentDidBlock = ref isOpponent ? ref controller.DidPlayerBlock : ref controller.DidOpponentBlock;
+            ref bool opponentDidDodge = ref isOpponent ? ref controller.DidPlayerDodge : ref controller.DidOpponentDodge;
             for (int i = 0, count = boxerSkills.Count; i < count; i++)
             {
                 var curSkill = boxerSkills[i];
@@ -127,7 +135,7 @@ namespace wcbm
 
                         break;
                     case SkillSuffix.Strike:
-                        if (controller.DidPlayerCrit && !skillStates[i])
+                        if (didCrit && !skillStates[i])
                         {
                             skillStates[i] = true;
                             ActivateSkillEffects(curSkill.prefix, skillStates[i]);
@@ -135,13 +143,13 @@ namespace wcbm
                         else if (timer <= 0 && skillStates[i])
                         {
                             skillStates[i] = false;
-                            controller.DidPlayerCrit = false;
+                            didCrit = false;
                             ActivateSkillEffects(curSkill.prefix, skillStates[i]);
                         }
 
                         break;
                     case SkillSuffix.Interrupt:
-                        if (controller.DidPlayerBlock && !skillStates[i])
+                        if (didBlock && !skillStates[i])
                         {
                             skillStates[i] = true;
                             ActivateSkillEffects(curSkill.prefix, skillStates[i]);
@@ -149,13 +157,13 @@ namespace wcbm
                         else if (timer <= 0 && skillStates[i])
                         {
                             skillStates[i] = false;
-                            controller.DidPlayerBlock = false;
+                            didBlock = false;
                             ActivateSkillEffects(curSkill.prefix, skillStates[i]);
                         }
 
                         break;
                     case SkillSuffix.Poise:
-                        if (controller.DidPlayerDodge && !skillStates[i])
+                        if (didDodge && !skillStates[i])
                         {
                             skillStates[i] = true;
                             ActivateSkillEffects(curSkill.prefix, skillStates[i]);
@@ -163,13 +171,13 @@ namespace wcbm
                         else if (timer <= 0 && skillStates[i])
                         {
                             skillStates[i] = false;
-                            controller.DidPlayerDodge = false;
+                            didDodge = false;
                             ActivateSkillEffects(curSkill.prefix, skillStates[i]);
                         }
 
                         break;
                     case SkillSuffix.Rage:
-                        if (controller.DidOpponentCrit && !skillStates[i])
+                        if (opponentDidCrit && !skillStates[i])
                         {
                             skillStates[i] = true;
                             ActivateSkillEffects(curSkill.prefix, skillStates[i]);
@@ -177,13 +185,13 @@ namespace wcbm
                         else if (timer <= 0 && skillStates[i])
                         {
                             skillStates[i] = false;
-                            controller.DidOpponentCrit = false;
+                            opponentDidCrit = false;
                             ActivateSkillEffects(curSkill.prefix, skillStates[i]);
                         }
 
                         break;
                     case SkillSuffix.Counter:
-                        if (controller.DidOpponentBlock && !skillStates[i])
+                        if (opponentDidBlock && !skillStates[i])
                         {
                             skillStates[i] = true;
                             ActivateSkillEffects(curSkill.prefix, skillStates[i]);
@@ -191,13 +199,13 @@ namespace wcbm
                         else if (timer <= 0 && skillStates[i])
                         {
                             skillStates[i] = false;
-                            controller.DidOpponentBlock = false;
+                            opponentDidBlock = false;
                             ActivateSkillEffects(curSkill.prefix, skillStates[i]);
                         }
 
                         break;
                     case SkillSuffix.Whiff:
-                        if (controller.DidOpponentDodge && !skillStates[i])
+                        if (opponentDidDodge && !skillStates[i])
                         {
                             skillStates[i] = true;
                             ActivateSkillEffects(curSkill.prefix, skillStates[i]);
@@ -205,7 +213,7 @@ namespace wcbm
                         else if (timer <= 0 && skillStates[i])
                         {
                             skillStates[i] = false;
-                            controller.DidOpponentDodge = false;
+                            opponentDidDodge = false;
                             ActivateSkillEffects(curSkill.prefix, skillStates[i]);
                         }
 

@@ -653,8 +653,8 @@ namespace wcbm {
 					temp[ i ] = new Training( WorkoutType.RestDay );
 				}
 				m_presetTrainings.Add(temp);
-				m_presetTrainings.Add(temp);
-				m_presetTrainings.Add(temp);
+				m_presetTrainings.Add(temp.Select(training => new Training(training.workout)).ToArray());
+				m_presetTrainings.Add(temp.Select(training => new Training(training.workout)).ToArray());
 				return m_presetTrainings[ index ];	
 			} else
 			{

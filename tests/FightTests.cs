@@ -11,7 +11,7 @@ namespace WCBM.Tests
     {
         // A career with one boxer booked for a fight today, the way the Schedule books it (the boxer's stats for the fight
         // scaled by the game's next-fight stat modifier); then the day's fight opens.
-        internal static Boxer BookFightToday(Game game, FightType fightType, float statModifier = 1f)
+        internal static Boxer BookFightToday(Game game, FightType fightType, float statModifier = 1f, System.Action<Boxer> beforeTheFight = null)
         {
             game.Wait(12);
             DataManager.NewGame(GameMode.CareerMode);
@@ -22,6 +22,7 @@ namespace WCBM.Tests
             GameData.AddBoxer(boxer);
             GameData.AddCalendarEvent(new CalendarEvent(GameData.GetCurrentDate(), CalendarEventType.FightEvent, new Fight(fightType, boxer.GetId(), false)));
             boxer.AddScheduleForFight(GameData.GetCurrentDate());
+            beforeTheFight?.Invoke(boxer);
             App.GameManager.UnloadAndGo(SceneName.Fight);
             game.Wait(1);
             return boxer;
@@ -154,6 +155,25 @@ namespace WCBM.Tests
 
             Assert.Equal((playerTotal, opponentTotal), (scores.PlayerTotal, scores.OpponentTotal));
             Assert.Equal(result, judges.GetFightResultFromScores);
+        }
+
+        // In a career fight each stat is the boxer's, raised a tenth by Dale Cook as trainer.
+        [Theory]
+        [InlineData("Dale Cook", 100, 1.1f)]
+        public void TheFightStatsTakeTheTrainerAndTheEnergy(string trainer, float energy, float factor)
+        {
+            using var game = new Game();
+            Boxer boxer = BookFightToday(game, FightType.LocalMatch, 1f, booked =>
+            {
+                GameData.GetTrainer().name = trainer;
+                GameData.GetTrainer().isHired = trainer != "";
+                booked.SetEnergy(energy);
+            });
+            var fight = Find<FightSceneController>();
+            FightBoxerModel model = fight.PlayerController.Model;
+
+            Assert.Equal(fight.BoxerSettings.GetCritChance(boxer.GetAccuracy() * factor), model.CriticalChance, 4);
+            Assert.Equal(fight.BoxerSettings.GetHp(boxer.GetEndurance() * factor), model.Hp, 2);
         }
 
         // A Strike skill strengthens its boxer once he lands a critical hit, a Rage skill once the other boxer does: the

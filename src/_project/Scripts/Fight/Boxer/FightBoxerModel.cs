@@ -63,6 +63,7 @@ namespace wcbm
             Hp = boxerSettings.GetHp(GetUpdatedStat(BoxerAttributes.Endurance));
             Stamina = boxerSettings.GetStamina(GetUpdatedStat(BoxerAttributes.Endurance));
             StaminaRecovery = boxerSettings.GetStaminaRecovery(GetUpdatedStat(BoxerAttributes.Technique));
+            controller.appliedStaffFightEffects = true;
 
             LogStats();
 
@@ -99,8 +100,6 @@ namespace wcbm
                             break;
                     }
                 }
-
-                controller.appliedStaffFightEffects = true;
             }
 
             float final = (_boxer.GetStatValueByBoxerAttributes(statType)) * modifier;

@@ -157,9 +157,11 @@ namespace WCBM.Tests
             Assert.Equal(result, judges.GetFightResultFromScores);
         }
 
-        // In a career fight each stat is the boxer's, raised a tenth by Dale Cook as trainer.
+        // In a career fight each stat is the boxer's, raised a tenth by Dale Cook as trainer, and at energy 30 or less
+        // cut to 25% plus 2% per point of energy left.
         [Theory]
         [InlineData("Dale Cook", 100, 1.1f)]
+        [InlineData("", 30, 0.85f)]
         public void TheFightStatsTakeTheTrainerAndTheEnergy(string trainer, float energy, float factor)
         {
             using var game = new Game();

@@ -119,7 +119,7 @@ namespace wcbm
             }
             if (_boxer.GetEnergy() <= 30)
             {
-                float diff = (30 - (int)_boxer.GetEnergy()) * 2;
+                float diff = (int)_boxer.GetEnergy() * 2;
                 diff += 25;
                 diff *= 0.01F;
                 final *= diff;

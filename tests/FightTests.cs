@@ -48,19 +48,22 @@ namespace WCBM.Tests
             }
         }
 
-        [Fact]
-        public void OneOnOneFightRunsFromTheBookingToTheOfficeWithTheResultsApplied()
+        // A prize fight pays half the opponent's tier's purse; a champion fight, against the next tier's champion, one and a half.
+        [Theory]
+        [InlineData(FightType.LocalMatch, 0.5f, 20)]
+        [InlineData(FightType.ChampionFight, 1.5f, 25)]
+        public void OneOnOneFightRunsFromTheBookingToTheOfficeWithTheResultsApplied(FightType fightType, float purseShare, int energyCost)
         {
             using var game = new Game();
-            Boxer boxer = BookFightToday(game, FightType.LocalMatch, 5f);
+            Boxer boxer = BookFightToday(game, fightType, 5f);
             float energy = boxer.GetEnergy();
             int cash = GameData.GetCash();
             game.Wait(3);
 
             var fight = Find<FightSceneController>();
-            // A prize fight pays half the opponent's tier's purse (5, 10, 15 ... × 100), raised by the boxer's reputation.
+            // The opponent's tier's purse is 5, 10, 15 ... × 100, raised by the boxer's reputation.
             float purse = 5f * (1 + (int)App.BoxersManager.GetOpponentTier(fight.BoxerOpponent));
-            int prize = (int)(100f * purse * 0.5f * (1f + boxer.GetReputation() / 100f));
+            int prize = (int)(100f * purse * purseShare * (1f + boxer.GetReputation() / 100f));
             Assert.True(fight.IsPreMatchOpen);
             Assert.Equal(boxer.GetFullName(), Text("leftBoxerName"));
             Assert.Equal(fight.BoxerOpponent.GetFullName(), Text("rightBoxerName"));
@@ -79,7 +82,7 @@ namespace WCBM.Tests
             Assert.Contains("Office", Engine.LoadedSceneNames);
             Assert.Equal((1, 0, 0, 1), (boxer.GetWins(), boxer.GetLosses(), boxer.GetDraws(), boxer.GetKOs()));
             Assert.Equal(cash + prize, cashAfterFight);
-            Assert.Equal(energy - 20, boxer.GetEnergy());                   // a prize fight's energy cost
+            Assert.Equal(energy - energyCost, boxer.GetEnergy());
             Assert.Equal(1f, boxer.GetStatModifierOnNextFight());
             Assert.DoesNotContain(GameData.GetCalendar(), e => e.calendarEvent == CalendarEventType.FightEvent);
             Assert.True(File.Exists(DataManager.GetSaveSlotLocation(GameMode.CareerMode)));

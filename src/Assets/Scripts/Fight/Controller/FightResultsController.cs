@@ -231,6 +231,7 @@ namespace wcbm
                     repMultiplier = 2f;
                     break;
                 case FightType.ChallengerTournament:
+                case FightType.ChampionFight:
                     moneyMultiplier *= 1.5f;
                     repMultiplier = 1.5f;
                     break;

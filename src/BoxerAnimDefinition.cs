@@ -30,7 +30,7 @@ namespace wcbm
         public bool Loading
         {
             get => _loading || loadCoroutine != null;
-            private set => _loading = value;
+            set => _loading = value;
         }
 
         public IEnumerator LoadSpritesheetCoroutine(string resourcesPath, string spriteBodyPart, int additionalPart, bool isOrthodox)

@@ -53,6 +53,12 @@ namespace wcbm
                 SetupSprites(IsOrthodox.Value);
         }
 
+        private void OnDisable()
+        {
+            foreach (BoxerAnimDefinition animDefinition in animDefinitions)
+                animDefinition.Loading = false;
+        }
+
         private void OnDestroy()
         {
             foreach(BoxerAnimDefinition animDefinition in animDefinitions)

@@ -11,7 +11,7 @@ namespace WCBM.Tests
     {
         // A career with one boxer booked for a fight today, the way the Schedule books it (the boxer's stats for the fight
         // scaled by the game's next-fight stat modifier); then the day's fight opens.
-        internal static Boxer BookFightToday(Game game, FightType fightType, float statModifier = 1f)
+        internal static Boxer BookFightToday(Game game, FightType fightType, float statModifier = 1f, System.Action<Boxer> beforeTheFight = null)
         {
             game.Wait(12);
             DataManager.NewGame(GameMode.CareerMode);
@@ -22,6 +22,7 @@ namespace WCBM.Tests
             GameData.AddBoxer(boxer);
             GameData.AddCalendarEvent(new CalendarEvent(GameData.GetCurrentDate(), CalendarEventType.FightEvent, new Fight(fightType, boxer.GetId(), false)));
             boxer.AddScheduleForFight(GameData.GetCurrentDate());
+            beforeTheFight?.Invoke(boxer);
             App.GameManager.UnloadAndGo(SceneName.Fight);
             game.Wait(1);
             return boxer;
@@ -47,19 +48,22 @@ namespace WCBM.Tests
             }
         }
 
-        [Fact]
-        public void OneOnOneFightRunsFromTheBookingToTheOfficeWithTheResultsApplied()
+        // A prize fight pays half the opponent's tier's purse; a champion fight, against the next tier's champion, one and a half.
+        [Theory]
+        [InlineData(FightType.LocalMatch, 0.5f, 20)]
+        [InlineData(FightType.ChampionFight, 1.5f, 25)]
+        public void OneOnOneFightRunsFromTheBookingToTheOfficeWithTheResultsApplied(FightType fightType, float purseShare, int energyCost)
         {
             using var game = new Game();
-            Boxer boxer = BookFightToday(game, FightType.LocalMatch, 5f);
+            Boxer boxer = BookFightToday(game, fightType, 5f);
             float energy = boxer.GetEnergy();
             int cash = GameData.GetCash();
             game.Wait(3);
 
             var fight = Find<FightSceneController>();
-            // A prize fight pays half the opponent's tier's purse (5, 10, 15 ... × 100), raised by the boxer's reputation.
+            // The opponent's tier's purse is 5, 10, 15 ... × 100, raised by the boxer's reputation.
             float purse = 5f * (1 + (int)App.BoxersManager.GetOpponentTier(fight.BoxerOpponent));
-            int prize = (int)(100f * purse * 0.5f * (1f + boxer.GetReputation() / 100f));
+            int prize = (int)(100f * purse * purseShare * (1f + boxer.GetReputation() / 100f));
             Assert.True(fight.IsPreMatchOpen);
             Assert.Equal(boxer.GetFullName(), Text("leftBoxerName"));
             Assert.Equal(fight.BoxerOpponent.GetFullName(), Text("rightBoxerName"));
@@ -78,7 +82,7 @@ namespace WCBM.Tests
             Assert.Contains("Office", Engine.LoadedSceneNames);
             Assert.Equal((1, 0, 0, 1), (boxer.GetWins(), boxer.GetLosses(), boxer.GetDraws(), boxer.GetKOs()));
             Assert.Equal(cash + prize, cashAfterFight);
-            Assert.Equal(energy - 20, boxer.GetEnergy());                   // a prize fight's energy cost
+            Assert.Equal(energy - energyCost, boxer.GetEnergy());
             Assert.Equal(1f, boxer.GetStatModifierOnNextFight());
             Assert.DoesNotContain(GameData.GetCalendar(), e => e.calendarEvent == CalendarEventType.FightEvent);
             Assert.True(File.Exists(DataManager.GetSaveSlotLocation(GameMode.CareerMode)));
@@ -154,6 +158,53 @@ namespace WCBM.Tests
 
             Assert.Equal((playerTotal, opponentTotal), (scores.PlayerTotal, scores.OpponentTotal));
             Assert.Equal(result, judges.GetFightResultFromScores);
+        }
+
+        // In a career fight each stat is the boxer's, raised a tenth by Dale Cook as trainer, and at energy 30 or less
+        // cut to 25% plus 2% per point of energy left.
+        [Theory]
+        [InlineData("Dale Cook", 100, 1.1f)]
+        [InlineData("", 30, 0.85f)]
+        public void TheFightStatsTakeTheTrainerAndTheEnergy(string trainer, float energy, float factor)
+        {
+            using var game = new Game();
+            Boxer boxer = BookFightToday(game, FightType.LocalMatch, 1f, booked =>
+            {
+                GameData.GetTrainer().name = trainer;
+                GameData.GetTrainer().isHired = trainer != "";
+                booked.SetEnergy(energy);
+            });
+            var fight = Find<FightSceneController>();
+            FightBoxerModel model = fight.PlayerController.Model;
+
+            Assert.Equal(fight.BoxerSettings.GetCritChance(boxer.GetAccuracy() * factor), model.CriticalChance, 4);
+            Assert.Equal(fight.BoxerSettings.GetHp(boxer.GetEndurance() * factor), model.Hp, 2);
+        }
+
+        // A Strike skill strengthens its boxer once he lands a critical hit, a Rage skill once the other boxer does: the
+        // opponent's skills as the player's.
+        [Fact]
+        public void SkillsTriggerOnTheActionsOfTheirOwnSide()
+        {
+            using var game = new Game();
+            BookFightToday(game, FightType.LocalMatch);
+            var fight = Find<FightSceneController>();
+            FightBoxerController opponent = fight.OpponentController;
+            opponent.BoxerSkillController.UnsubscribeToRoundTimerEvent();
+            fight.PlayerController.Boxer.ClearLearnedSkills();
+            opponent.Boxer.ClearLearnedSkills();
+            opponent.Boxer.AddSkill(new Skill { prefix = SkillPrefix.Strong, suffix = SkillSuffix.Strike });
+            opponent.Boxer.AddSkill(new Skill { prefix = SkillPrefix.Precise, suffix = SkillSuffix.Rage });
+            opponent.BoxerSkillController.Setup(fight);
+            float damage = opponent.Model.BaseDamage, accuracy = opponent.Model.HitAccuracy;
+
+            fight.DidPlayerCrit = true;
+            fight.RoundTimer(15);
+            Assert.Equal((damage, accuracy * 1.1f), (opponent.Model.BaseDamage, opponent.Model.HitAccuracy));
+
+            fight.DidOpponentCrit = true;
+            fight.RoundTimer(14);
+            Assert.Equal((damage * 1.1f, accuracy * 1.1f), (opponent.Model.BaseDamage, opponent.Model.HitAccuracy));
         }
 
         // The opponent's tactics come from the sets of its archetype.

@@ -63,6 +63,7 @@ namespace wcbm
             Hp = boxerSettings.GetHp(GetUpdatedStat(BoxerAttributes.Endurance));
             Stamina = boxerSettings.GetStamina(GetUpdatedStat(BoxerAttributes.Endurance));
             StaminaRecovery = boxerSettings.GetStaminaRecovery(GetUpdatedStat(BoxerAttributes.Technique));
+            controller.appliedStaffFightEffects = true;
 
             LogStats();
 
@@ -99,8 +100,6 @@ namespace wcbm
                             break;
                     }
                 }
-
-                controller.appliedStaffFightEffects = true;
             }
 
             float final = (_boxer.GetStatValueByBoxerAttributes(statType)) * modifier;
@@ -120,7 +119,7 @@ namespace wcbm
             }
             if (_boxer.GetEnergy() <= 30)
             {
-                float diff = (30 - (int)_boxer.GetEnergy()) * 2;
+                float diff = (int)_boxer.GetEnergy() * 2;
                 diff += 25;
                 diff *= 0.01F;
                 final *= diff;
